@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// Scritpable Object that contains a list of Stats
+public class StatList : ScriptableObject
+{
+    public List<App.Stat> list = new List<App.Stat>();
+}

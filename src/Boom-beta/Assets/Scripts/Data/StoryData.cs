@@ -1,0 +1,4 @@
+namespace UI
+{
+    public enum StoryType { INTRO, OUTRO }
+}

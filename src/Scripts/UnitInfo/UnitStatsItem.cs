@@ -1,0 +1,11 @@
+using UI;
+
+namespace App
+{
+	public class UnitStatsItem : StatsBoxItem
+	{
+		void Start()
+		{
+		}
+	}
+}
