@@ -1,0 +1,27 @@
+using LorvaTor;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+	public static class SceneList
+	{
+		public const string FOLDER = "Assets/" + App.AppInfo.FOLDER + "/Scenes/";
+
+		public static void Register()
+		{
+			Add("Main", Main);
+		}
+
+		private static void Add(string name, System.Action build)
+		{
+			SceneManager.Register(name, FOLDER + name + ".unity", build);
+		}
+
+		private static void Main()
+		{
+			var main = Engine.AddRoot<Scenes>("Main");
+			main.gameObject.AddComponent<SaveManager>();
+		}
+	}
+}
