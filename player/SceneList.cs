@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace Player
 {
-	public static class SceneList
+	public static partial class SceneList
 	{
 		public const string FOLDER = "Assets/" + App.AppInfo.FOLDER + "/Scenes/";
 
