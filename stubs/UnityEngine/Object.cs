@@ -217,7 +217,7 @@ namespace UnityEngine
 			{
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0)
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
 					{
 						continue;
 					}
