@@ -37,11 +37,9 @@ namespace UnityEngine
 			{
 				DestroyNow(go);
 			}
+			Sweep();
 			SceneManager.Clear();
-			behaviours.RemoveAll(b => b.destroyed);
-			colliders.RemoveAll(c => c.destroyed);
 			coroutines.Clear();
-			doomed.Clear();
 			Triggers.pairs.Clear();
 			keys.Clear();
 			pressed.Clear();
@@ -117,6 +115,12 @@ namespace UnityEngine
 			Each(LateUpdate);
 			Triggers.Step();
 			Resume(true);
+			Sweep();
+			keys.Clear();
+		}
+
+		static void Sweep()
+		{
 			while (doomed.Count > 0)
 			{
 				var list = doomed.ToArray();
@@ -128,7 +132,6 @@ namespace UnityEngine
 			}
 			behaviours.RemoveAll(b => b.destroyed);
 			colliders.RemoveAll(c => c.destroyed);
-			keys.Clear();
 		}
 
 		public static void Run(float seconds)
@@ -176,21 +179,23 @@ namespace UnityEngine
 		internal static void Send(Object target, int msg, object arg = null)
 		{
 			var m = Messages(target.GetType())[msg];
-			if (m != null)
+			var routine = m == null ? null : Call(m, target, arg == null ? null : new[] { arg }) as IEnumerator;
+			if (routine != null && target is MonoBehaviour)
 			{
-				Call(m, target, arg == null ? null : new[] { arg });
+				StartCoroutine((MonoBehaviour)target, routine);
 			}
 		}
 
-		static void Call(MethodInfo m, object target, object[] args)
+		static object Call(MethodInfo m, object target, object[] args)
 		{
 			try
 			{
-				m.Invoke(target, args);
+				return m.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
 				Fail(e.InnerException ?? e);
+				return null;
 			}
 		}
 
@@ -544,7 +549,7 @@ namespace UnityEngine
 				}
 				else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
 				{
-					if (!f.IsDefined(typeof(HideInInspector), false))
+					if (!f.IsDefined(typeof(HideInInspector), false) && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
 					{
 						f.SetValue(c, Lookup(c, f.Name, ft) ?? (depth < 4 ? Make(c, f.Name, ft, depth) : null));
 					}

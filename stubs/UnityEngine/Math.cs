@@ -401,6 +401,8 @@ namespace UnityEngine
 	{
 		Keyframe[] keys;
 
+		public AnimationCurve() : this(new Keyframe[0]) { }
+
 		public AnimationCurve(params Keyframe[] keys)
 		{
 			this.keys = keys ?? new Keyframe[0];

@@ -22,12 +22,12 @@ namespace UnityEngine
 			get
 			{
 				var c = this as Component;
-				return c != null ? c.go.objectName : objectName;
+				return c != null && c.go != null ? c.go.objectName : objectName;
 			}
 			set
 			{
 				var c = this as Component;
-				if (c != null)
+				if (c != null && c.go != null)
 				{
 					c.go.objectName = value;
 				}
