@@ -108,9 +108,16 @@ namespace UnityEngine
 			}
 			Each(Update);
 			Resume(false);
-			if (onUpdate != null)
+			foreach (Action tick in onUpdate == null ? new Delegate[0] : onUpdate.GetInvocationList())
 			{
-				onUpdate();
+				try
+				{
+					tick();
+				}
+				catch (Exception e)
+				{
+					Fail(e);
+				}
 			}
 			Each(LateUpdate);
 			Triggers.Step();
