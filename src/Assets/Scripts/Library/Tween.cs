@@ -232,6 +232,12 @@ namespace LorvaTor
 			progress = 1;
 			value = end;
 
+			if( next != null )
+			{
+				next.Complete();
+				value = next.value;
+			}
+
 			if( progress >= 1 && onComplete != null )
 				onComplete();
 		}

@@ -66,6 +66,11 @@ namespace LorvaTor {
 
             private System.Reflection.Assembly assembly = typeof(Save).Assembly;
 
+            public override void BindToName(Type serializedType, out string assemblyName, out string typeName) {
+                assemblyName = serializedType.Assembly.GetName().Name;
+                typeName = serializedType.FullName;
+            }
+
             public override Type BindToType(string assemblyName, string typeName) {
                 if(!types.ContainsKey(typeName)) {
                     var type = GetTypeByName(typeName);

@@ -9,6 +9,7 @@ namespace LorvaTor {
 
         public string sceneName;
         public bool additive = true;
+        public bool persistence = true;
         public object data;
 
         public AsyncOperation loading;

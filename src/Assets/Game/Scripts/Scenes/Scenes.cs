@@ -25,22 +25,23 @@ namespace LorvaTor {
 
         public List<SceneResult> loadedScenes = new List<SceneResult>();
 
-        public ScenePromise Change(string sceneName, Action<SceneResult> OnComplete = null, string preloaderScene = null, object data = null) {
-            var promise = Load(sceneName, data, false, preloaderScene);
+        public ScenePromise Change(string sceneName, Action<SceneResult> OnComplete = null, string first = null, object data = null) {
+            var promise = Load(sceneName, data, false, first);
             if(OnComplete != null) {
                 promise.onComplete += OnComplete;
             }
             return promise;
         }
 
-        public ScenePromise Push(string sceneName, Action<SceneResult> OnComplete = null, string preloaderScene = null, object data = null, bool allowStacking = false) {
-            if(HasInstance(sceneName) && !allowStacking) {
+        public ScenePromise Push(string sceneName, Action<SceneResult> OnComplete = null, string preloaderScene = null, object data = null, bool modal = false, bool persistence = true) {
+            if(HasInstance(sceneName) && !modal) {
                 if(OnComplete != null) {
                     OnComplete(new SceneResult(sceneName, GetByName(sceneName)));
                 }
                 return null;
             }
             var promise = Load(sceneName, data, true, preloaderScene);
+            promise.persistence = persistence;
             if(OnComplete != null) {
                 promise.onComplete += OnComplete;
             }
@@ -53,11 +54,11 @@ namespace LorvaTor {
             var result = GetLoadedSceneByName(sceneName);
             if(result != null) {
                 loadedScenes.Remove(result);
-            }else{
+            }else if(!HasInstance(sceneName)){
                 return;
             }
             // Couldn't load scene? What to do?
-            if(result.scene.isLoaded == false) {
+            if(result != null && result.scene.isLoaded == false) {
                 return;
             }
             // Unload scene.
@@ -158,7 +159,9 @@ namespace LorvaTor {
                     break;
                 }
             }
-            loadedScenes.Add(result);
+            if(result.promise.persistence) {
+                loadedScenes.Add(result);
+            }
             onSceneLoaded.Invoke(result);
         }
 

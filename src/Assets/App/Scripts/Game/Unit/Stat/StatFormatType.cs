@@ -1,0 +1,11 @@
+namespace App
+{
+	public enum StatFormatType
+	{
+		value,
+		percent,
+		seconds,
+		perSecond,
+		noValue
+	}
+}

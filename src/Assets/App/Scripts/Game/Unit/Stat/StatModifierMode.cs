@@ -1,0 +1,8 @@
+namespace App
+{
+	public enum StatModifierMode
+	{
+		Value,
+		Percent
+	}
+}

@@ -1,0 +1,8 @@
+namespace App
+{
+	public enum StatModifierTarget
+	{
+		Base,
+		Modified
+	}
+}

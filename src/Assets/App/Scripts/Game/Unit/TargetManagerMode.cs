@@ -1,0 +1,12 @@
+namespace App
+{
+	public enum TargetManagerMode
+	{
+		DistanceToEnd,
+		MaximumSpeed,
+		MinimumSpeed,
+		MinimumHealth,
+		MaximumHealth,
+		MaximumHealthNoSwitch
+	}
+}
