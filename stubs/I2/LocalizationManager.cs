@@ -34,7 +34,7 @@ namespace I2.Loc
 			Load();
 			string[] row;
 			int i = languages.IndexOf(current);
-			if (Term != null && terms.TryGetValue(Term, out row) && i < row.Length && row[i].Length > 0)
+			if (Term != null && terms.TryGetValue(Term, out row) && i >= 0 && i < row.Length && row[i].Length > 0)
 				return row[i];
 			return Term ?? "";
 		}
