@@ -10,7 +10,7 @@ namespace Player
 
 		public static void Register()
 		{
-			Add("Main", Main);
+			Add("Main", BuildMain);
 		}
 
 		private static void Add(string name, System.Action build)
@@ -18,7 +18,7 @@ namespace Player
 			SceneManager.Register(name, FOLDER + name + ".unity", build);
 		}
 
-		private static void Main()
+		private static void BuildMain()
 		{
 			var main = Engine.AddRoot<Scenes>("Main");
 			main.gameObject.AddComponent<SaveManager>();
