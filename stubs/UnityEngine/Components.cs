@@ -95,6 +95,12 @@ namespace UnityEngine
 	{
 		public float volume { get; set; } = 1f;
 		public AudioClip clip { get; set; }
+		public bool loop { get; set; }
+		public bool isPlaying { get; private set; }
+
+		public void Play() { isPlaying = clip != null; }
+
+		public void Stop() { isPlaying = false; }
 	}
 
 	public class Texture : Object

@@ -47,7 +47,7 @@ namespace UnityEngine
 			time = unscaledTime = 0;
 			Time.timeScale = 1;
 			Time.dt = Time.udt = frameTime;
-			PlayerPrefs.prefs.Clear();
+			PlayerPrefs.loadedFrom = null;
 			Random.Seed(0);
 			Camera.current = null;
 			quitRequested = false;

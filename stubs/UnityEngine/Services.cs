@@ -107,16 +107,56 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		internal static readonly Dictionary<string, int> prefs = new Dictionary<string, int>();
+		internal static string loadedFrom;
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+		static void Load()
+		{
+			if (loadedFrom == FilePath)
+			{
+				return;
+			}
+			prefs.Clear();
+			loadedFrom = FilePath;
+			if (!File.Exists(loadedFrom))
+			{
+				return;
+			}
+			foreach (var line in File.ReadAllLines(loadedFrom))
+			{
+				var i = line.LastIndexOf('=');
+				if (i > 0)
+				{
+					prefs[line.Substring(0, i)] = int.Parse(line.Substring(i + 1));
+				}
+			}
+		}
 
 		public static int GetInt(string key, int defaultValue)
 		{
+			Load();
 			int v;
 			return prefs.TryGetValue(key, out v) ? v : defaultValue;
 		}
 
-		public static void SetInt(string key, int value) { prefs[key] = value; }
+		public static void SetInt(string key, int value)
+		{
+			Load();
+			prefs[key] = value;
+			Save();
+		}
 
-		public static void Save() { }
+		public static void Save()
+		{
+			Load();
+			var lines = new List<string>();
+			foreach (var p in prefs)
+			{
+				lines.Add(p.Key + "=" + p.Value);
+			}
+			File.WriteAllLines(loadedFrom, lines);
+		}
 	}
 
 	public static class Input
