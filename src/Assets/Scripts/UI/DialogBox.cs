@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Animations;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using LorvaTor;
 using LorvaTor.Injection;
 using LorvaTor.UI;

@@ -27,7 +27,7 @@ namespace UI
 
         void Start()
         {
-            Injection.Injector.Inject(this);
+            LorvaTor.Injection.Injector.Inject(this);
         }
 
         // Layout

@@ -1,0 +1,16 @@
+namespace LorvaTor.Achievements
+{
+    [System.Serializable]
+    public class AchievementState
+    {
+        public string id;
+        public float progress;
+        public bool active = true;
+
+        public void Copy(AchievementState from)
+        {
+            progress = from.progress;
+            active = from.active;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LorvaTor.UI
+{
+    public class RenderScene : MonoBehaviour
+    {
+        public Texture texture;
+    }
+}

@@ -1,0 +1,7 @@
+namespace App
+{
+    public class GameResult
+    {
+        public bool won;
+    }
+}

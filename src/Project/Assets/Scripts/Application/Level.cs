@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace App
+{
+    public class Level : ScriptableObject
+    {
+        public enum Difficulty
+        {
+            easy,
+            normal,
+            hard
+        }
+    }
+}

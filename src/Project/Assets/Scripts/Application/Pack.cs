@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace App
+{
+    public class Pack : ScriptableObject
+    {
+        public string id;
+    }
+}
