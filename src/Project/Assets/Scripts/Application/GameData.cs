@@ -1,5 +1,6 @@
 using System;
 using LorvaTor;
+using LorvaTor.Extensions;
 
 namespace App
 {

@@ -1,7 +1,0 @@
-namespace App
-{
-    public class GameResult
-    {
-        public bool won;
-    }
-}
