@@ -18,10 +18,7 @@ namespace Sound
 
         public void PlayMusic(AudioClip clip, float volume = 1, bool loop = true)
         {
-            musicSource.clip = clip;
-            musicSource.volume = volume;
-            musicSource.loop = loop;
-            musicSource.Play();
+            Play(musicSource, clip, volume, loop);
         }
 
         public void StopMusic()
@@ -31,15 +28,13 @@ namespace Sound
 
         public void PlayUI(AudioClip clip, float volume = 1)
         {
-            if (clip != null)
-                uiSource.PlayOneShot(clip, volume);
+            Play(uiSource, clip, volume, false);
         }
 
         public void Play(AudioClip clip, GameObject from, float volume = 1, AudioSource source = null)
         {
-            if (clip == null || (from != null && !from.activeInHierarchy))
-                return;
-            (source != null ? source : sfxSource).PlayOneShot(clip, volume);
+            if (from == null || from.activeInHierarchy)
+                Play(source != null ? source : sfxSource, clip, volume, false);
         }
 
         public void PlayIn(AudioClip clip, GameObject from = null, float delay = 0, float volume = 1)
@@ -49,11 +44,21 @@ namespace Sound
 
         public void PlayAndLock(AudioClip clip, GameObject from, float volume, AudioSource source, float lockTime)
         {
-            if (clip == null || locked.Contains(clip))
+            if (locked.Contains(clip))
                 return;
             Play(clip, from, volume, source);
             locked.Add(clip);
             Delay.DelayCallTo(() => locked.Remove(clip), lockTime, transform);
+        }
+
+        void Play(AudioSource source, AudioClip clip, float volume, bool loop)
+        {
+            if (clip == null)
+                return;
+            source.clip = clip;
+            source.volume = volume;
+            source.loop = loop;
+            source.Play();
         }
     }
 }

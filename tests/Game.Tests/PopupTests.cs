@@ -1,0 +1,143 @@
+using System;
+using LorvaTor;
+using UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PopupTests : EngineTest
+	{
+		Scenes scenes;
+
+		public PopupTests()
+		{
+			Register<ConfirmPopup>(ConfirmPopup.SCENE, p =>
+			{
+				p.greenButton.onClick.AddListener(p.Confirm);
+				p.redButton.onClick.AddListener(p.Cancel);
+			});
+			Register<InformationPopup>(InformationPopup.SCENE, p =>
+			{
+				p.title.gameObject.AddComponent<Text>();
+				p.ok.gameObject.AddComponent<Button>().onClick.AddListener(p.Ok);
+			});
+			scenes = Ui.LoadMain();
+		}
+
+		static void Register<T>(string name, Action<T> wire) where T : BasePopupScene
+		{
+			SceneManager.Register(name, "Assets/Tests/" + name + ".unity", () => wire(Engine.AddRoot<T>(name, p =>
+			{
+				var bg = Ui.Child("background", p.transform);
+				p.background = bg.AddComponent<PopupBackground>();
+				var overlay = Ui.Child("overlay", bg.transform);
+				p.background.overlay = overlay.AddComponent<Image>();
+				overlay.AddComponent<Button>();
+				var window = Ui.Child("window", bg.transform);
+				p.background.window = window.AddComponent<RectTransform>();
+				window.AddComponent<CanvasGroup>();
+				p.window = window.AddComponent<PopupWindow>();
+			})));
+		}
+
+		ConfirmPopup Confirm(Action<bool> answer)
+		{
+			ConfirmPopup popup = null;
+			ConfirmPopup.ShowConfirmPopup(scenes, (ok, p) => answer(ok), p => popup = p);
+			Engine.Run(1.5f);
+			return popup;
+		}
+
+		[Fact]
+		public void ConfirmPopupHandsBackTheAnswerAndUnloadsAfterItsAnimation()
+		{
+			bool? answer = null;
+			var popup = Confirm(ok => answer = ok);
+			Assert.True(popup.visibility.isVisible);
+			Assert.Equal(1f, popup.background.overlay.color.a);
+
+			Ui.Tap(popup.greenButton);
+			Assert.True(answer);
+			Assert.True(scenes.HasInstance(ConfirmPopup.SCENE));
+			Engine.Run(0.5f);
+			Assert.False(scenes.HasInstance(ConfirmPopup.SCENE));
+		}
+
+		[Fact]
+		public void EscapeAndRedButtonAnswerNo()
+		{
+			bool? answer = null;
+			Confirm(ok => answer = ok).Escape();
+			Assert.False(answer);
+			Engine.Run(0.5f);
+			answer = null;
+			Ui.Tap(Confirm(ok => answer = ok).redButton);
+			Assert.False(answer);
+		}
+
+		[Fact]
+		public void OverlayClosesOnlyOnceShownAndGivesNoAnswer()
+		{
+			bool? answer = null;
+			ConfirmPopup popup = null;
+			ConfirmPopup.ShowConfirmPopup(scenes, (ok, p) => answer = ok, p => popup = p);
+			Engine.Run(0.2f);
+			Ui.Tap(popup.background.overlay);
+			Engine.Run(1f);
+			Assert.True(popup.visibility.isVisible);
+
+			Ui.Tap(popup.background.overlay);
+			Engine.Run(0.5f);
+			Assert.False(scenes.HasInstance(ConfirmPopup.SCENE));
+			Assert.Null(answer);
+		}
+
+		[Fact]
+		public void DelayedEnableIgnoresEarlyTaps()
+		{
+			bool? answer = null;
+			var popup = Confirm(ok => answer = ok);
+			popup.Enable(true, 1f);
+			Ui.Tap(popup.greenButton);
+			Assert.Null(answer);
+			Engine.Run(1f);
+			Ui.Tap(popup.greenButton);
+			Assert.True(answer);
+		}
+
+		[Fact]
+		public void PopupRunsWhileTheGameIsPausedAndKeepsThePause()
+		{
+			Time.timeScale = 0;
+			bool? answer = null;
+			var popup = Confirm(ok => answer = ok);
+			Assert.Equal(0, Time.timeScale);
+			Ui.Tap(popup.greenButton);
+			Engine.Run(0.5f);
+			Assert.True(answer);
+			Assert.False(scenes.HasInstance(ConfirmPopup.SCENE));
+		}
+
+		[Fact]
+		public void InformationPopupShowsItsTermsAndIgnoresTheOverlay()
+		{
+			InformationPopup done = null;
+			InformationPopup.ShowSimpleLocalized(scenes, "callout_implement", "callout_missing_resources", null, p => done = p);
+			Engine.Run(1f);
+			var popup = (InformationPopup)scenes.GetLastLoaded().controller;
+			Assert.Equal("Coming soon!", popup.title.GetComponent<Text>().text);
+
+			Ui.Tap(popup.background.overlay);
+			Engine.Run(0.5f);
+			Assert.True(scenes.HasInstance(InformationPopup.SCENE));
+
+			Ui.Tap(popup.ok);
+			Assert.Same(popup, done);
+			Engine.Run(0.5f);
+			Assert.False(scenes.HasInstance(InformationPopup.SCENE));
+		}
+	}
+}
