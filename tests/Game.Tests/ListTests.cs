@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using I2.Loc;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ListTests : EngineTest
+	{
+		class ItemList : BaseList
+		{
+			public List<BaseListItem> actions = new List<BaseListItem>();
+
+			protected override void OnItemAction(BaseListItem item)
+			{
+				actions.Add(item);
+			}
+		}
+
+		static RectTransform Footer(string name, Transform parent)
+		{
+			return Ui.Child(name, parent).AddComponent<Button>().GetComponent<RectTransform>();
+		}
+
+		ItemList list;
+
+		public ListTests()
+		{
+			var prefab = Engine.AddPrefab<BaseListItem>("Item", i =>
+			{
+				i.footer = Ui.Child("footer", i.transform).transform;
+				i.footers = new BaseListItem.Footers { normal = Footer("normal", i.footer), buy = Footer("buy", i.footer), waiting = Footer("waiting", i.footer), ready = Footer("ready", i.footer) };
+				i.title = Ui.Child("title", i.transform).AddComponent<Text>().gameObject.AddComponent<Localize>();
+			});
+			list = Engine.AddRoot<ItemList>("List", l => l.itemPrefab = prefab);
+			list.AddItems(new List<BaseListItem.Data> { new BaseListItem.Data("a", "callout_implement", null, null), new BaseListItem.Data("b", "resource_pack", null, null) });
+			Engine.Step();
+		}
+
+		BaseListItem Item(int i)
+		{
+			return list.container.GetChild(i).GetComponent<BaseListItem>();
+		}
+
+		[Fact]
+		public void ListClonesItemsWithTheirTitleAndFooter()
+		{
+			Assert.Equal(2, list.container.childCount);
+			Assert.Equal(1, Item(1).index);
+			Assert.Equal("Packs", Item(1).title.GetComponent<Text>().text);
+			Assert.True(Item(0).footers.normal.gameObject.activeSelf);
+			Assert.False(Item(0).footers.buy.gameObject.activeSelf);
+
+			Ui.Tap(Item(0).footers.normal);
+			Assert.Same(Item(0), Assert.Single(list.actions));
+		}
+
+		[Fact]
+		public void StatusSwapsTheFooterAndItsAction()
+		{
+			var item = Item(1);
+			var normal = item.footers.normal;
+			item.defaultStatus = BaseListItem.Status.BUY;
+			item.UpdateStatus();
+			Assert.False(normal.gameObject.activeSelf);
+			Assert.True(item.footers.buy.gameObject.activeSelf);
+			normal.GetComponent<Button>().onClick.Invoke();
+			Assert.Empty(list.actions);
+			Ui.Tap(item.footers.buy);
+			Assert.Single(list.actions);
+		}
+
+		[Fact]
+		public void NotificationsCountOnceAndNotFromHiddenItems()
+		{
+			int count = 0;
+			list.onNotificationAdd.AddListener(n => count += n);
+			Item(0).Notify(true);
+			Item(0).Notify(true);
+			Assert.Equal(1, count);
+			Item(0).Notify(false);
+			Assert.Equal(0, count);
+			Item(1).gameObject.SetActive(false);
+			Item(1).Notify(true);
+			Assert.Equal(0, count);
+		}
+
+		[Fact]
+		public void EmptyListIsAnError()
+		{
+			int errors = Engine.errors;
+			list.AddItems(new List<BaseListItem.Data>());
+			Assert.Equal(errors + 1, Engine.errors);
+			Assert.Equal(2, list.container.childCount);
+		}
+
+		[Fact]
+		public void CounterAnimatesAndFollowsANewValueUnlessLocked()
+		{
+			var counter = Engine.AddRoot<BaseCounter>("Counter");
+			BaseCounter done = null;
+			counter.onAnimationComplete.AddListener(c => done = c);
+			counter.AnimateTo(100, 1f);
+			Engine.Run(0.5f);
+			Assert.InRange(int.Parse(counter.counter.text), 1, 99);
+			counter.value = 20;
+			Engine.Run(1f);
+			Assert.Equal("20", counter.counter.text);
+			Assert.Same(counter, done);
+
+			counter.Lock();
+			counter.value = 5;
+			Assert.Null(counter.AnimateTo(5));
+			Assert.Equal(20, counter.value);
+			Assert.Equal("20", counter.counter.text);
+		}
+
+		[Fact]
+		public void ProgressCounterShowsValueOverTotalOnItsSlider()
+		{
+			var progress = Engine.AddRoot<ProgressCounter>("Progress");
+			progress.Set(3, 10);
+			Assert.Equal("3/10", progress.counter.text);
+			Assert.Equal(0.3f, progress.slider.value, 3);
+			progress.AnimateTo(10, 0.5f);
+			Engine.Run(0.6f);
+			Assert.Equal("10/10", progress.counter.text);
+			Assert.Equal(1f, progress.slider.value, 3);
+		}
+	}
+}
