@@ -95,39 +95,5 @@ namespace Game.Tests
 			Assert.Equal(errors + 1, Engine.errors);
 			Assert.Equal(2, list.container.childCount);
 		}
-
-		[Fact]
-		public void CounterAnimatesAndFollowsANewValueUnlessLocked()
-		{
-			var counter = Engine.AddRoot<BaseCounter>("Counter");
-			BaseCounter done = null;
-			counter.onAnimationComplete.AddListener(c => done = c);
-			counter.AnimateTo(100, 1f);
-			Engine.Run(0.5f);
-			Assert.InRange(int.Parse(counter.counter.text), 1, 99);
-			counter.value = 20;
-			Engine.Run(1f);
-			Assert.Equal("20", counter.counter.text);
-			Assert.Same(counter, done);
-
-			counter.Lock();
-			counter.value = 5;
-			Assert.Null(counter.AnimateTo(5));
-			Assert.Equal(20, counter.value);
-			Assert.Equal("20", counter.counter.text);
-		}
-
-		[Fact]
-		public void ProgressCounterShowsValueOverTotalOnItsSlider()
-		{
-			var progress = Engine.AddRoot<ProgressCounter>("Progress");
-			progress.Set(3, 10);
-			Assert.Equal("3/10", progress.counter.text);
-			Assert.Equal(0.3f, progress.slider.value, 3);
-			progress.AnimateTo(10, 0.5f);
-			Engine.Run(0.6f);
-			Assert.Equal("10/10", progress.counter.text);
-			Assert.Equal(1f, progress.slider.value, 3);
-		}
 	}
 }

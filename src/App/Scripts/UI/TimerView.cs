@@ -58,7 +58,7 @@ namespace UI
     public Tweener AnimateFill(float time = 0.6f)
     {
       state = null;
-      return DOTween.To(() => time, x => time = x, 0f, time);
+      return DOTween.To(() => this.time, SetTime, 0f, time);
     }
 
     public void Sync()
