@@ -4,7 +4,6 @@ using LorvaTor;
 using LorvaTor.Injection;
 using Sound;
 using UI;
-using UI.Extensions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

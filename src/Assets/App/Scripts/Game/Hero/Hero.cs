@@ -1,0 +1,7 @@
+namespace App
+{
+	// Behaviour of a hero unit
+	public class Hero : Unit<HeroType>
+	{
+	}
+}
