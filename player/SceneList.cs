@@ -11,6 +11,7 @@ namespace Player
 		public static void Register()
 		{
 			Add("Main", BuildMain);
+			RegisterGameplay();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -48,8 +48,8 @@ namespace App {
     public TowerTypeEvent onSellTower = new TowerTypeEvent();
     public TowerTypeEvent onUpgradeTowerLevel = new TowerTypeEvent();
 
-    [Inject (false)] public Loadout loadout;
-    [Inject (false)] public Workshop workshop;
+    [Inject (false)] [HideInInspector] public Loadout loadout;
+    [Inject (false)] [HideInInspector] public Workshop workshop;
     [Inject (false)] private MissionManager missions;
 
     private int currentResources;

@@ -20,7 +20,6 @@ namespace App
 		void Start()
 		{
 			Injector.Inject(this);
-			template.gameObject.SetActive(false);
 			gameplay.waveSpawner.onWaveReady.AddListener(OnWaveReady);
 			gameplay.waveSpawner.onWaveStart.AddListener(OnWaveStart);
 		}
@@ -32,7 +31,6 @@ namespace App
 				WaveIndicator indicator = Instantiate(template);
 				indicator.name = input.lane.name;
 				indicator.transform.SetParent(transform, false);
-				indicator.gameObject.SetActive(true);
 				indicator.waveIndex = gameplay.waveSpawner.waveIndex;
 				indicator.wave = wave;
 				indicator.Init(input);
