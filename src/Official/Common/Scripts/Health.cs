@@ -28,7 +28,7 @@ namespace App {
       if (dead || (amount == 0) || !damagable)
         return false;
       if (amount < 0 && !ignoreArmor) {
-        amount += armor.value; // armor reduces damage
+        amount = Mathf.Min(0, amount + armor.value); // armor reduces damage
         if (amount == 0)
           return false;        // no damage
       }

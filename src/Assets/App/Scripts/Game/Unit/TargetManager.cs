@@ -116,7 +116,7 @@ namespace App
 			}
 
 			// Return Target
-			return target;
+			return target.targetable ? target : null;
 		}
 
 		// Sorting methods -------------------------------
