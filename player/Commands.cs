@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using Lean.Touch;
+using Lean;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -112,8 +112,8 @@ namespace Player
 			}
 			else
 			{
-				var handlers = go.GetComponents<IPointerClickHandler>();
-				var downs = go.GetComponents<IPointerDownHandler>();
+				var handlers = go.transform.GetComponents<IPointerClickHandler>();
+				var downs = go.transform.GetComponents<IPointerDownHandler>();
 				if (handlers.Length == 0 && downs.Length == 0)
 					return "nothing to tap: " + path;
 				foreach (var down in downs)

@@ -6,7 +6,7 @@ namespace Player
 {
 	public static class Game
 	{
-		public const string FIRST_SCENE = "Main";
+		public const string FIRST_SCENE = "Title";
 
 		public static void Start(string firstScene = FIRST_SCENE)
 		{

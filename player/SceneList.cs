@@ -10,18 +10,13 @@ namespace Player
 
 		public static void Register()
 		{
-			Add("Main", Main);
+			Add("Main", BuildMain);
+			RegisterStart();
 		}
 
 		private static void Add(string name, System.Action build)
 		{
 			SceneManager.Register(name, FOLDER + name + ".unity", build);
-		}
-
-		private static void Main()
-		{
-			var main = Engine.AddRoot<Scenes>("Main");
-			main.gameObject.AddComponent<SaveManager>();
 		}
 	}
 }

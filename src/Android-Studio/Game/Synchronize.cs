@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-using UnityEngine.Purchasing;
 
 using LorvaTor;
 using LorvaTor.Injection;

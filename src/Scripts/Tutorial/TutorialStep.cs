@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using LorvaTor.Assets;
 using LorvaTor.Injection;
 using LorvaTor.UI;
 using UnityEngine;

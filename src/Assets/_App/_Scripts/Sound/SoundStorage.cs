@@ -1,4 +1,3 @@
-using LorvaTor.Storage;
 using UnityEngine;
 
 namespace Sound

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using LorvaTor;
-using LorvaTor.Scenes;
+using static LorvaTor.Scenes;
 
 namespace UI {
 	public class Loading : SceneController, IPreloader {

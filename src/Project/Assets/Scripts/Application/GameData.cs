@@ -1,6 +1,5 @@
 using System;
 using LorvaTor;
-using LorvaTor.Extensions;
 
 namespace App
 {

@@ -2,7 +2,6 @@ namespace UI
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UnityEngine.Purchasing;
 
     using System.IO;
     using System.Net;

@@ -3,7 +3,6 @@ namespace UI
     using UnityEngine;
     using UnityEngine.UI;
     using UnienrSelectable = UnityEngine.UI.Selectable;
-    using UnityEngine.Purchasing;
 
     using App;
 

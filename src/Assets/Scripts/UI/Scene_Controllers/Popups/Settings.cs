@@ -3,7 +3,6 @@ namespace UI
     using UnityEngine;
     using UnityEngine.UI;
     using UnienrSelectable = UnityEngine.UI.Selectable;
-    using UnityEngine.Purchasing;
 
     using App;
 
@@ -26,7 +25,7 @@ namespace UI
 
         public ToggleSlider toggleVibration;
 
-        [Injection.Inject(required = false)]
+        [LorvaTor.Injection.Inject(required = false)]
         GameSocial social = null;
 
         // Core

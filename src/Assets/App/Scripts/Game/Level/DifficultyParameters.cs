@@ -1,0 +1,38 @@
+using System;
+using LorvaTor;
+using UnityEngine;
+
+namespace App
+{
+	[Serializable]
+	public class DifficultyParameters
+	{
+		public Sprite previewImg;
+		public int life;
+		public int resources;
+		public int maxTowerLevel;
+
+		[ReadOnly]
+		public State state = new State();
+
+		// Player's progress on this difficulty
+		[Serializable]
+		public class State
+		{
+			public int stars;
+			public int pastStars;
+			public bool neverSeenBefore = true;
+		}
+
+		public int stars
+		{
+			get { return state.stars; }
+			set { state.stars = value; }
+		}
+
+		public DifficultyParameters Clone ()
+		{
+			return (DifficultyParameters)MemberwiseClone();
+		}
+	}
+}

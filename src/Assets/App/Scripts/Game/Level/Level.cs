@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace App
+{
+	// A level to play, with its parameters per difficulty
+	public class Level : ScriptableObject
+	{
+		public enum Difficulty
+		{
+			easy,
+			normal,
+			hard
+		}
+
+		public string id;
+		public int starsRequired;
+		public List<DifficultyParameters> difficulties = new List<DifficultyParameters>();
+
+		public DifficultyParameters GetParameters (Difficulty difficulty)
+		{
+			return difficulties[(int)difficulty];
+		}
+
+		public bool isDifficultyUnlocked (Difficulty difficulty)
+		{
+			return difficulty == Difficulty.easy || GetParameters(difficulty - 1).stars > 0;
+		}
+	}
+}

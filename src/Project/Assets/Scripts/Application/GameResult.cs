@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+
+namespace App
+{
+    /// <summary>
+    /// What happened in the last level played
+    /// </summary>
+    [Serializable]
+    public class GameResult
+    {
+        public bool won;
+        public int stars;
+        public bool openNow;
+        public bool lastChanceUsed;
+
+        public int livesLeft;
+        public int livesTotal;
+        public int killCount;
+        public Dictionary<UnitType, int> unitKills = new Dictionary<UnitType, int>();
+
+        public int waves;
+        public int wavesTotal;
+        public int wavesCalledEarly;
+        public float wavesEarlyPercent;
+        public int teleport;
+
+        public int resourcesTotal;
+        public int resourcesSpent;
+
+        public float duration;
+        public float speedUpDuration;
+    }
+}

@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+using App;
+using LorvaTor;
+using Player;
+using UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StartTests : EngineTest
+	{
+		static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+		static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
+		static string File(string name) { return Path.Combine(Application.persistentDataPath, name); }
+
+		static void Tap(params string[] paths)
+		{
+			foreach (var path in paths)
+				Assert.StartsWith("tapped", Commands.Run("tap " + path));
+		}
+
+		static void Start(string scene = null)
+		{
+			Player.Game.Start();
+			if (scene != null)
+				SceneManager.Register(scene, scene, () => Engine.AddRoot<SceneController>(scene, c => c.hasOperations = scene == "Hub"));
+			Engine.Run(1);
+		}
+
+		[Fact]
+		public void J9_MainBindsManagersLoadsSaveAndTitleEnablesPlay()
+		{
+			Start();
+			Assert.True(Loaded(App.Main.SCENE));
+			Assert.True(Get<GameData>().isLoaded);
+			Assert.True(Get<Title>().playButton.interactable);
+			Assert.True(System.IO.File.Exists(File(SaveController.SAVE_KEY)));
+		}
+
+		[Fact]
+		public void J10_J11_PlayShowsIntroOnceThenTrainingAndProgressStays()
+		{
+			Start("Gameplay");
+			Tap("Title/Play", "ConfirmPopup/window/Yes");
+			Assert.True(Loaded(StoryPlayer.SCENE));
+			Tap("Story/intro/overlayButton");
+			Engine.Run(2);
+			Assert.True(Loaded("Gameplay"));
+			Assert.Same(SceneList.trainingLevel, Get<GameData>().level);
+
+			Start("Hub");
+			SceneList.trainingTutorial.isComplete = true;
+			Tap("Title/Play", "ConfirmPopup/window/Yes");
+			Assert.False(Loaded(StoryPlayer.SCENE));
+			Assert.True(Loaded("Hub") && Get<GameData>().introWatched);
+		}
+
+		[Fact]
+		public void J12_DifferingCloudSaveIsOfferedAndTheChosenOneKept()
+		{
+			Start();
+			Tap("Title/Settings", "Settings/window/Vibration");
+			System.IO.File.Copy(File("save"), File("save_editor_cloud"));
+			Tap("Settings/window/Vibration");
+			var cloud = new GameObject("Cloud");
+			cloud.transform.SetParent(Get<SaveController>().transform);
+			cloud.AddComponent<Cloud>().description = "Cloud";
+			Get<SaveController>().VerifySave();
+			Engine.Run(4);
+			Assert.Equal("Cloud", Get<CloudConflictPopup>().rightItem.descriptionText.text);
+			Tap("CloudConflictPopup/window/Right/Choose", "CloudConflictPopup/window/Right/Confirmation/Confirm");
+			Assert.False(Get<GameData>().vibrationEnabled);
+			Assert.Equal(System.IO.File.ReadAllText(File("save_editor_cloud")), System.IO.File.ReadAllText(File("save")));
+		}
+
+		class Cloud : SaveProviderEditorCloud
+		{
+			public override bool IsAvailable() { return true; }
+		}
+
+		[Fact]
+		public void J13_SettingsTogglesAndButtons()
+		{
+			Start();
+			Tap("Title/Settings", "Settings/window/Vibration", "Settings/window/Social/Toggle", "Settings/window/Social/Toggle");
+			Assert.False(Get<GameData>().vibrationEnabled);
+			Assert.False(Get<GameSocial>().isAuthenticated || Get<Settings>().achievementButtonGroup.interactable);
+			Tap("Settings/window/Privacy");
+			Assert.True(Loaded(ScrollableTextPopup.SCENE));
+			Tap("ScrollableTextPopup/window/Ok", "Settings/window/DeleteGame");
+			Assert.True(Loaded(ConfirmPopup.SCENE));
+			Tap("ConfirmPopup/window/No", "Settings/window/Credits");
+			Engine.Run(16);
+			Assert.False(Loaded(Credits.SCENE));
+			Tap("Settings/window/Intro");
+			Assert.True(Loaded(StoryPlayer.SCENE));
+		}
+
+		[Fact]
+		public void J14_BackClosesPopupThenQuitsAtTitle()
+		{
+			Start();
+			Tap("Title/Settings");
+			Commands.Run("back");
+			Assert.False(Loaded(Settings.SCENE) || Engine.quitRequested);
+			Commands.Run("back");
+			Assert.True(Engine.quitRequested);
+		}
+
+		[Fact]
+		public void J15_LoadingShowsUntilTheSceneCompletesItsOperations()
+		{
+			Start("Hub");
+			Get<Scenes>().Change("Hub", null, UI.Loading.SCENE);
+			Engine.Run(1);
+			Assert.True(Loaded("Hub") && Get<UI.Loading>().counter.value == 1);
+			Get<SceneController>().CompleteOperations();
+			Engine.Run(1);
+			Assert.Null(Get<UI.Loading>());
+		}
+
+		[Fact]
+		public void J16_TimeFallsBackToTheOfflineClock()
+		{
+			Start();
+			var time = Get<TimeManager>();
+			for (int i = 0; i < 200 && !time.isValid; i++)
+			{
+				System.Threading.Thread.Sleep(50);
+				Engine.Step();
+			}
+			var then = time.GetDateTime();
+			Assert.InRange((DateTime.UtcNow - then).TotalSeconds, -5, 5);
+			Engine.Run(2);
+			Assert.InRange((time.GetDateTime() - then).TotalSeconds, 1.9, 2.1);
+		}
+
+		[Fact]
+		public void RefusedChecksGiveBackPlay()
+		{
+			Start();
+			Get<RegionChecker>().allowedRegions.Add("ZZ");
+			Tap("Title/Play", "ConfirmPopup/window/No");
+			Assert.True(Get<Title>().playButton.interactable);
+			Tap("Title/Play", "ConfirmPopup/window/Yes");
+			Assert.True(Loaded(InformationPopup.SCENE) && Get<Title>().playButton.interactable);
+			Tap("InformationPopup/window/Ok", "Title/Logo", "Title/Logo", "Title/Logo", "Title/Logo", "Title/Play");
+			Assert.True(Loaded(StoryPlayer.SCENE));
+		}
+
+		[Fact]
+		public void OldVersionIsRefusedAndRatingNeverAsksAgain()
+		{
+			Start();
+			var online = Get<OnlineConfigManager>();
+			online.config.minimumVersion = "2.0";
+			Tap("Title/Play");
+			Assert.True(Loaded(InformationPopup.SCENE) && Get<Title>().playButton.interactable);
+			int closed = 0;
+			Assert.True(online.ShowRatingPopup(Get<Scenes>(), () => closed++));
+			Engine.Run(1);
+			Tap("RatingPopup/window/Never");
+			Assert.False(online.ShowRatingPopup(Get<Scenes>(), () => closed++));
+			Assert.Equal(1, closed);
+		}
+
+		[Fact]
+		public void UnreadableSaveStartsANewOne()
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			System.IO.File.WriteAllText(File("save"), "{not json");
+			Start();
+			Assert.True(Get<GameData>().isLoaded && !Get<GameData>().introWatched);
+			Assert.Contains("gameData", System.IO.File.ReadAllText(File("save")));
+		}
+	}
+}
