@@ -124,7 +124,7 @@ namespace UI
 
     public void SetDisabled(bool disabled = true)
     {
-      GetComponent<Button>().interactable = disabled;
+      GetComponent<Button>().interactable = !disabled;
       enabled = !disabled;
 
       icon.gameObject.SetActive(false);

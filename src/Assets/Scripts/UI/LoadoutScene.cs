@@ -248,7 +248,7 @@ namespace UI
       scenes.Change("Gameplay", null, "Loading");
     }
 
-    public void Close()
+    public override void Close()
     {
       if(missions != null && missions.CurrentMission != null)
       {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using App;
-using LorvaTor.Scenes;
 using Sound;
 using LorvaTor;
-using Tutorials;
 using DG.Tweening;
 using LorvaTor.Injection;
 using UnityEngine.UI;
@@ -161,7 +159,7 @@ namespace UI
 			public void Highlight (bool state)
 			{
 				if (state) {
-					levelButton.HighlightOn ();
+					levelButton.HighlightOn (true);
 				} else {
 					levelButton.HighlightOff ();
 				}
