@@ -98,7 +98,9 @@ namespace App {
 
     void OnLevelLoaded (SceneResult level) {
       foundations = FindObjectsOfType<TowerFoundation>();
+      System.Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
       data.result = new GameResult();
+      data.result.mission = missions.CurrentMission;
       if (missions.CurrentMission != null)
         new InitGameplayMission().Execute();
       else
@@ -202,11 +204,11 @@ namespace App {
       scenes.Remove(sceneName);
     }
 
-    public void InitFoundations (List<MissionParameter.PrebuiltTower> towers) {
-      foreach (MissionParameter.PrebuiltTower prebuilt in towers)
-        foreach (TowerFoundation foundation in foundations)
-          if (foundation.name == prebuilt.foundation && foundation.tower == null)
-            SetTowerBonuses(foundation.SpawnTower(prebuilt.tower));
+    // prebuilt towers, one per foundation in order (null: none)
+    public void InitFoundations (List<TowerType> towers) {
+      for (int i = 0; i < towers.Count && i < foundations.Length; i++)
+        if (towers[i] != null && foundations[i].tower == null)
+          SetTowerBonuses(foundations[i].SpawnTower(towers[i]));
     }
 
     public bool SpawnTower (TowerFoundation foundation, TowerType type) {

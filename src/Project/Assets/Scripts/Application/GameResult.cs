@@ -14,6 +14,8 @@ namespace App
         public bool openNow;
         public bool lastChanceUsed;
         public Pack pack;
+        public MissionAsset mission;
+        public GameReward missionReward;
 
         public int livesLeft;
         public int livesTotal;
