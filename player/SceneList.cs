@@ -11,17 +11,13 @@ namespace Player
 		public static void Register()
 		{
 			Add("Main", BuildMain);
+			RegisterStart();
+			RegisterGameplay();
 		}
 
 		private static void Add(string name, System.Action build)
 		{
 			SceneManager.Register(name, FOLDER + name + ".unity", build);
-		}
-
-		private static void BuildMain()
-		{
-			var main = Engine.AddRoot<Scenes>("Main");
-			main.gameObject.AddComponent<SaveManager>();
 		}
 	}
 }
