@@ -16,6 +16,7 @@ namespace App
 		public string id;
 		public int starsRequired;
 		public List<DifficultyParameters> difficulties = new List<DifficultyParameters>();
+		public LevelAchievements achievements = new LevelAchievements();
 
 		public DifficultyParameters GetParameters (Difficulty difficulty)
 		{
