@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using I2.Loc;
 
-using ModestTree;
 using LorvaTor;
 using LorvaTor.Injection;
 using App;

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using LorvaTor.Injection;
+
+namespace App
+{
+    /// <summary>
+    /// The store items and their purchase
+    /// </summary>
+    public class Store : MonoBehaviour
+    {
+        public enum Currency
+        {
+            hard,
+            soft,
+            money,
+            offers,
+            video
+        }
+
+        public enum Resource
+        {
+            hard,
+            soft,
+            money,
+            pack
+        }
+
+        public List<StoreItem> items = new List<StoreItem>();
+
+        [Inject(false)]
+        private Wallet wallet;
+
+        void Start()
+        {
+            Injector.Inject(this);
+        }
+
+        public List<StoreItem> GetItems(Resource output)
+        {
+            return items.FindAll(item => item.output == output);
+        }
+
+        public void Buy(StoreItem item, UnityAction<StoreTransaction> callback)
+        {
+            StoreTransaction transaction = new StoreTransaction(item);
+            Wallet.UpdateReason reason = new Wallet.UpdateReason("store_buy", item.id);
+
+            if (item.output != Resource.soft && item.output != Resource.hard)
+            {
+                transaction.error = "output_unavailable";
+            }
+            else if (item.input == Currency.hard || item.input == Currency.soft)
+            {
+                if (wallet.Debit(Mathf.CeilToInt(item.GetPrice()), item.input, reason))
+                {
+                    Credit(transaction, reason);
+                }
+                else
+                {
+                    transaction.error = "not_enough_" + item.input;
+                }
+            }
+            else
+            {
+                transaction.error = item.input + "_unavailable";
+            }
+
+            if (!transaction.success)
+            {
+                Debug.LogWarning("Store: " + item.id + " not bought, " + transaction.error);
+            }
+
+            callback(transaction);
+        }
+
+        private void Credit(StoreTransaction transaction, Wallet.UpdateReason reason)
+        {
+            StoreItem item = transaction.item;
+            wallet.Add(item.output, item.GetValue(), reason);
+            transaction.success = true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace App
+{
+    /// <summary>
+    /// The outcome of one purchase
+    /// </summary>
+    public class StoreTransaction
+    {
+        public StoreItem item;
+        public bool success;
+        public string error;
+
+        public StoreTransaction(StoreItem item)
+        {
+            this.item = item;
+        }
+    }
+}
