@@ -12,6 +12,7 @@ namespace Player
 		{
 			Add("Main", BuildMain);
 			RegisterStart();
+			RegisterShop();
 		}
 
 		private static void Add(string name, System.Action build)

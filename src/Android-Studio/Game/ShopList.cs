@@ -41,6 +41,13 @@ namespace UI {
 			itemPrefab = null;
 		}
 
+		// Items are named after their store item
+		protected override BaseListItem AddItem(BaseListItem prefab, BaseListItem.Data data) {
+			BaseListItem item = base.AddItem(prefab, data);
+			item.name = data.id;
+			return item;
+		}
+
 		protected override void OnItemAction(BaseListItem listItem) {
 			if (buyingItem != null)
 				return;
