@@ -18,6 +18,7 @@ namespace App
         [Header("Value")]
         public Store.Resource output;
         public int value;
+        public Pack packRef;
 
         public float GetPrice()
         {

@@ -3,9 +3,8 @@ namespace UI
     using UnityEngine;
     using UnityEngine.UI;
     using UnienrSelectable = UnityEngine.UI.Selectable;
-    using UnityEngine.Purchasing;
 
-    using I2;
+    using Loc = I2.Loc;
     using App;
 
 
