@@ -24,7 +24,9 @@ namespace Player
 				Item("hard_offers", Store.Currency.offers, 1, Store.Resource.hard, 20),
 				Item("soft_small", Store.Currency.hard, 10, Store.Resource.soft, 500),
 				Item("soft_big", Store.Currency.hard, 100, Store.Resource.soft, 6000),
+				Item("pack_wood", Store.Currency.hard, 30, Store.Resource.pack, 1),
 			};
+			storeItems[5].packRef = Engine.LoadAsset(new Pack { name = "wood", id = "wood" });
 			Add(SHOP, BuildShop);
 		}
 
@@ -47,7 +49,6 @@ namespace Player
 			Engine.AddRoot<SceneController>(SHOP, shop =>
 			{
 				var resources = Child(shop, "Resources");
-				resources.AddComponent<CanvasGroup>();
 				var main = resources.AddComponent<MainResources>();
 				main.soft = Counter(resources.transform, "Soft", Store.Resource.soft);
 				main.hard = Counter(resources.transform, "Hard", Store.Resource.hard);
@@ -57,6 +58,7 @@ namespace Player
 					effect.itemPrefab = Child(effect, "item").AddComponent<Image>();
 				});
 				var section = Child(shop, "Section");
+				ShopList(section.transform, "Packs", Store.Resource.pack);
 				ShopList(section.transform, "Hard", Store.Resource.hard);
 				ShopList(section.transform, "Soft", Store.Resource.soft);
 			});

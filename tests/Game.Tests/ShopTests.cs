@@ -54,6 +54,7 @@ namespace Game.Tests
 			Assert.Equal("10", Item("Soft", "soft_small").counter.counter.text);
 			Assert.Equal(Color.white, Item("Soft", "soft_small").counter.counter.color);
 			Assert.Equal(Color.red, Item("Soft", "soft_big").counter.counter.color);
+			Assert.False(Item("Packs", "pack_wood").valueText.gameObject.activeSelf);
 		}
 
 		[Fact]
