@@ -1,5 +1,5 @@
+using System;
 using UnityEngine;
-using UnityEngine.Events;
 using DG.Tweening;
 
 namespace UI
@@ -7,8 +7,25 @@ namespace UI
 	// One dot of the dotted path between two levels of the map
 	public class LevelPathItem : MonoBehaviour
 	{
-		public class PathEvent : UnityEvent<int, float, LevelPathItem, bool>
+		public class PathEvent
 		{
+			private Action<int, float, LevelPathItem, bool> listeners;
+
+			public void AddListener (Action<int, float, LevelPathItem, bool> listener)
+			{
+				listeners += listener;
+			}
+
+			public void RemoveAllListeners ()
+			{
+				listeners = null;
+			}
+
+			public void Invoke (int index, float progress, LevelPathItem item, bool animated)
+			{
+				if (listeners != null)
+					listeners (index, progress, item, animated);
+			}
 		}
 
 		public float popTime = 0.08f;
