@@ -49,7 +49,7 @@ public class ScrollRectSnap : MonoBehaviour {
         index = Mathf.Clamp(index, 0, scrollRect.content.childCount - 1);
         if ( index == currentIndex && snapTween == null ) return;
 
-        direction = new Vector2(Mathf.Sign(index - currentIndex), 0);
+        direction = new Vector2(index > currentIndex ? 1 : -1, 0);
         onScrollStart.Invoke();
 
         if ( snapTween != null ) snapTween.Kill();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Serialization;
 using App;
 using I2.Loc;
 using DG.Tweening;

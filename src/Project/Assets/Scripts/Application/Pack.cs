@@ -5,5 +5,6 @@ namespace App
     public class Pack : ScriptableObject
     {
         public string id;
+        public Sprite icon;
     }
 }

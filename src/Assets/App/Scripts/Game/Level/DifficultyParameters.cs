@@ -11,6 +11,10 @@ namespace App
 		public int life;
 		public int resources;
 		public int maxTowerLevel;
+		public WaveStream waves;
+
+		// Waves shown when a mission adds some to the level's
+		private int wavesCount = -1;
 
 		[ReadOnly]
 		public State state = new State();
@@ -28,6 +32,16 @@ namespace App
 		{
 			get { return state.stars; }
 			set { state.stars = value; }
+		}
+
+		public int WavesCount ()
+		{
+			return wavesCount >= 0 ? wavesCount : waves.waves.Length;
+		}
+
+		public void SetWavesCount (int count)
+		{
+			wavesCount = count;
 		}
 
 		public DifficultyParameters Clone ()

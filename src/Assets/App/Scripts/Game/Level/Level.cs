@@ -14,6 +14,8 @@ namespace App
 		}
 
 		public string id;
+		[Tooltip("Scene holding the level's lanes and foundations")]
+		public string scene;
 		public int starsRequired;
 		public List<DifficultyParameters> difficulties = new List<DifficultyParameters>();
 		public LevelAchievements achievements = new LevelAchievements();
