@@ -12,6 +12,8 @@ namespace Player
 		{
 			Add("Main", BuildMain);
 			RegisterStart();
+			RegisterUnits();
+			RegisterWorkshop();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -45,6 +45,7 @@ namespace Player
 				go.AddComponent<SaveManager>();
 				go.AddComponent<SaveController>();
 				go.AddComponent<GameData>();
+				AddWorkshop(go);
 				go.AddComponent<DeviceControls>();
 				go.AddComponent<GameSocial>();
 				Engine.Fill(go.AddComponent<GameSound>());

@@ -1,0 +1,2 @@
+public class HeroList : App.BaseUnitList<App.HeroType> {
+}

@@ -1,0 +1,2 @@
+public class TowerList : App.BaseUnitList<App.TowerType> {
+}
