@@ -14,6 +14,7 @@ namespace Player
 			RegisterStart();
 			RegisterShop();
 			RegisterUnits();
+			RegisterTowers();
 			RegisterWorkshop();
 			RegisterGameplay();
 		}

@@ -147,6 +147,7 @@ namespace Player
 					var foundation = Child<TowerFoundation>("TowerFoundation" + (f + 1), level.transform);
 					foundation.transform.position = foundations[f];
 				}
+				BuildLevelWorld(level.transform, lanes);
 			});
 		}
 
@@ -178,6 +179,7 @@ namespace Player
 			hud.callout.gameObject.AddComponent<Outline>();
 			hud.callout.text = Child<Text>("Text", hud.callout.transform).gameObject.AddComponent<Localize>();
 			hud.vignette = Child<Image>("Vignette", hud.transform);
+			BuildTowerHud(hud);
 			Engine.Fill(hud.resources);
 			return Engine.Fill(hud);
 		}

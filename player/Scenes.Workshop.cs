@@ -20,7 +20,6 @@ namespace Player
 
 		static partial void RegisterWorkshop()
 		{
-			heroes.list[0].prefab.gameObject.AddComponent<App.Hero>().type = heroes.list[0];
 			Add(WorkshopScene.SCENE, BuildWorkshop);
 			Add(WorkshopPopup.SCENE, BuildWorkshopPopup);
 		}

@@ -13,6 +13,10 @@ namespace App
 		public BaseCounter lives;
 		public WaveIndicators waveIndicators;
 		public TextCallout callout;
+		public UnitInfo unitInfo;
+		public CircleMenu circleMenu;
+		public Interactivity interactivity;
+		public HeroMenu heroMenu;
 
 		[Header("End")]
 		public Image vignette;

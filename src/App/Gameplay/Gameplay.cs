@@ -37,6 +37,8 @@ namespace App {
     [HideInInspector] public Level currentLevel;
     [HideInInspector] public DifficultyParameters difficultyParameters;
     [HideInInspector] public TowerFoundation[] foundations = new TowerFoundation[0];
+    [HideInInspector] public Hero[] heroes = new Hero[0];
+    [HideInInspector] public GameCamera gameCamera;
 
     [Header ("Events")]
     public GameplayEvent onEnd = new GameplayEvent();
@@ -99,6 +101,7 @@ namespace App {
     void OnLevelLoaded (SceneResult level) {
       foundations = FindObjectsOfType<TowerFoundation>();
       System.Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
+      gameCamera = FindObjectOfType<GameCamera>();
       data.result = new GameResult();
       data.result.mission = missions.CurrentMission;
       if (missions.CurrentMission != null)
@@ -112,6 +115,7 @@ namespace App {
       if (missions.CurrentMission != null)
         new StartGameplayMission().Execute();
       data.result.wavesTotal = waveSpawner.Count();
+      SpawnHeroes();
       waveSpawner.onWaveStart.AddListener(OnWaveStart);
       waveSpawner.onWaveSpawn.AddListener(OnWaveSpawn);
       waveSpawner.onEarlyWave.AddListener(OnEarlyWave);
@@ -209,6 +213,25 @@ namespace App {
       for (int i = 0; i < towers.Count && i < foundations.Length; i++)
         if (towers[i] != null && foundations[i].tower == null)
           SetTowerBonuses(foundations[i].SpawnTower(towers[i]));
+    }
+
+    // each hero guards the end of a lane
+    void SpawnHeroes () {
+      List<HeroType> types = loadout.heroes.GetList();
+      Lane[] lanes = FindObjectsOfType<Lane>();
+      heroes = new Hero[lanes.Length > 0 ? types.Count : 0];
+      for (int i = 0; i < heroes.Length; i++) {
+        LaneNode end = lanes[i % lanes.Length].input;
+        while (end.next != null)
+          end = end.next;
+        heroes[i] = Instantiate(types[i].prefab).GetComponent<Hero>();
+        heroes[i].transform.SetParent(end.transform.root, true);
+        heroes[i].Teleport(end.transform.position);
+        UpgradableBonus bonus = heroes[i].GetComponent<UpgradableBonus>();
+        if (bonus != null)
+          for (int b = bonus.level; b < workshop.GetBonus(types[i]); b++)
+            bonus.UpgradeBonus();
+      }
     }
 
     public bool SpawnTower (TowerFoundation foundation, TowerType type) {

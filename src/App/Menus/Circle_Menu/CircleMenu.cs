@@ -4,6 +4,7 @@ using LorvaTor.Injection;
 using LorvaTor.UI;
 using System.Collections.Generic;
 using Sound;
+using UI;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -14,6 +14,7 @@ namespace App {
 		protected void Start () {
 			beam = GameObject.Instantiate( beamPrefab, cannon.output.position, Quaternion.identity );
 			beam.transform.SetParent ( transform );
+			cannon.onAttack.AddListener ( OnAnimationAttackEvent );
 		}
 
 		//--------------------------------------------

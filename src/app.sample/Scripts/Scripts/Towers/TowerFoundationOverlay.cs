@@ -90,7 +90,7 @@ namespace App
 
 			rankIcon.rectTransform.DOKill();
 
-			Animations.slide.SlideIn(rectTransform: rankIcon.rectTransform, offset: new Vector2(0, 20), duration: 0.8f, ease: Ease.OutBack, overshoot: 0, amplitude: 1);
+			Animations.slide.SlideIn(rankIcon.rectTransform, new Vector2(0, 20), 0.8f, Ease.OutBack, 0, 1);
 
 			rankIcon.transform.localScale = Vector3.one * 0.7f;
 
@@ -107,7 +107,7 @@ namespace App
 				return false;
 			}
 
-			Animations.slide.SlideOut(rectTransform: rankIcon.rectTransform, offset: new Vector2(0, -20), duration: 0.35f, ease: Ease.InQuint, overshoot: 0, amplitude: 0);
+			Animations.slide.SlideOut(rankIcon.rectTransform, new Vector2(0, -20), 0.35f, Ease.InQuint, 0, 0);
 
 			rankIcon.transform.DOScale(0, 0.35f).SetEase(Ease.InBack).OnComplete(OnRankHidden);
 
