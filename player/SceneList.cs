@@ -13,6 +13,7 @@ namespace Player
 			Add("Main", BuildMain);
 			RegisterStart();
 			RegisterShop();
+			RegisterHub();
 		}
 
 		private static void Add(string name, System.Action build)
