@@ -10,11 +10,15 @@ namespace Player
 		public static TowerList towers;
 		public static HeroList heroes;
 
+		static Dictionary<UnitType, StatUpgrade[]> unitBonuses;
+
 		static partial void RegisterWorkshop();
 		static partial void AddWorkshop(GameObject main);
+		static partial void AddUnit(UnitType unit);
 
 		static void RegisterUnits()
 		{
+			unitBonuses = new Dictionary<UnitType, StatUpgrade[]>();
 			damage = Stat("damage", StatFormatType.value);
 			range = Stat("range", StatFormatType.value);
 			fireRate = Stat("fire_rate", StatFormatType.perSecond);
@@ -60,11 +64,7 @@ namespace Player
 
 		static HeroType Hero(string id, params StatUpgrade[] bonuses)
 		{
-			var hero = Unit(new HeroType(), id, bonuses);
-			var stats = hero.prefab.gameObject.AddComponent<Health>();
-			stats.health = new App.Stat(120, health);
-			stats.armor = new App.Stat(2, armor);
-			return Engine.LoadAsset(hero);
+			return Engine.LoadAsset(Unit(new HeroType(), id, bonuses));
 		}
 
 		static T Unit<T>(T unit, string id, StatUpgrade[] bonuses) where T : UnitType
@@ -72,13 +72,31 @@ namespace Player
 			unit.name = unit.id = id;
 			unit.icon = new Sprite { name = id };
 			unit.iconLarge = new Sprite { name = id + "_large" };
-			unit.prefab = Engine.AddPrefab<UpgradableBonus>(id, bonus =>
-			{
-				bonus.bonuses = new StatUpgrader[bonuses.Length];
-				for (int i = 0; i < bonuses.Length; i++)
-					bonus.bonuses[i] = Upgrade(0, bonuses[i]);
-			}).transform;
+			unitBonuses[unit] = bonuses;
 			return unit;
+		}
+
+		// prefabs are made while Main is built: a GameObject made before any scene loads would open an untitled active scene
+		static void LoadUnitPrefabs()
+		{
+			foreach (var pair in unitBonuses)
+			{
+				var bonuses = pair.Value;
+				pair.Key.prefab = Engine.AddPrefab<UpgradableBonus>(pair.Key.id, bonus =>
+				{
+					bonus.bonuses = new StatUpgrader[bonuses.Length];
+					for (int i = 0; i < bonuses.Length; i++)
+						bonus.bonuses[i] = Upgrade(0, bonuses[i]);
+				}).transform;
+				var hero = pair.Key as HeroType;
+				if (hero != null)
+				{
+					var stats = hero.prefab.gameObject.AddComponent<Health>();
+					stats.health = new App.Stat(120, health);
+					stats.armor = new App.Stat(2, armor);
+				}
+				AddUnit(pair.Key);
+			}
 		}
 	}
 }

@@ -45,6 +45,7 @@ namespace Player
 				go.AddComponent<SaveManager>();
 				go.AddComponent<SaveController>();
 				go.AddComponent<GameData>();
+				LoadUnitPrefabs();
 				AddWorkshop(go);
 				go.AddComponent<DeviceControls>();
 				go.AddComponent<GameSocial>();

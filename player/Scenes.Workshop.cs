@@ -20,9 +20,14 @@ namespace Player
 
 		static partial void RegisterWorkshop()
 		{
-			heroes.list[0].prefab.gameObject.AddComponent<App.Hero>().type = heroes.list[0];
 			Add(WorkshopScene.SCENE, BuildWorkshop);
 			Add(WorkshopPopup.SCENE, BuildWorkshopPopup);
+		}
+
+		static partial void AddUnit(UnitType unit)
+		{
+			if (unit is HeroType)
+				unit.prefab.gameObject.AddComponent<App.Hero>().type = (HeroType)unit;
 		}
 
 		static partial void AddWorkshop(GameObject main)
@@ -31,6 +36,7 @@ namespace Player
 			workshop.towers = towers;
 			workshop.heroes = heroes;
 			workshop.bonusCosts = bonusCosts;
+			workshop.startUnits = new List<UnitType> { heroes.list[0], heroes.list[0], towers.list[0] };
 		}
 
 		static void BuildWorkshop()
@@ -78,9 +84,12 @@ namespace Player
 			item.maxStarSprite = new Sprite { name = "star_max" };
 			item.arrow = Child(item, "Arrow").AddComponent<RectTransform>();
 			item.arrow.gameObject.AddComponent<SineFloater>();
+			item.arrow.gameObject.SetActive(false);
 			item.shine = Child(item, "Shine");
 			item.shineImg = item.shine.AddComponent<Image>();
+			item.shine.SetActive(false);
 			item.rays = Child(item, "Rays");
+			item.rays.SetActive(false);
 			item.lockIcon = Child(item, "Lock");
 			item.CheckIcon = Child(item, "Check");
 			item.CheckIcon.SetActive(false);
@@ -103,6 +112,7 @@ namespace Player
 			go.AddComponent<CanvasGroup>();
 			var progress = go.AddComponent<ProgressCounter>();
 			progress.counter = go.AddComponent<Text>();
+			progress.counterFormat = "{0}/{1}";
 			progress.slider = Child(progress, "Slider").AddComponent<Slider>();
 			return progress;
 		}
@@ -111,6 +121,8 @@ namespace Player
 		{
 			Popup<WorkshopPopup>(WorkshopPopup.SCENE, (popup, window) =>
 			{
+				popup.window.closeButton = Button(window, "Close", "popup_close", popup.Close);
+				Engine.Fill(popup.window);
 				popup.image = Child(window, "Image").AddComponent<Image>();
 				popup.image.gameObject.AddComponent<ColorTweaks>().enabled = false;
 				popup.title = Label(Child(window, "Title"), null);
@@ -130,16 +142,14 @@ namespace Player
 				popup.maxedHolder = Label(Child(window, "Maxed"), "workshop_maxed").gameObject;
 				popup.maxedHolder.SetActive(false);
 				popup.bgShader = popup.background.overlay.gameObject.AddComponent<ColorTweaks>();
-				Button(window, "Close", "popup_close", popup.Close);
 
 				var overlay = Child(popup, "UpgradeOverlay");
 				popup.upgradeOverlay = overlay.AddComponent<UpgradeOverlay>();
 				popup.upgradeOverlay.statBoxContainer = popup.stats.container;
 				popup.upgradeOverlay.unitImage = popup.image;
-				popup.upgradeOverlay.star = Child(overlay, "Star").AddComponent<Image>();
+				popup.upgradeOverlay.star = Child(overlay.transform, "Star").AddComponent<Image>();
 				popup.upgradeOverlay.levelNum = popup.stars;
 				popup.upgradeOverlay.actionQueue = overlay.AddComponent<ActionQueue>();
-				Engine.Fill(popup.upgradeOverlay);
 			});
 		}
 

@@ -184,6 +184,7 @@ namespace UI {
 
 		void SetBarFull () {
 			SetFooter(Status.READY);
+			arrow.gameObject.SetActive(true);
 			var floater = arrow.GetComponent<SineFloater>();
 			floater.Rewind();
 			floater.Play();

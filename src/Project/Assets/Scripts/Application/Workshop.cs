@@ -20,6 +20,10 @@ namespace App
         public TowerList towers;
         public HeroList heroes;
 
+        [Header("New game")]
+        [Tooltip("One card of each unit listed (a unit can be listed more than once)")]
+        public List<UnitType> startUnits = new List<UnitType>();
+
         [Header("Bonuses")]
         [Tooltip("Items and soft currency needed for each bonus, in order")]
         public List<BonusCost> bonusCosts = new List<BonusCost>();
@@ -43,6 +47,10 @@ namespace App
             if (state == null)
             {
                 state = new WorkshopState();
+                foreach (var unit in startUnits)
+                {
+                    state.items[unit.id] = GetItem(unit) + 1;
+                }
                 Save();
             }
 
@@ -101,7 +109,11 @@ namespace App
             state.items[unit.id] = GetItem(unit) + amount;
             Save();
 
-            UpdateState(unit).isNew = wasLocked && amount > 0;
+            UpdateState(unit);
+            if (wasLocked && amount > 0)
+            {
+                unit.state.isNew = true;
+            }
             onItemUpdated.Invoke(unit);
         }
 
@@ -180,7 +192,7 @@ namespace App
         bool IsUpgradeable(UnitType unit)
         {
             var unitState = UpdateState(unit);
-            return !unitState.IsLocked() && unitState.max >= 0 && unitState.CanUpgrade();
+            return !unitState.IsLocked() && unitState.CanUpgrade();
         }
     }
 }

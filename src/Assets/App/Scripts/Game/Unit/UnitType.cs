@@ -40,7 +40,7 @@ namespace App
 
 			public bool CanUpgrade ()
 			{
-				return count >= max;
+				return max >= 0 && count >= max;
 			}
 
 			public UnitState Clone ()
