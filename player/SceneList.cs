@@ -17,6 +17,7 @@ namespace Player
 			RegisterTowers();
 			RegisterWorkshop();
 			RegisterGameplay();
+			RegisterHub();
 		}
 
 		private static void Add(string name, System.Action build)

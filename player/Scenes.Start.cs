@@ -45,6 +45,7 @@ namespace Player
 				go.AddComponent<SaveManager>();
 				go.AddComponent<SaveController>();
 				go.AddComponent<GameData>();
+				LoadUnitPrefabs();
 				AddWorkshop(go);
 				go.AddComponent<DeviceControls>();
 				go.AddComponent<GameSocial>();
@@ -53,6 +54,7 @@ namespace Player
 				go.AddComponent<RegionChecker>();
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
+				AddHubManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");
