@@ -512,14 +512,21 @@ namespace UnityEngine
 
 		public static T AddPrefab<T>(string name, Action<T> init = null) where T : Component
 		{
-			var go = new GameObject(name);
-			SceneManager.Move(go, SceneManager.prefabs);
-			var c = go.AddComponent<T>();
-			if (init != null)
+			var was = SceneManager.building;
+			SceneManager.building = SceneManager.prefabs;
+			try
 			{
-				init(c);
+				var c = new GameObject(name).AddComponent<T>();
+				if (init != null)
+				{
+					init(c);
+				}
+				return Fill(c);
 			}
-			return Fill(c);
+			finally
+			{
+				SceneManager.building = was;
+			}
 		}
 
 		public static T LoadAsset<T>(T asset) where T : ScriptableObject

@@ -41,7 +41,8 @@ namespace UnityEngine.SceneManagement
 		static readonly Dictionary<string, KeyValuePair<string, Action>> registry = new Dictionary<string, KeyValuePair<string, Action>>();
 		static readonly List<SceneData> scenes = new List<SceneData>();
 		static readonly List<SceneData> pending = new List<SceneData>();
-		static SceneData active, building;
+		static SceneData active;
+		internal static SceneData building;
 		internal static readonly SceneData ddol = new SceneData { name = "DontDestroyOnLoad", loaded = true };
 		internal static readonly SceneData prefabs = new SceneData { name = "Prefabs" };
 
