@@ -176,6 +176,7 @@ namespace Player
 			hud.waveIndicators = Child<WaveIndicators>("WaveIndicators", hud.transform);
 			hud.waveIndicators.template = WaveIndicatorPrefab();
 			hud.callout = Child<CanvasGroup>("Callout", hud.transform).gameObject.AddComponent<TextCallout>();
+			hud.callout.gameObject.AddComponent<RectTransform>();
 			hud.callout.gameObject.AddComponent<Outline>();
 			hud.callout.text = Child<Text>("Text", hud.callout.transform).gameObject.AddComponent<Localize>();
 			hud.vignette = Child<Image>("Vignette", hud.transform);

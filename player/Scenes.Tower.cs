@@ -12,42 +12,31 @@ namespace Player
 	{
 		public const string ICON_SELL = "sell", ICON_UPGRADE = "upgrade";
 
-		// What each workshop tower fires: archer arrows poison, cannon balls hit hard, the beam stuns and burns
+		static Projectile arrow, ball;
+		static Beam beam;
+
+		// What the towers fire (archer arrows poison, cannon balls hit hard, the beam stuns and burns); enemies can be stunned
 		static void RegisterTowers()
 		{
-			Projectile arrow = ProjectilePrefab("arrow", 14), ball = ProjectilePrefab("cannonball", 9);
-			Beam beam = Engine.AddPrefab<Transform>("beam", t => t.gameObject.AddComponent<Beam>()).GetComponent<Beam>();
-			foreach (var type in towers.list)
+			arrow = ProjectilePrefab("arrow", 14);
+			ball = ProjectilePrefab("cannonball", 9);
+			beam = Engine.AddPrefab<Transform>("beam", t => t.gameObject.AddComponent<Beam>()).GetComponent<Beam>();
+			foreach (var enemy in Enemies())
 			{
-				Cannon cannon;
-				var tower = Unit<Tower>(type, 4, type.id == "archer" ? 1.2f : 0.5f, out cannon);
-				tower.type = type;
-				tower.targetManager = tower.GetComponent<TargetManager>();
-				tower.targetFollower = tower.gameObject.AddComponent<TargetFollower>();
-				tower.targetFollower.follower = cannon.output.parent;
-				if (type.id == "beam")
-				{
-					var laser = tower.gameObject.AddComponent<StunBeamAbility>();
-					laser.cannon = cannon;
-					laser.beamPrefab = beam;
-					laser.range = new App.Stat(3.5f, range);
-					laser.damage = new App.Stat(8, damage);
-					tower.attack = laser;
-					continue;
-				}
-				var shot = tower.gameObject.AddComponent<ArcherCannonAbility>();
-				shot.cannon = cannon;
-				shot.projectilePrefab = type.id == "archer" ? arrow : ball;
-				shot.range = new App.Stat(type.id == "archer" ? 4.5f : 3.5f, range);
-				shot.damage = new App.Stat(type.id == "archer" ? 5 : 16, damage);
-				shot.dotDamage = new App.Stat(type.id == "archer" ? 6 : 0);
-				tower.attack = shot;
+				var unit = enemy.prefab.GetComponent<Enemy>();
+				if (unit.animator == null)
+					unit.animator = unit.gameObject.AddComponent<Animator>();
 			}
-			foreach (var type in heroes.list)
+		}
+
+		// Joins a workshop unit's prefab to its behaviour in play
+		static partial void AddUnit(UnitType type)
+		{
+			Cannon cannon;
+			if (type is HeroType)
 			{
-				Cannon cannon;
 				var hero = Unit<Hero>(type, 3.5f, 1, out cannon);
-				hero.type = type;
+				hero.type = (HeroType)type;
 				hero.targetManager = hero.GetComponent<TargetManager>();
 				hero.transform.GetChild(0).gameObject.AddComponent<Touchable>();
 				var sword = hero.gameObject.AddComponent<StunBeamAbility>();
@@ -57,13 +46,31 @@ namespace Player
 				sword.damage = new App.Stat(12, damage);
 				sword.stunDuration = new App.Stat(1.5f);
 				hero.attack = sword;
+				return;
 			}
-			foreach (var enemy in Enemies())
+
+			var tower = Unit<Tower>(type, 4, type.id == "archer" ? 1.2f : 0.5f, out cannon);
+			tower.type = (TowerType)type;
+			tower.targetManager = tower.GetComponent<TargetManager>();
+			tower.targetFollower = tower.gameObject.AddComponent<TargetFollower>();
+			tower.targetFollower.follower = cannon.output.parent;
+			if (type.id == "beam")
 			{
-				var unit = enemy.prefab.GetComponent<Enemy>();
-				if (unit.animator == null)
-					unit.animator = unit.gameObject.AddComponent<Animator>();
+				var laser = tower.gameObject.AddComponent<StunBeamAbility>();
+				laser.cannon = cannon;
+				laser.beamPrefab = beam;
+				laser.range = new App.Stat(3.5f, range);
+				laser.damage = new App.Stat(8, damage);
+				tower.attack = laser;
+				return;
 			}
+			var shot = tower.gameObject.AddComponent<ArcherCannonAbility>();
+			shot.cannon = cannon;
+			shot.projectilePrefab = type.id == "archer" ? arrow : ball;
+			shot.range = new App.Stat(type.id == "archer" ? 4.5f : 3.5f, range);
+			shot.damage = new App.Stat(type.id == "archer" ? 5 : 16, damage);
+			shot.dotDamage = new App.Stat(type.id == "archer" ? 6 : 0);
+			tower.attack = shot;
 		}
 
 		// A unit on its workshop prefab: a model to see and touch, a range to find targets, a turret with a cannon

@@ -24,12 +24,6 @@ namespace Player
 			Add(WorkshopPopup.SCENE, BuildWorkshopPopup);
 		}
 
-		static partial void AddUnit(UnitType unit)
-		{
-			if (unit is HeroType)
-				unit.prefab.gameObject.AddComponent<App.Hero>().type = (HeroType)unit;
-		}
-
 		static partial void AddWorkshop(GameObject main)
 		{
 			var workshop = main.AddComponent<Workshop>();
