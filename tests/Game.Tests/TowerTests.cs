@@ -1,5 +1,6 @@
 using App;
 using LorvaTor;
+using UI;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -161,6 +162,10 @@ namespace Game.Tests
 			Run("drag 99999 0");
 			Assert.Equal(edge, move.position.x, 3);
 			Assert.InRange(edge, -12, 12);
+			var far = g.foundations[0].transform;
+			Assert.True(g.gameCamera.cam.IsNearEdges(far.position, new Vector2(.15f, .17f)));
+			Run("tap " + SPOT1);
+			Assert.True(move.position.x < edge);
 		}
 	}
 }
