@@ -16,8 +16,8 @@ namespace Player
 			RegisterUnits();
 			RegisterTowers();
 			RegisterWorkshop();
-			RegisterGameplay();
 			RegisterHub();
+			RegisterGameplay();
 		}
 
 		private static void Add(string name, System.Action build)
