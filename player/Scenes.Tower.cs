@@ -105,7 +105,7 @@ namespace Player
 			towerMenu.selectSellSound = new AudioClip { name = "select_sell" };
 			towerMenu.selectVFX = new Vfx();
 			towerMenu.rangeVFXPrefab = Engine.AddPrefab<RangeVFX>("RangeVFX");
-			towerMenu.circleMenu = Child<CircleMenu>("CircleMenu", towerMenu.transform);
+			towerMenu.circleMenu = Child<CanvasGroup>("CircleMenu", towerMenu.transform).gameObject.AddComponent<CircleMenu>();
 			towerMenu.circleMenu.circleItemPrefab = CircleItemPrefab();
 			towerMenu.circleMenu.towerMenuPopSound = new AudioClip { name = "tower_menu_pop" };
 			hud.circleMenu = towerMenu.circleMenu;

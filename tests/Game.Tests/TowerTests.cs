@@ -89,6 +89,9 @@ namespace Game.Tests
 			Play();
 			Build();
 			CallWave();
+			for (int i = 0; i < 300 && Find<HealthChangerOverTime>() == null; i++)
+				Engine.Step();
+			Assert.Equal(-6, Find<HealthChangerOverTime>().amount);
 			Engine.Run(8);
 			Assert.True(g.data.result.killCount > 0);
 			Assert.True(g.data.result.unitKills[SceneList.towers.list[0]] > 0);
