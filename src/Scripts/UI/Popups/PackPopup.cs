@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using LorvaTor;
-using LorvaTor.Extensions;
 using LorvaTor.Injection;
 using Sound;
 #if UNITY_EDITOR

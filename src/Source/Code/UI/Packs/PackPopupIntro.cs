@@ -1,8 +1,6 @@
 using DG.Tweening;
 using LorvaTor;
 using LorvaTor.UI;
-using LorvaTor.Unity;
-using LorvaTor.Variables;
 
 namespace UI
 {

@@ -1,4 +1,3 @@
-using UI.Sounds;
 using Sound;
 using DG.Tweening;
 using LorvaTor;
