@@ -12,6 +12,9 @@ namespace Player
 		{
 			Add("Main", BuildMain);
 			RegisterStart();
+			RegisterShop();
+			RegisterUnits();
+			RegisterWorkshop();
 			RegisterGameplay();
 		}
 

@@ -45,12 +45,14 @@ namespace Player
 				go.AddComponent<SaveManager>();
 				go.AddComponent<SaveController>();
 				go.AddComponent<GameData>();
+				AddWorkshop(go);
 				go.AddComponent<DeviceControls>();
 				go.AddComponent<GameSocial>();
 				Engine.Fill(go.AddComponent<GameSound>());
 				go.AddComponent<OnlineConfigManager>();
 				go.AddComponent<RegionChecker>();
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
+				AddShopManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");
