@@ -13,6 +13,7 @@ namespace Player
 			Add("Main", BuildMain);
 			RegisterStart();
 			RegisterShop();
+			RegisterPacks();
 			RegisterUnits();
 			RegisterWorkshop();
 			RegisterGameplay();

@@ -53,6 +53,7 @@ namespace Player
 				go.AddComponent<RegionChecker>();
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
+				AddPackManager(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");

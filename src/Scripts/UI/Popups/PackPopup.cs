@@ -258,7 +258,7 @@ namespace UI
 				Delay.DelayCallTo(() =>
 				{
 					FindObjectOfType<Packs>().list.items[1].button.OnPointerClick(null);
-				}, 1f);
+				}, 1f, null);
 			}
 		}
 	}

@@ -32,6 +32,9 @@ namespace App
         [Inject(false)]
         private Wallet wallet;
 
+        [Inject(false)]
+        private PackManager packs;
+
         void Start()
         {
             Injector.Inject(this);
@@ -47,9 +50,13 @@ namespace App
             StoreTransaction transaction = new StoreTransaction(item);
             Wallet.UpdateReason reason = new Wallet.UpdateReason("store_buy", item.id);
 
-            if (item.output != Resource.soft && item.output != Resource.hard)
+            if (item.output != Resource.soft && item.output != Resource.hard && item.output != Resource.pack)
             {
                 transaction.error = "output_unavailable";
+            }
+            else if (item.output == Resource.pack && packs.IsFull())
+            {
+                transaction.error = "no_free_slot";
             }
             else if (item.input == Currency.hard || item.input == Currency.soft)
             {
@@ -78,7 +85,14 @@ namespace App
         private void Credit(StoreTransaction transaction, Wallet.UpdateReason reason)
         {
             StoreItem item = transaction.item;
-            wallet.Add(item.output, item.GetValue(), reason);
+            if (item.output == Resource.pack)
+            {
+                packs.Give(item.packRef, item.GetValue());
+            }
+            else
+            {
+                wallet.Add(item.output, item.GetValue(), reason);
+            }
             transaction.success = true;
         }
     }
