@@ -1,0 +1,166 @@
+using System.Threading;
+using App;
+using LorvaTor;
+using Player;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PackTests : EngineTest
+	{
+		const string SLOT = "tap Packs/Section/List/Slots/Slot";
+		PackManager packs;
+		Wallet wallet;
+		Workshop workshop;
+
+		void Start(bool section = true, int later = 0)
+		{
+			Player.Game.Start();
+			UnbiasedTime.Instance.timeOffset = -later;
+			var time = Object.FindObjectOfType<TimeManager>();
+			for (int i = 0; i < 500 && !time.isValid; i++)
+			{
+				Thread.Sleep(5);
+				Engine.Step();
+			}
+			time.autoUpdate = false;
+			packs = Object.FindObjectOfType<PackManager>();
+			wallet = Object.FindObjectOfType<Wallet>();
+			workshop = Object.FindObjectOfType<Workshop>();
+			if (section)
+				Object.FindObjectOfType<Scenes>().Push(SceneList.PACKS);
+			Engine.Run(1);
+		}
+
+		static string Text(string path)
+		{
+			return Commands.Find("Packs/Section/List/Slots/" + path).GetComponent<Text>().text;
+		}
+
+		int Cards()
+		{
+			var count = 0;
+			foreach (var unit in SceneList.towers.list)
+				count += workshop.GetItem(unit);
+			foreach (var unit in SceneList.heroes.list)
+				count += workshop.GetItem(unit);
+			return count;
+		}
+
+		[Fact]
+		public void J21_BoughtPackTakesAFreeSlotAndAFullRowRefusesTheBuy()
+		{
+			Start(false);
+			var store = Object.FindObjectOfType<Store>();
+			var wood = SceneList.storeItems.Find(item => item.id == "pack_wood");
+			var errors = "";
+			packs.Give(SceneList.packs[1], SceneList.PACK_SLOTS - 1);
+			store.Buy(wood, t => errors += t.error);
+			store.Buy(wood, t => errors += t.error);
+			Assert.Equal("no_free_slot", errors);
+			Assert.Equal(20, wallet.hard);
+			Assert.Same(SceneList.packs[0], packs.GetPackItemBySlot(SceneList.PACK_SLOTS - 1).packRef);
+			Assert.True(packs.IsFull());
+			Assert.Null(packs.Give(SceneList.packs[0]));
+		}
+
+		[Fact]
+		public void J21_GoToPackPopupSaysTheSlotsAreFullAndGoesOnPositive()
+		{
+			Start(false);
+			var gone = false;
+			Object.FindObjectOfType<Scenes>().Push(GoToPackPopup.SCENE, r =>
+			{
+				var popup = (GoToPackPopup)r.controller;
+				popup.Set(popup.achievement, () => gone = true);
+			});
+			Engine.Run(1);
+			Assert.Equal("packs_full_title", Commands.Find("GoToPackPopup/window/Title").GetComponent<I2.Loc.Localize>().Term);
+			Assert.StartsWith("tapped", Commands.Run("tap GoToPackPopup/window/Go"));
+			Engine.Run(1);
+			Assert.True(gone);
+		}
+
+		[Fact]
+		public void J22_UnlockRunsOneTimerAtATimeAndSpeedUpCostsHard()
+		{
+			Start();
+			packs.Give(SceneList.packs[0], 2);
+			Engine.Run(1);
+			Commands.Run(SLOT + "1/footer/unlock");
+			Assert.False(packs.Unlock(packs.GetPackItemBySlot(1), true));
+			Commands.Run("wait 30");
+			Assert.Equal("0:30", Text("Slot1/Timer"));
+			Assert.Equal(5, packs.GetPackItemBySlot(0).GetAcceleratePrice());
+
+			var done = false;
+			packs.Accelerate(packs.GetPackItemBySlot(0), (item, ok, t) => done = ok);
+			Assert.True(done && packs.GetPackItemBySlot(0).IsReadyToOpen());
+			Assert.Equal(45, wallet.hard);
+			Assert.True(packs.Unlock(packs.GetPackItemBySlot(1), true));
+			wallet.Debit(45, Store.Currency.hard, new Wallet.UpdateReason("test"));
+			packs.Accelerate(packs.GetPackItemBySlot(1), (item, ok, t) => done = ok);
+			Assert.False(done);
+			Assert.True(packs.GetPackItemBySlot(1).IsUnlocking());
+		}
+
+		[Fact]
+		public void J23_OpeningShowsTheCardsAndTheWorkshopGetsThem()
+		{
+			Start();
+			packs.Give(SceneList.packs[0]);
+			Engine.Run(1);
+			Commands.Run(SLOT + "1/footer/unlock");
+			Commands.Run("wait 61");
+			Commands.Run(SLOT + "1/footer/open");
+			Commands.Run("wait 3");
+			var contents = Object.FindObjectOfType<PackPopup>().contents;
+			var first = (UnitType)contents.uniqueItems[0];
+			Assert.Equal("X<color=#8cf239>" + contents.uniqueItemsCount[first] + "</color>", Commands.Find("PackPopup/window/Items/PackItem(Clone)/Count").GetComponent<Text>().text);
+			var total = 0;
+			foreach (var count in contents.uniqueItemsCount.Values)
+				total += count;
+			Assert.InRange(total, 3, 5);
+			Assert.Equal(total, Cards());
+			Assert.Equal(50 + contents.hard, wallet.hard);
+			for (int i = 0; i < 10 && Commands.Find("PackPopup") != null; i++)
+				Commands.Run("back");
+			Assert.Null(Commands.Find("PackPopup"));
+			Assert.Null(packs.GetPackItemBySlot(0));
+			Assert.Null(Object.FindObjectOfType<Packs>().GetBestPackItem());
+		}
+
+		[Fact]
+		public void SlotsAndTimersAreSavedAndOnlyReadyPacksOpen()
+		{
+			Start(false);
+			packs.Give(SceneList.packs[1]);
+			var item = packs.Give(SceneList.packs[0]);
+			Assert.Null(packs.Open(item));
+			packs.Unlock(item, true);
+			Engine.Run(1);
+			Start(false, 30);
+			item = packs.GetPackItemBySlot(1);
+			Assert.Equal("wood", item.packRef.id);
+			Assert.InRange(item.timer.remaining, 25f, 35f);
+			Assert.Null(packs.GetPackItemBySlot(0).timer);
+		}
+
+		[Fact]
+		public void GiveAndOpenSkipsTheSlotsAndTheFillerFactorScalesTheContents()
+		{
+			Start(false);
+			var pack = Object.Instantiate(SceneList.packs[1]);
+			pack.fillerFactor = 0.5f;
+			var item = packs.GiveAndOpen(pack, 2);
+			Assert.Null(packs.GetPackItemBySlot(0));
+			Assert.True(item.isOpening);
+			Assert.InRange(Cards(), 8, 10);
+			Assert.InRange(item.contents.soft, 100, 200);
+			Assert.Equal(200 + item.contents.soft, wallet.soft);
+		}
+	}
+}
