@@ -16,6 +16,7 @@ namespace Player
 			RegisterPacks();
 			RegisterUnits();
 			RegisterWorkshop();
+			RegisterHub();
 			RegisterGameplay();
 		}
 

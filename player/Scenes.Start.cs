@@ -45,6 +45,7 @@ namespace Player
 				go.AddComponent<SaveManager>();
 				go.AddComponent<SaveController>();
 				go.AddComponent<GameData>();
+				LoadUnitPrefabs();
 				AddWorkshop(go);
 				go.AddComponent<DeviceControls>();
 				go.AddComponent<GameSocial>();
@@ -54,6 +55,7 @@ namespace Player
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
 				AddPackManager(go);
+				AddHubManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");
