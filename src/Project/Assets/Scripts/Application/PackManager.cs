@@ -41,7 +41,7 @@ namespace App
         TimeManager timeManager;
 
         [NonSerialized]
-        public SaveState state;
+        public SaveState state = new SaveState();
 
         void Awake()
         {
