@@ -54,6 +54,7 @@ namespace Player
 				go.AddComponent<RegionChecker>();
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
+				AddPackManager(go);
 				AddHubManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
