@@ -30,13 +30,13 @@ namespace Player
 		}
 
 		// Joins a workshop unit's prefab to its behaviour in play
-		static partial void AddUnit(UnitType type)
+		static partial void AddUnit(UnitType unit)
 		{
 			Cannon cannon;
-			if (type is HeroType)
+			if (unit is HeroType)
 			{
-				var hero = Unit<Hero>(type, 3.5f, 1, out cannon);
-				hero.type = (HeroType)type;
+				var hero = Unit<Hero>(unit, 3.5f, 1, out cannon);
+				hero.type = (HeroType)unit;
 				hero.targetManager = hero.GetComponent<TargetManager>();
 				hero.transform.GetChild(0).gameObject.AddComponent<Touchable>();
 				var sword = hero.gameObject.AddComponent<StunBeamAbility>();
@@ -49,12 +49,12 @@ namespace Player
 				return;
 			}
 
-			var tower = Unit<Tower>(type, 4, type.id == "archer" ? 1.2f : 0.5f, out cannon);
-			tower.type = (TowerType)type;
+			var tower = Unit<Tower>(unit, 4, unit.id == "archer" ? 1.2f : 0.5f, out cannon);
+			tower.type = (TowerType)unit;
 			tower.targetManager = tower.GetComponent<TargetManager>();
 			tower.targetFollower = tower.gameObject.AddComponent<TargetFollower>();
 			tower.targetFollower.follower = cannon.output.parent;
-			if (type.id == "beam")
+			if (unit.id == "beam")
 			{
 				var laser = tower.gameObject.AddComponent<StunBeamAbility>();
 				laser.cannon = cannon;
@@ -66,10 +66,10 @@ namespace Player
 			}
 			var shot = tower.gameObject.AddComponent<ArcherCannonAbility>();
 			shot.cannon = cannon;
-			shot.projectilePrefab = type.id == "archer" ? arrow : ball;
-			shot.range = new App.Stat(type.id == "archer" ? 4.5f : 3.5f, range);
-			shot.damage = new App.Stat(type.id == "archer" ? 5 : 16, damage);
-			shot.dotDamage = new App.Stat(type.id == "archer" ? 6 : 0);
+			shot.projectilePrefab = unit.id == "archer" ? arrow : ball;
+			shot.range = new App.Stat(unit.id == "archer" ? 4.5f : 3.5f, range);
+			shot.damage = new App.Stat(unit.id == "archer" ? 5 : 16, damage);
+			shot.dotDamage = new App.Stat(unit.id == "archer" ? 6 : 0);
 			tower.attack = shot;
 		}
 
