@@ -7,7 +7,7 @@ namespace Player
 	{
 		public static void Main(string[] args)
 		{
-			Game.Start();
+			Game.Start(args.Length > 0 ? args[0] : Game.FIRST_SCENE);
 			Engine.Run(Commands.SETTLE);
 			Console.WriteLine("Sour Towers: type tap PATH, wait SECONDS, show [PATH], back, swipe left|right, drag DX DY, pinch F, quit");
 			string line;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using App;
 using I2.Loc;
 using LorvaTor;
+using LorvaTor.UI;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +12,8 @@ namespace Player
 	public static partial class SceneList
 	{
 		public const string LEVEL_SELECT = "LevelSelect";
+		// Stands for the level until the Gameplay part brings its scene
+		public const string GAMEPLAY = "Gameplay";
 		public static List<Level> levels;
 		public static List<MissionAsset> missions;
 		public static List<DailyRewardManager.Reward> dailyRewards;
@@ -34,6 +37,7 @@ namespace Player
 			Add(LoadoutScene.SCENE, BuildLoadout);
 			Add(MissionPopup.SCENE, BuildMissionPopup);
 			Add(DailyRewardVideoPopup.SCENE, BuildDailyRewardPopup);
+			Add(GAMEPLAY, () => Engine.AddRoot<SceneController>(GAMEPLAY));
 		}
 
 		static Level NewLevel(string id, int starsRequired, int waves)
@@ -56,6 +60,7 @@ namespace Player
 			p.MissionLevel = level;
 			p.MissionDifficuty = Level.Difficulty.normal;
 			p.MissionIcon = new Sprite { name = id };
+			p.Parameters = new MissionParameter();
 			p.Parameters.UseMissionLives = true;
 			p.Parameters.MissionLives = 1;
 			p.Reward = Engine.LoadAsset(new GameReward { name = id + "_reward", category = GameReward.Categories.hard, value = 20 });
@@ -97,6 +102,7 @@ namespace Player
 				var menu = Child(hub, "Menu").AddComponent<HubMenu>();
 				menu.hub = hub;
 				menu.container = Child(menu, "Buttons").transform;
+				menu.selectVfx = VfxLayer(Child(menu, "SelectVfx"), "select");
 				hub.menu = menu;
 				for (int i = 0; i < hubSections.Length; i++)
 				{
@@ -110,7 +116,9 @@ namespace Player
 					}
 					else
 					{
-						page.AddComponent<HubSection>().id = id;
+						var placeholder = page.AddComponent<HubSection>();
+						placeholder.id = id;
+						placeholder.doNotCull = true;
 					}
 					MenuButton(menu.container, id);
 				}
@@ -137,11 +145,28 @@ namespace Player
 				stars.group = stars.gameObject.AddComponent<CanvasGroup>();
 				stars.displayTotal = true;
 
+				HelpTooltip(stars, "hub_help_stars", null);
 				Button(hub, "Settings", "title_settings", hub.ShowSettings);
 				Button(hub, "Help", "hub_help", hub.help.Toggle);
 				hub.interactivityLock = Child(hub, "InteractivityLock").AddComponent<Image>();
 				hub.calloutContainer = Child(hub, "Callouts").AddComponent<RectTransform>();
 			});
+		}
+
+		static void HelpTooltip(Component parent, string term, HubSection section)
+		{
+			var help = Child(parent, "Help").AddComponent<HubTooltip>();
+			help.description = term;
+			help.hubSection = section;
+			help.replace = false;
+			help.showTime = 3;
+			var tooltip = Child(help, "Tooltip").AddComponent<Tooltip>();
+			tooltip.gameObject.AddComponent<RectTransform>();
+			tooltip.background = tooltip.gameObject.AddComponent<Image>();
+			tooltip.content = tooltip.gameObject.AddComponent<CanvasGroup>();
+			tooltip.description = Label(Child(tooltip, "Text"), null);
+			tooltip.pointers = new Image[0];
+			help.tooltip = help.prefab = Engine.Fill(tooltip);
 		}
 
 		static void MenuButton(Transform parent, string id)
@@ -152,6 +177,7 @@ namespace Player
 			button.iconSprite = new Sprite { name = id };
 			var title = Child(go.transform, "title");
 			button.titleTransform = title.AddComponent<RectTransform>();
+			title.AddComponent<CanvasGroup>();
 			button.title = Label(title, null);
 			button.locale = "hub_" + id;
 			button.notifyGameObject = Child(go.transform, "notify");
@@ -167,6 +193,11 @@ namespace Player
 				var map = section.gameObject.AddComponent<LevelSelectMap>();
 				section.map = map;
 				map.buttons = Child(section, "Levels").transform;
+				section.verticalScroll = section.gameObject.AddComponent<ScrollRect>();
+				section.verticalScroll.content = map.buttons.gameObject.AddComponent<RectTransform>();
+				map.animQueue = section.gameObject.AddComponent<ActionQueue>();
+				map.mapScroll = section.gameObject.AddComponent<ActionQueueScroller>();
+				map.mapScroll.queue = map.animQueue;
 				map.pathContainer = Child(section, "Path").AddComponent<RectTransform>();
 				map.itemPrefab = Engine.AddPrefab<LevelPathItem>("PathDot", dot => dot.gameObject.AddComponent<Image>());
 				map.unitsPerPathNode = 40;
@@ -182,6 +213,9 @@ namespace Player
 						yCurve = new AnimationCurve(),
 					};
 				}
+				Engine.Fill(map);
+				Engine.Fill(section);
+				HelpTooltip(map.buttons, "hub_help_levels", section);
 			});
 		}
 
@@ -197,19 +231,28 @@ namespace Player
 			for (int i = 0; i < 3; i++)
 				button.starImages[i] = Child(Child(go.transform, "Star" + (i + 1)).transform, "star").AddComponent<Image>();
 			button.lockGroup = Child(go.transform, "Lock");
+			button.lockGroup.AddComponent<RectTransform>();
 			button.lockImage = Child(button.lockGroup.transform, "lock").AddComponent<Image>();
 			button.lockShadow = Child(button.lockGroup.transform, "shadow").AddComponent<Image>();
 			var counter = Child(go.transform, "StarCounter");
 			button.starCounterHolder = counter.AddComponent<CanvasGroup>();
 			button.starCounter = counter.AddComponent<Text>();
-			var rays = Child(go.transform, "Rays");
-			rays.AddComponent<RawImage>();
-			Engine.Fill(rays.AddComponent<VfxRenderer>());
-			button.vfxRendererImage = rays.GetComponent<RawImage>();
+			button.vfxRendererImage = VfxLayer(Child(go.transform, "Rays"), "rays").image;
 			button.vfxRays = Child(go.transform, "RaysGlow").AddComponent<CanvasGroup>();
-			button.newStarClips = new AudioClip[0];
-			button.newDifficultyEatClip = new AudioClip[0];
+			button.newStarClips = new[] { new AudioClip { name = "star1" }, new AudioClip { name = "star2" }, new AudioClip { name = "star3" } };
+			button.newDifficultyEatClip = new[] { new AudioClip { name = "eat1" }, new AudioClip { name = "eat2" }, new AudioClip { name = "eat3" } };
 			return Engine.Fill(button);
+		}
+
+		static VfxRenderer VfxLayer(GameObject go, string fx)
+		{
+			var layer = go.AddComponent<VfxRenderer>();
+			layer.image = go.AddComponent<RawImage>();
+			layer.vfx = new Vfx { prefab = Engine.AddPrefab<Image>(fx).gameObject };
+			layer.source = new GameObject(fx + "Scene").AddComponent<RenderScene>();
+			layer.source.gameObject.AddComponent<VfxSpawner>();
+			Object.DontDestroyOnLoad(layer.source.gameObject);
+			return Engine.Fill(layer);
 		}
 
 		static void BuildLoadout()
@@ -261,13 +304,14 @@ namespace Player
 			{
 				var toggle = Child(go.transform, names[i]);
 				var button = toggle.AddComponent<DifficultyButton>();
-				button.toggle = toggle.AddComponent<Toggle>();
+				button.toggle = toggle.GetComponent<Toggle>();
 				button.difficulty = (Level.Difficulty)i;
 				button.icon = Child(toggle.transform, "icon").transform;
 				button.label = Child(toggle.transform, "label");
 				button.label.AddComponent<CanvasRenderer>();
 				Label(button.label, "difficulty_" + names[i].ToLower());
 				button.lockIcon = Child(toggle.transform, "lock");
+				button.lockIcon.SetActive(false);
 				button.stars = Child(toggle.transform, "stars").transform;
 				for (int s = 0; s < 3; s++)
 					Child(button.stars, "star" + (s + 1)).AddComponent<Image>();
@@ -311,6 +355,8 @@ namespace Player
 		{
 			Popup<MissionPopup>(MissionPopup.SCENE, (popup, window) =>
 			{
+				popup.window.colors = new PopupBackground.Colors();
+				popup.window.image = window.gameObject.AddComponent<Image>();
 				popup.missionTitle = Label(Child(window, "Title"), null);
 				popup.missionDescription = Label(Child(window, "Description"), null);
 				popup.missionIcon = Child(window, "Icon").AddComponent<Image>();

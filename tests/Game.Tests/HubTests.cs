@@ -1,0 +1,179 @@
+using App;
+using LorvaTor;
+using Player;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class HubTests : EngineTest
+	{
+		const string LEVELS = "Hub/Pages/Sections/levels/Section/Levels/";
+
+		static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+		static string Tap(string path) { return Commands.Run("tap " + path); }
+		static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
+
+		static void Start(int easyStars = 0)
+		{
+			Player.Game.Start(Hub.SCENE);
+			Engine.Run(1);
+			WaitForTime();
+			if (easyStars == 0)
+				return;
+			SceneList.levels[0].difficulties[0].stars = easyStars;
+			Get<LevelManager>().Save();
+			Start();
+		}
+
+		// the trusted time falls back to the device clock once the NTP query fails (real time)
+		static void WaitForTime()
+		{
+			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
+			{
+				System.Threading.Thread.Sleep(5);
+				Engine.Step();
+			}
+			Engine.Run(0.1f);
+		}
+
+		[Fact]
+		public void J28_TitlePlayLoadsTheHubWhoseMenuSwipesBadgesAndHelpWork()
+		{
+			Player.Game.Start();
+			Engine.Run(1);
+			SceneList.trainingTutorial.isComplete = true;
+			Tap("Title/Play");
+			Tap("ConfirmPopup/window/Yes");
+			Tap("Story/intro/overlayButton");
+			Engine.Run(2);
+			var hub = Hub.main;
+			Assert.Equal("levels", hub.currentSection.id);
+			Assert.IsType<LevelSelect>(hub.GetSectionByIndex((int)Section.LevelSelect));
+
+			Commands.Run("swipe left");
+			Assert.Equal(3, hub.scrollSnap.currentIndex);
+			Tap("Hub/Menu/Buttons/shop");
+			Commands.Run("swipe right");
+			Assert.Equal("shop", hub.currentSection.id);
+			Assert.Null(Commands.Find(LEVELS));
+
+			hub.GetSectionByIndex((int)Section.Workshop).NotificationAdd(2);
+			Assert.Equal("2", Text("Hub/Menu/Buttons/workshop/notify"));
+			Tap("Hub/Help");
+			Assert.Equal("Stars won on all levels", Text("Hub/Stars/Help/Tooltip/Text"));
+		}
+
+		[Fact]
+		public void J29_StarsShowUnlockTheNextLevelAndAddUp()
+		{
+			Start();
+			var next = Commands.Find(LEVELS + "Level2").GetComponent<LevelSelectButton>();
+			Assert.True(next.currentLock);
+			Assert.Equal("<color=#FF0000FF>0</color>/3", Text(LEVELS + "Level2/StarCounter"));
+
+			Start(3);
+			Engine.Run(7);
+			next = Commands.Find(LEVELS + "Level2").GetComponent<LevelSelectButton>();
+			Assert.False(next.currentLock);
+			Assert.Equal("iconNormal", Commands.Find(LEVELS + "Level1/Flag").GetComponent<Image>().sprite.name);
+			Assert.Equal("<color=#8CF239FF>3</color>/18", Text("Hub/Stars"));
+			Assert.True(SceneList.levels[0].isDifficultyUnlocked(Level.Difficulty.normal));
+			Assert.False(SceneList.levels[0].isDifficultyUnlocked(Level.Difficulty.hard));
+		}
+
+		[Fact]
+		public void J30_ChosenLevelDifficultyAndLoadoutStartTheLevel()
+		{
+			Start(1);
+			Tap(LEVELS + "Level1");
+			Assert.Equal(Level.Difficulty.normal, Get<DifficultySelector>().GetDifficulty());
+			Assert.False(Commands.Find("Loadout/window/Difficulty/Hard").GetComponent<Toggle>().interactable);
+			Tap("Loadout/window/Difficulty/Easy");
+			Assert.EndsWith(">20</color>", Text("Loadout/window/Info/Lives"));
+			Tap("Loadout/window/Towers/Tower1/icon");
+			Assert.True(Get<Selector>().isVisible);
+			Tap("Loadout/Selector/Grid/archer/icon");
+			Assert.Null(Commands.Find("Loadout/Selector"));
+
+			Tap("Loadout/window/Play");
+			Engine.Run(2);
+			var data = Get<GameData>();
+			Assert.True(Get<Scenes>().HasInstance(SceneList.GAMEPLAY));
+			Assert.Same(SceneList.levels[0], data.level);
+			Assert.Equal(Level.Difficulty.easy, data.difficulty);
+			Assert.Equal("archer", Get<Loadout>().towers[0].id);
+		}
+
+		[Fact]
+		public void J31_DailyRewardIsCollectedOnceADayAndDoubledByTheVideo()
+		{
+			Start();
+			Tap("Hub/DailyReward");
+			Tap("DailyRewardPopup/window/Close");
+			Assert.Equal(300, Get<Wallet>().soft);
+			Assert.StartsWith("not interactable", Tap("Hub/DailyReward"));
+
+			Start();
+			Assert.StartsWith("not interactable", Tap("Hub/DailyReward"));
+			UnbiasedTime.Instance.timeOffset = -86400;
+			Get<TimeManager>().Invalidate();
+			Get<TimeManager>().UpdateTime();
+			WaitForTime();
+			Assert.Equal("250", Text("Hub/DailyReward/Amount"));
+			Tap("Hub/DailyReward");
+			Tap("DailyRewardPopup/window/Watch");
+			Assert.Equal(800, Get<Wallet>().soft);
+		}
+
+		[Fact]
+		public void J32_MissionPopupAcceptedFixesTheLoadoutAndIsDoneOnceWon()
+		{
+			Start();
+			Tap("Hub/DailyMission");
+			Assert.Equal("20x", Text("MissionPopup/window/Reward/Value"));
+			Tap("MissionPopup/window/Start");
+			var missions = Get<MissionManager>();
+			Assert.Same(SceneList.missions[0], missions.CurrentMission);
+			Assert.EndsWith(">1</color>", Text("Loadout/window/Info/Lives"));
+			Assert.True(Get<DifficultySelector>().isFixed);
+			Commands.Run("back");
+			Engine.Run(1);
+			Assert.Null(missions.CurrentMission);
+
+			Tap("Hub/DailyMission");
+			Tap("MissionPopup/window/Start");
+			Tap("Loadout/window/MissionInfo");
+			Assert.Equal("One life only", Text("MissionPopup/window/Title"));
+			Assert.Null(Commands.Find("MissionPopup/window/Start"));
+			Tap("MissionPopup/window/Close");
+			Tap("Loadout/window/Play");
+			Engine.Run(2);
+			Assert.Same(SceneList.levels[0], Get<GameData>().level);
+			Assert.Equal(20, missions.CompleteMission().value);
+			Assert.Null(missions.GetDailyMission());
+		}
+
+		[Fact]
+		public void TemporaryLoadoutRevertsAndSavedLoadoutComesBack()
+		{
+			Start();
+			var loadout = Get<Loadout>();
+			loadout.towers.Fill(null);
+			Assert.Equal(1, loadout.towers.GetList().Count);
+			loadout.Save();
+			loadout.SetTemporary();
+			loadout.towers.Set(SceneList.towers.list.GetRange(1, 2));
+			Assert.Equal("beam", loadout.towers[1].id);
+			loadout.Revert();
+			Assert.Equal("archer", loadout.towers[0].id);
+			Assert.Null(loadout.towers[1]);
+
+			Start();
+			Assert.Equal("archer", Get<Loadout>().towers[0].id);
+			Assert.False(Get<Loadout>().IsTemporary());
+		}
+	}
+}
