@@ -63,6 +63,8 @@ namespace Player
 			p.Parameters = new MissionParameter();
 			p.Parameters.UseMissionLives = true;
 			p.Parameters.MissionLives = 1;
+			p.Parameters.UseImposedTowers = true;
+			p.Parameters.ImposedTowers = new List<TowerType> { towers.list[1], towers.list[0] };
 			p.Reward = Engine.LoadAsset(new GameReward { name = id + "_reward", category = GameReward.Categories.hard, value = 20 });
 			return mission;
 		}

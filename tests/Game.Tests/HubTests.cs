@@ -139,6 +139,9 @@ namespace Game.Tests
 			Assert.Same(SceneList.missions[0], missions.CurrentMission);
 			Assert.EndsWith(">1</color>", Text("Loadout/window/Info/Lives"));
 			Assert.True(Get<DifficultySelector>().isFixed);
+			Assert.Equal("cannon_large", Commands.Find("Loadout/window/Towers/Tower1/icon").GetComponent<Image>().sprite.name);
+			Tap("Loadout/window/Towers/Tower1/icon");
+			Assert.Null(Commands.Find("Loadout/Selector"));
 			Commands.Run("back");
 			Engine.Run(1);
 			Assert.Null(missions.CurrentMission);
@@ -162,7 +165,7 @@ namespace Game.Tests
 			Start();
 			var loadout = Get<Loadout>();
 			loadout.towers.Fill(null);
-			Assert.Equal(1, loadout.towers.GetList().Count);
+			Assert.Single(loadout.towers.GetList());
 			loadout.Save();
 			loadout.SetTemporary();
 			loadout.towers.Set(SceneList.towers.list.GetRange(1, 2));
