@@ -82,6 +82,7 @@ namespace Player
 			Engine.AddRoot<Hub>(Hub.SCENE, hub =>
 			{
 				var go = hub.gameObject;
+				hub.hasOperations = true;
 				go.AddComponent<RectTransform>();
 				go.AddComponent<HubLoader>();
 				hub.help = go.AddComponent<HubHelp>();
