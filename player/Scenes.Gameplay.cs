@@ -10,7 +10,7 @@ namespace Player
 {
 	public static partial class SceneList
 	{
-		public const string GAMEPLAY = "Gameplay", LEVEL1 = "Level1", LEVEL2 = "Level2";
+		public const string GAMEPLAY = "Gameplay";
 
 		static readonly Vector3[][] level1Lanes =
 		{
@@ -24,45 +24,47 @@ namespace Player
 		static readonly Vector3[] level1Foundations = { new Vector3(-5, 0, 3), new Vector3(0, 0, 3), new Vector3(0, 0, -3), new Vector3(5, 0, -3) };
 		static readonly Vector3[] level2Foundations = { new Vector3(-7, 0, 4), new Vector3(-1, 0, 4), new Vector3(1, 0, -2), new Vector3(7, 0, 4), new Vector3(-2, 0, -8), new Vector3(2, 0, -8) };
 
-		static EnemyType candy, gummy;
+		public static EnemyType candy, gummy;
 		static LaneFollower candyPrefab, gummyPrefab;
 		static ResourcePickup pickupPrefab;
 		static WaveFormation line;
-		static readonly Dictionary<string, WaveStream> streams = new Dictionary<string, WaveStream>();
 
+		// The levels' scenes, and waves in the slots their streams leave (the training level plays the first level's scene)
 		static void RegisterGameplay()
 		{
-			Add(GAMEPLAY, BuildGameplay);
-			Add(LEVEL1, () => BuildLevel(LEVEL1, level1Lanes, level1Foundations));
-			Add(LEVEL2, () => BuildLevel(LEVEL2, level2Lanes, level2Foundations));
-		}
-
-		public static EnemyType[] Enemies()
-		{
-			if (candy == null)
-			{
-				pickupPrefab = Engine.AddPrefab<ResourcePickup>("Pickup");
-				candy = EnemyAsset("enemy_candy");
-				gummy = EnemyAsset("enemy_gummy");
-				candyPrefab = EnemyPrefab(candy, 2f, 20, 10);
-				gummyPrefab = EnemyPrefab(gummy, 1.2f, 60, 25);
-				line = Engine.LoadAsset(new WaveFormation { type = WaveFormation.WaveFormationType.Line, distance = 1f, name = "Line" });
-			}
-			return new[] { candy, gummy };
-		}
-
-		// The waves of a level scene at a difficulty (0 easy, 1 normal, 2 hard)
-		public static WaveStream Waves(string level, int difficulty)
-		{
 			Enemies();
-			WaveStream stream;
-			if (streams.TryGetValue(level + difficulty, out stream))
+			Add(GAMEPLAY, BuildGameplay);
+			Add(levels[0].scene, () => BuildLevel(levels[0].scene, level1Lanes, level1Foundations));
+			Add(levels[1].scene, () => BuildLevel(levels[1].scene, level2Lanes, level2Foundations));
+			trainingLevel.scene = levels[0].scene;
+			foreach (var level in new[] { trainingLevel, levels[0], levels[1] })
 			{
-				return stream;
+				for (int d = 0; d < level.difficulties.Count; d++)
+				{
+					var parameters = level.difficulties[d];
+					if (parameters.waves == null)
+					{
+						parameters.waves = Engine.LoadAsset(new WaveStream { name = level.id + "_waves_" + d, waves = new Wave[4 + d] });
+					}
+					FillWaves(parameters.waves, level.scene == levels[1].scene ? level2Lanes.Length : level1Lanes.Length, d);
+				}
 			}
-			var lanes = level == LEVEL1 ? level1Lanes.Length : level2Lanes.Length;
-			var waves = new List<Wave>();
-			for (int i = 0; i < 4 + difficulty; i++)
+		}
+
+		static void Enemies()
+		{
+			pickupPrefab = Engine.AddPrefab<ResourcePickup>("Pickup");
+			candy = EnemyAsset("enemy_candy");
+			gummy = EnemyAsset("enemy_gummy");
+			candyPrefab = EnemyPrefab(candy, 2f, 20, 10);
+			gummyPrefab = EnemyPrefab(gummy, 1.2f, 60, 25);
+			line = Engine.LoadAsset(new WaveFormation { type = WaveFormation.WaveFormationType.Line, distance = 1f, name = "Line" });
+		}
+
+		// Wave i: candies in line on each lane, then gummies 3 s later from the second wave on
+		static void FillWaves(WaveStream stream, int lanes, int difficulty)
+		{
+			for (int i = 0; i < stream.waves.Length; i++)
 			{
 				var spawns = new List<WaveSpawn>();
 				for (int lane = 0; lane < lanes; lane++)
@@ -73,11 +75,8 @@ namespace Player
 						spawns.Add(Spawn(3, lane, gummyPrefab, i));
 					}
 				}
-				waves.Add(new Wave { spawns = spawns.ToArray() });
+				stream.waves[i] = new Wave { spawns = spawns.ToArray() };
 			}
-			stream = Engine.LoadAsset(new WaveStream { waves = waves.ToArray(), name = level + "_" + difficulty });
-			streams[level + difficulty] = stream;
-			return stream;
 		}
 
 		static WaveSpawn Spawn(float time, int lane, LaneFollower unit, int count)

@@ -12,8 +12,6 @@ namespace Player
 	public static partial class SceneList
 	{
 		public const string LEVEL_SELECT = "LevelSelect";
-		// Stands for the level until the Gameplay part brings its scene
-		public const string GAMEPLAY = "Gameplay";
 		public static List<Level> levels;
 		public static List<MissionAsset> missions;
 		public static List<DailyRewardManager.Reward> dailyRewards;
@@ -37,7 +35,6 @@ namespace Player
 			Add(LoadoutScene.SCENE, BuildLoadout);
 			Add(MissionPopup.SCENE, BuildMissionPopup);
 			Add(DailyRewardVideoPopup.SCENE, BuildDailyRewardPopup);
-			Add(GAMEPLAY, () => Engine.AddRoot<SceneController>(GAMEPLAY));
 		}
 
 		static Level NewLevel(string id, int starsRequired, int waves)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using LorvaTor;
@@ -10,7 +11,23 @@ namespace App {
 
   public class GameplayEvent : UnityEvent<Gameplay> { }
 
-  public class ResourcesEvent : UnityEvent<float, float, float, Transform> { }
+  // (value, before, change, from): four arguments, more than the stand-in's UnityEvent takes
+  public class ResourcesEvent {
+    private Action<float, float, float, Transform> listeners;
+
+    public void AddListener (Action<float, float, float, Transform> listener) {
+      listeners += listener;
+    }
+
+    public void RemoveListener (Action<float, float, float, Transform> listener) {
+      listeners -= listener;
+    }
+
+    public void Invoke (float value, float before, float change, Transform from) {
+      if (listeners != null)
+        listeners(value, before, change, from);
+    }
+  }
 
   public class TowerTypeEvent : UnityEvent<TowerType> { }
 
@@ -98,7 +115,7 @@ namespace App {
 
     void OnLevelLoaded (SceneResult level) {
       foundations = FindObjectsOfType<TowerFoundation>();
-      System.Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
+      Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
       data.result = new GameResult();
       data.result.mission = missions.CurrentMission;
       if (missions.CurrentMission != null)
