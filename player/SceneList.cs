@@ -15,10 +15,10 @@ namespace Player
 			RegisterShop();
 			RegisterPacks();
 			RegisterUnits();
-			RegisterTowers();
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterTowers();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -21,11 +21,10 @@ namespace Player
 			arrow = ProjectilePrefab("arrow", 14);
 			ball = ProjectilePrefab("cannonball", 9);
 			beam = Engine.AddPrefab<Transform>("beam", t => t.gameObject.AddComponent<Beam>()).GetComponent<Beam>();
-			foreach (var enemy in Enemies())
+			foreach (var enemy in new[] { candy, gummy })
 			{
 				var unit = enemy.prefab.GetComponent<Enemy>();
-				if (unit.animator == null)
-					unit.animator = unit.gameObject.AddComponent<Animator>();
+				unit.animator = unit.gameObject.AddComponent<Animator>();
 			}
 		}
 

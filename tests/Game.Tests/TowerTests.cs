@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 	public class TowerTests : EngineTest
 	{
-		const string MENU = "Gameplay/Hud/TowerMenu/CircleMenu", SPOT1 = "Level1/TowerFoundation1";
+		const string MENU = "Gameplay/Hud/TowerMenu/CircleMenu", SPOT1 = "level_1/TowerFoundation1";
 		Gameplay g;
 
 		static string Run(string command) { return Commands.Run(command); }
@@ -20,9 +20,8 @@ namespace Game.Tests
 		void Play(int resources = 300)
 		{
 			SceneList.Register();
-			var level = new Level { scene = SceneList.LEVEL1 };
-			for (int d = 0; d < 3; d++)
-				level.difficulties.Add(new DifficultyParameters { life = 20, resources = resources, maxTowerLevel = 1, waves = SceneList.Waves(SceneList.LEVEL1, d) });
+			var level = SceneList.levels[0];
+			level.difficulties[0].resources = resources;
 			SceneManager.LoadScene("Main");
 			Engine.Run(1);
 			var loadout = Find<Loadout>();
@@ -77,7 +76,7 @@ namespace Game.Tests
 			g.resources = 100;
 			Run("tap " + MENU + "/archer");
 			Assert.True(g.foundations[0].isPreview);
-			Run("tap Level1/Ground/Spot1");
+			Run("tap level_1/Ground/Spot1");
 			Engine.Run(1);
 			Assert.Null(g.foundations[0].tower);
 			Assert.Equal(100, g.resources);
@@ -127,9 +126,9 @@ namespace Game.Tests
 			Play();
 			var hero = g.heroes[0];
 			Assert.Equal(new Vector3(8, 0, -8), hero.transform.position);
-			Run("tap Level1/knight(Clone)/Model");
+			Run("tap level_1/knight(Clone)/Model");
 			Assert.Contains("Tap the ground", Run("show Gameplay/Hud/HeroMenu"));
-			Run("tap Level1/Ground/Spot2");
+			Run("tap level_1/Ground/Spot2");
 			Assert.Equal(new Vector3(-8, 0, 0), hero.post);
 			Assert.Equal(1, g.data.result.teleport);
 			CallWave();
