@@ -12,6 +12,8 @@ namespace UnityEngine.Events
 
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
+	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
 	[Serializable]
 	public abstract class UnityEventBase
 	{
@@ -88,6 +90,22 @@ namespace UnityEngine.Events
 			foreach (UnityAction<T0, T1, T2> call in Calls())
 			{
 				call(arg0, arg1, arg2);
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2, T3> call) { Add(call); }
+
+		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { Remove(call); }
+
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
+		{
+			foreach (UnityAction<T0, T1, T2, T3> call in Calls())
+			{
+				call(arg0, arg1, arg2, arg3);
 			}
 		}
 	}
