@@ -111,6 +111,14 @@ namespace UnityEngine
 	{
 	}
 
+	public static class ScreenCapture
+	{
+		public static Texture2D CaptureScreenshotAsTexture()
+		{
+			return new Texture2D { name = "Screenshot" };
+		}
+	}
+
 	public sealed class Shader : Object
 	{
 	}
@@ -170,5 +178,7 @@ namespace UnityEngine
 		public void SetTrigger(int id) { triggers.Add(id); }
 
 		public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
+
+		public void SetBool(int id, bool value) { bools[id] = value; }
 	}
 }
