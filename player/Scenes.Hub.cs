@@ -12,8 +12,6 @@ namespace Player
 	public static partial class SceneList
 	{
 		public const string LEVEL_SELECT = "LevelSelect";
-		// Stands for the level until the Gameplay part brings its scene
-		public const string GAMEPLAY = "Gameplay";
 		public static List<Level> levels;
 		public static List<MissionAsset> missions;
 		public static List<DailyRewardManager.Reward> dailyRewards;
@@ -37,7 +35,6 @@ namespace Player
 			Add(LoadoutScene.SCENE, BuildLoadout);
 			Add(MissionPopup.SCENE, BuildMissionPopup);
 			Add(DailyRewardVideoPopup.SCENE, BuildDailyRewardPopup);
-			Add(GAMEPLAY, () => Engine.AddRoot<SceneController>(GAMEPLAY));
 		}
 
 		static Level NewLevel(string id, int starsRequired, int waves)
@@ -131,6 +128,11 @@ namespace Player
 				hub.resources = resources.AddComponent<MainResources>();
 				hub.resources.soft = Counter(resources.transform, "Soft", Store.Resource.soft);
 				hub.resources.hard = Counter(resources.transform, "Hard", Store.Resource.hard);
+				hub.resources.effectPrefab = Engine.AddPrefab<ResourceEffect>("ResourceEffect", effect =>
+				{
+					effect.icons = resourceIcons;
+					effect.itemPrefab = Child(effect, "item").AddComponent<Image>();
+				});
 
 				var daily = Child(hub, "DailyReward");
 				hub.dailyRewards = daily.AddComponent<DailyReward>();

@@ -21,7 +21,7 @@ namespace Player
 			storeItems.Add(gold);
 			packs = new List<Pack>
 			{
-				NewPack("wood", storeItems.Find(item => item.id == "pack_wood"), 60, 10,
+				NewPack("wood", storeItems.Find(item => item.id == "pack_wood"), 20, 10,
 					Filler(3, 5, 0.7f, 20, 50, 0, 2), Filler(5, 8, 0.6f, 50, 100, 1, 3), Filler(8, 12, 0.5f, 100, 200, 2, 5)),
 				NewPack("gold", gold, 600, 40,
 					Filler(8, 10, 0.5f, 100, 200, 5, 10), Filler(12, 15, 0.5f, 200, 400, 10, 15), Filler(16, 20, 0.4f, 400, 800, 15, 25)),

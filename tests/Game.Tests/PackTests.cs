@@ -92,8 +92,8 @@ namespace Game.Tests
 			Engine.Run(1);
 			Commands.Run(SLOT + "1/footer/unlock");
 			Assert.False(packs.Unlock(packs.GetPackItemBySlot(1), true));
-			Commands.Run("wait 30");
-			Assert.Equal("0:30", Text("Slot1/Timer"));
+			Commands.Run("wait 10");
+			Assert.Equal("0:09", Text("Slot1/Timer"));
 			Assert.Equal(5, packs.GetPackItemBySlot(0).GetAcceleratePrice());
 
 			var done = false;
@@ -111,10 +111,11 @@ namespace Game.Tests
 		public void J23_OpeningShowsTheCardsAndTheWorkshopGetsThem()
 		{
 			Start();
+			var before = Cards();
 			packs.Give(SceneList.packs[0]);
 			Engine.Run(1);
 			Commands.Run(SLOT + "1/footer/unlock");
-			Commands.Run("wait 61");
+			Commands.Run("wait 21");
 			Commands.Run(SLOT + "1/footer/open");
 			Commands.Run("wait 3");
 			var contents = Object.FindObjectOfType<PackPopup>().contents;
@@ -124,7 +125,7 @@ namespace Game.Tests
 			foreach (var count in contents.uniqueItemsCount.Values)
 				total += count;
 			Assert.InRange(total, 3, 5);
-			Assert.Equal(total, Cards());
+			Assert.Equal(before + total, Cards());
 			Assert.Equal(50 + contents.hard, wallet.hard);
 			for (int i = 0; i < 10 && Commands.Find("PackPopup") != null; i++)
 				Commands.Run("back");
@@ -137,15 +138,15 @@ namespace Game.Tests
 		public void SlotsAndTimersAreSavedAndOnlyReadyPacksOpen()
 		{
 			Start(false);
-			packs.Give(SceneList.packs[1]);
-			var item = packs.Give(SceneList.packs[0]);
+			packs.Give(SceneList.packs[0]);
+			var item = packs.Give(SceneList.packs[1]);
 			Assert.Null(packs.Open(item));
 			packs.Unlock(item, true);
 			Engine.Run(1);
 			Start(false, 30);
 			item = packs.GetPackItemBySlot(1);
-			Assert.Equal("wood", item.packRef.id);
-			Assert.InRange(item.timer.remaining, 25f, 35f);
+			Assert.Equal("gold", item.packRef.id);
+			Assert.InRange(item.timer.remaining, 560f, 575f);
 			Assert.Null(packs.GetPackItemBySlot(0).timer);
 		}
 
@@ -155,10 +156,11 @@ namespace Game.Tests
 			Start(false);
 			var pack = Object.Instantiate(SceneList.packs[1]);
 			pack.fillerFactor = 0.5f;
+			var before = Cards();
 			var item = packs.GiveAndOpen(pack, 2);
 			Assert.Null(packs.GetPackItemBySlot(0));
 			Assert.True(item.isOpening);
-			Assert.InRange(Cards(), 8, 10);
+			Assert.InRange(Cards() - before, 8, 10);
 			Assert.InRange(item.contents.soft, 100, 200);
 			Assert.Equal(200 + item.contents.soft, wallet.soft);
 		}
