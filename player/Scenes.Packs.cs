@@ -29,6 +29,7 @@ namespace Player
 			Add(PACKS, BuildPacks);
 			Add(PackPopup.SCENE, BuildPackPopup);
 			Add(GoToPackPopup.SCENE, BuildGoToPackPopup);
+			Add(ShopPopup.SCENE, BuildShopPopup);
 		}
 
 		static Pack NewPack(string id, StoreItem storeItem, float unlockTime, int acceleratePrice, params PackFiller[] fillers)
@@ -189,6 +190,35 @@ namespace Player
 				var later = Button(window, "Later", "packs_later", popup.Negative).gameObject;
 				popup.achievement = new GoToPackPopup.Message { titleTerm = "packs_full_title", descriptionTerm = "packs_full_achievement", objList = new[] { go, later } };
 				popup.levelSelect = new GoToPackPopup.Message { titleTerm = "packs_full_title", descriptionTerm = "packs_full_level", objList = new[] { go } };
+			});
+		}
+
+		static void BuildShopPopup()
+		{
+			Popup<ShopPopup>(ShopPopup.SCENE, (popup, window) =>
+			{
+				popup.storeItemLayout = Child(window, "Item").AddComponent<RectTransform>();
+				popup.title = Label(Child(window, "Title"), null);
+				popup.messageText = Label(Child(window, "Message"), null);
+				popup.resourceCounter = Counter(window, "Price", Store.Resource.hard);
+				popup.unaffordableColor = Color.red;
+				popup.amountColor = Color.yellow;
+				popup.buyButton = Button(window, "Buy", "shop_buy", null);
+				Button(window, "Close", "popup_close", popup.Close);
+				var currency = Child(window, "Currency");
+				popup.currencyLayout = currency.AddComponent<CanvasGroup>();
+				popup.currencyIcon = Child(currency.transform, "Icon").AddComponent<Image>();
+				popup.currencyDescription = Label(Child(currency.transform, "Description"), null);
+				var pack = Child(window, "Pack");
+				popup.packLayout = pack.AddComponent<CanvasGroup>();
+				popup.packIcon = Child(pack.transform, "Icon").AddComponent<Image>();
+				popup.packStatContainer = Child(pack.transform, "Odds").AddComponent<RectTransform>();
+				popup.packStatePrefab = Child(pack.transform, "Odd").AddComponent<PackStatItem>();
+				popup.packStatePrefab.icon = popup.packStatePrefab.gameObject.AddComponent<Image>();
+				popup.packStatePrefab.title = Label(popup.packStatePrefab.gameObject, null);
+				var accelerate = Child(window, "Accelerate");
+				popup.packAccLayout = accelerate.AddComponent<CanvasGroup>();
+				popup.packAccIcon = Child(accelerate.transform, "Icon").AddComponent<Image>();
 			});
 		}
 	}

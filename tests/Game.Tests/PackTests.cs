@@ -85,26 +85,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J22_UnlockRunsOneTimerAtATimeAndSpeedUpCostsHard()
+		public void J22_OneTimerAtATimeTheOtherIsSpedUpForHard()
 		{
 			Start();
 			packs.Give(SceneList.packs[0], 2);
 			Engine.Run(1);
 			Commands.Run(SLOT + "1/footer/unlock");
-			Assert.False(packs.Unlock(packs.GetPackItemBySlot(1), true));
 			Commands.Run("wait 10");
 			Assert.Equal("0:09", Text("Slot1/Timer"));
-			Assert.Equal(5, packs.GetPackItemBySlot(0).GetAcceleratePrice());
+			Commands.Run(SLOT + "2/footer/unlock");
+			Assert.Equal("pack_onlyOne", Commands.Find("ShopPopup/window/Message").GetComponent<I2.Loc.Localize>().Term);
+			Assert.Equal("10", Commands.Find("ShopPopup/window/Price").GetComponent<Text>().text);
+			Commands.Run("tap ShopPopup/window/Buy");
+			Commands.Run("wait 3");
+			Assert.Equal(40 + Object.FindObjectOfType<PackPopup>().contents.hard, wallet.hard);
+			Assert.Null(packs.GetPackItemBySlot(1));
 
-			var done = false;
-			packs.Accelerate(packs.GetPackItemBySlot(0), (item, ok, t) => done = ok);
-			Assert.True(done && packs.GetPackItemBySlot(0).IsReadyToOpen());
-			Assert.Equal(45, wallet.hard);
-			Assert.True(packs.Unlock(packs.GetPackItemBySlot(1), true));
-			wallet.Debit(45, Store.Currency.hard, new Wallet.UpdateReason("test"));
-			packs.Accelerate(packs.GetPackItemBySlot(1), (item, ok, t) => done = ok);
+			var item = packs.GetPackItemBySlot(0);
+			var done = true;
+			wallet.Debit(wallet.hard, Store.Currency.hard, new Wallet.UpdateReason("test"));
+			packs.Accelerate(item, (i, ok, t) => done = ok);
 			Assert.False(done);
-			Assert.True(packs.GetPackItemBySlot(1).IsUnlocking());
+			Assert.True(item.IsUnlocking());
 		}
 
 		[Fact]
