@@ -128,6 +128,11 @@ namespace Player
 				hub.resources = resources.AddComponent<MainResources>();
 				hub.resources.soft = Counter(resources.transform, "Soft", Store.Resource.soft);
 				hub.resources.hard = Counter(resources.transform, "Hard", Store.Resource.hard);
+				hub.resources.effectPrefab = Engine.AddPrefab<ResourceEffect>("ResourceEffect", effect =>
+				{
+					effect.icons = resourceIcons;
+					effect.itemPrefab = Child(effect, "item").AddComponent<Image>();
+				});
 
 				var daily = Child(hub, "DailyReward");
 				hub.dailyRewards = daily.AddComponent<DailyReward>();
