@@ -11,17 +11,17 @@ namespace Player
 		public static void Register()
 		{
 			Add("Main", BuildMain);
+			RegisterStart();
+			RegisterShop();
+			RegisterUnits();
+			RegisterWorkshop();
+			RegisterHub();
+			RegisterGameplay();
 		}
 
 		private static void Add(string name, System.Action build)
 		{
 			SceneManager.Register(name, FOLDER + name + ".unity", build);
-		}
-
-		private static void BuildMain()
-		{
-			var main = Engine.AddRoot<Scenes>("Main");
-			main.gameObject.AddComponent<SaveManager>();
 		}
 	}
 }
