@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using LorvaTor;
-using LorvaTor.Extensions;
 using LorvaTor.Injection;
 using Sound;
 #if UNITY_EDITOR
@@ -259,7 +258,7 @@ namespace UI
 				Delay.DelayCallTo(() =>
 				{
 					FindObjectOfType<Packs>().list.items[1].button.OnPointerClick(null);
-				}, 1f);
+				}, 1f, null);
 			}
 		}
 	}
