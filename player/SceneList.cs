@@ -15,6 +15,7 @@ namespace Player
 			RegisterShop();
 			RegisterPacks();
 			RegisterUnits();
+			RegisterTowers();
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
