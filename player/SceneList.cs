@@ -19,6 +19,7 @@ namespace Player
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterEnd();
 		}
 
 		private static void Add(string name, System.Action build)

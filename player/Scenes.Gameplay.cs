@@ -148,6 +148,7 @@ namespace Player
 					foundation.transform.position = foundations[f];
 				}
 				BuildLevelWorld(level.transform, lanes);
+				AddScreenshot(level.transform);
 			});
 		}
 
@@ -161,6 +162,7 @@ namespace Player
 				camera.transform.position = new Vector3(0, 20, -16);
 				camera.transform.rotation = Quaternion.Euler(50, 0, 0);
 				g.hud = BuildHud(g.transform);
+				BuildEnd(g);
 			});
 		}
 

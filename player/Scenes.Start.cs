@@ -56,6 +56,7 @@ namespace Player
 				AddShopManagers(go);
 				AddHubManagers(go);
 				AddPackManager(go);
+				AddRewards(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");

@@ -13,6 +13,7 @@ namespace App
 		public BaseCounter lives;
 		public WaveIndicators waveIndicators;
 		public TextCallout callout;
+		public HudSpeed speed;
 		public UnitInfo unitInfo;
 		public CircleMenu circleMenu;
 		public Interactivity interactivity;

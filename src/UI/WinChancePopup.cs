@@ -3,14 +3,12 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using System;
-using Services;
 
 using I2.Loc;
 using DG.Tweening;
 
 using Sound;
 using App;
-using Price;
 using LorvaTor;
 using LorvaTor.Injection;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using App;
-using Services;
 
 using I2.Loc;
 using LorvaTor.Injection;

@@ -3,14 +3,11 @@ using UnityEngine.UI;
 
 
 using DG.Tweening;
-using Services;
 using I2.Loc;
 using App;
 using Sound;
-using Rating;
 using LorvaTor;
 using LorvaTor.Injection;
-using Asset;
 
 namespace UI {
 	public class WinLevel : BasePopupScene {
@@ -229,7 +226,7 @@ namespace UI {
 				scenes.Push(PackPopup.SCENE, sceneResult => {
 					mainResources.GetComponent<CanvasGroup>().DOFade(1, 1);
 					PackPopup controller = sceneResult.controller as PackPopup;
-					controller.SetPack(packItem, winReward.packImage);
+					controller.SetPack(packItem, winReward.packImage, false);
 					winReward.HideReward();
 					controller.visibility.onHideComplete += HideWinReward;
 					SetButton(continueButton);
@@ -311,7 +308,7 @@ namespace UI {
 			scenes.Push(PackPopup.SCENE, packScene => {
 				mainResources.GetComponent<CanvasGroup>().DOFade(1, 1);
 				PackPopup controller = packScene.controller as PackPopup;
-				controller.SetPack(packItem, popup.packIcon);
+				controller.SetPack(packItem, popup.packIcon, false);
 				controller.visibility.onHideComplete += () => {
 					Delay.DelayCallTo(Continue, 1f, transform);
 				};

@@ -56,6 +56,7 @@ namespace App {
 
     private int currentResources;
     private float resumeScale = 1;
+    private int enemiesLeft;
 
     public GameData data {
       get {
@@ -96,6 +97,10 @@ namespace App {
       data.result.duration += Time.unscaledDeltaTime;
       if (Time.timeScale > 1)
         data.result.speedUpDuration += Time.unscaledDeltaTime;
+      if (life <= 0)
+        GetComponent<GameplayEnd>().Init(false);
+      else if (enemiesLeft <= 0)
+        GetComponent<GameplayEnd>().Init(true);
     }
 
     void OnLevelLoaded (SceneResult level) {
@@ -115,6 +120,7 @@ namespace App {
       if (missions.CurrentMission != null)
         new StartGameplayMission().Execute();
       data.result.wavesTotal = waveSpawner.Count();
+      enemiesLeft = CountEnemies();
       SpawnHeroes();
       waveSpawner.onWaveStart.AddListener(OnWaveStart);
       waveSpawner.onWaveSpawn.AddListener(OnWaveSpawn);
@@ -142,6 +148,14 @@ namespace App {
       }
     }
 
+    int CountEnemies () {
+      int count = 0;
+      foreach (Wave wave in waveSpawner.stream.waves)
+        foreach (WaveSpawn spawn in wave.spawns)
+          count += spawn.units.Length;
+      return count * waveSpawner.loop;
+    }
+
     void OnEarlyWave (int bonus, Transform from) {
       if (waveSpawner.waveIndex > 0)
         data.result.wavesCalledEarly++;
@@ -150,6 +164,7 @@ namespace App {
     }
 
     void OnEnemyDeath (Health health, Transform from) {
+      enemiesLeft--;
       data.result.killCount++;
       UnitType killer = from != null ? UnitHelper.GetUnitType(from) : null;
       if (killer != null) {
@@ -161,6 +176,7 @@ namespace App {
     }
 
     void OnEnemyReachEnd (LaneFollower enemy) {
+      enemiesLeft--;
       life = Mathf.Max(0, life - 1);
       data.result.livesLeft = life;
     }
@@ -186,6 +202,11 @@ namespace App {
       state = GameplayState.PAUSE;
       resumeScale = speed.scale;
       speed.Set(0, 0);
+    }
+
+    public void ShowPause () {
+      if (state == GameplayState.PLAY)
+        scenes.Push(UI.Pause.SCENE);
     }
 
     public void Resume () {

@@ -3,7 +3,6 @@ namespace UI
     using UnityEngine;
     using UnityEngine.UI;
     using UnienrSelectable = UnityEngine.UI.Selectable;
-    using UnityEngine.Purchasing;
 
     using App;
 
@@ -19,13 +18,13 @@ namespace UI
 
         // Refs
 
-        [Injection.Inject(required = false)]
+        [LorvaTor.Injection.Inject(required = false)]
         protected Gameplay gameplay = null;
 
-        [Injection.Inject(required = false)]
+        [LorvaTor.Injection.Inject(required = false)]
         protected GameAnalytics analytics = null;
 
-        [Injection.Inject(required = false)]
+        [LorvaTor.Injection.Inject(required = false)]
         protected MissionManager missionManager = null;
 
         // function calls

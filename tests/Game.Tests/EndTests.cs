@@ -1,0 +1,173 @@
+using App;
+using LorvaTor;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EndTests : EngineTest
+	{
+		const string WIN = "WinLevel/window/", CHANCE = "WinChancePopup/window/";
+		Gameplay g;
+
+		static string Run(string command) { return Commands.Run(command); }
+
+		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+		static Level Start(int life, int waves)
+		{
+			SceneList.Register();
+			var level = SceneList.levels[0];
+			level.scene = SceneList.LEVEL1;
+			foreach (var d in level.difficulties)
+			{
+				d.life = life;
+				d.waves = Engine.LoadAsset(new WaveStream { waves = new Wave[waves] });
+				System.Array.Copy(SceneList.Waves(SceneList.LEVEL1, 0).waves, d.waves.waves, waves);
+			}
+			SceneManager.LoadScene("Main");
+			Engine.Run(1);
+			Find<GameData>().level = level;
+			return level;
+		}
+
+		void Play(int life = 20, int waves = 0)
+		{
+			Start(life, waves);
+			Find<Scenes>().Change("Gameplay");
+			Engine.Run(2);
+			g = Find<Gameplay>();
+		}
+
+		void Lose()
+		{
+			Run("tap Gameplay/Hud/WaveIndicators/Lane1");
+			Run("tap Gameplay/Hud/WaveIndicators/Lane1");
+			for (int i = 0; i < 900 && g.life > 0; i++)
+				Engine.Step();
+			Engine.Run(3);
+		}
+
+		[Fact]
+		public void J41_WinKeepsStarsGivesPackAndGoesBackToHub()
+		{
+			Play();
+			Engine.Run(8);
+			var shown = Run("show WinLevel");
+			Assert.Contains("Header \"Victory!\"", shown);
+			Assert.Contains("Star3", shown);
+			Assert.Contains("Pack [pack_wood]", shown);
+			Assert.Equal("wood", Find<PackManager>().GetPackItemBySlot(0).id);
+			Assert.StartsWith("tapped", Run("tap " + WIN + "Continue"));
+			Run("tap WinDoublePackPopup/window/Close");
+			Run("tap RatingPopup/window/Later");
+			Engine.Run(3);
+			Assert.NotNull(Find<UI.Hub>());
+			Engine.Reset();
+			Assert.Equal(3, Start(20, 0).difficulties[0].stars);
+		}
+
+		[Fact]
+		public void J42_LastChanceForHardGivesFiveLivesOnce()
+		{
+			Play(1, 2);
+			Find<Wallet>().Add(Store.Resource.hard, 150, new Wallet.UpdateReason("test"));
+			Lose();
+			Run("tap " + CHANCE + "Buy");
+			Engine.Run(1);
+			Assert.Equal(5, g.life);
+			Assert.Equal(50, Find<Wallet>().hard);
+			Assert.True(g.data.result.lastChanceUsed);
+			g.life = 0;
+			Engine.Run(6);
+			Assert.Null(Find<UI.WinChancePopup>());
+			Assert.Contains("Header \"Defeat\"", Run("show " + WIN + "Header"));
+		}
+
+		[Fact]
+		public void J42_RefusingTheLastChanceShowsTheFailScreen()
+		{
+			Play(1, 1);
+			Lose();
+			Assert.StartsWith("not interactable", Run("tap " + CHANCE + "Buy"));
+			Run("tap " + CHANCE + "Cancel");
+			Engine.Run(6);
+			Assert.Contains("Header \"Defeat\"", Run("show " + WIN + "Header"));
+			Assert.Null(g.data.result.pack);
+		}
+
+		[Fact]
+		public void J39_PauseStopsTimeResumeRestoresTheSpeed()
+		{
+			Play(20, 1);
+			Run("tap Gameplay/Hud/speed/button");
+			Assert.Equal(2, Time.timeScale);
+			Run("tap Gameplay/Hud/Pause");
+			Assert.Equal(Gameplay.GameplayState.PAUSE, g.state);
+			Assert.Equal(0, Time.timeScale);
+			Run("tap Pause/window/Resume");
+			Assert.Equal(Gameplay.GameplayState.PLAY, g.state);
+			Assert.Equal(2, Time.timeScale);
+			Run("tap Gameplay/Hud/speed/button");
+			Assert.Equal(1, Time.timeScale);
+		}
+
+		[Fact]
+		public void J39_RestartReplaysTheLevelAndSurrenderDropsTheMission()
+		{
+			Play(20, 1);
+			Run("tap Gameplay/Hud/Pause");
+			Run("tap Pause/window/Restart");
+			Run("tap ConfirmPopup/window/Yes");
+			Engine.Run(3);
+			Assert.NotSame(g, Find<Gameplay>());
+			g = Find<Gameplay>();
+			Find<MissionManager>().StartMission(SceneList.missions[0]);
+			Run("tap Gameplay/Hud/Pause");
+			Run("tap Pause/window/Surrender");
+			Run("tap ConfirmPopup/window/Yes");
+			Engine.Run(3);
+			Assert.NotNull(Find<UI.Hub>());
+			Assert.Null(Find<MissionManager>().CurrentMission);
+			Assert.Equal(1, Time.timeScale);
+		}
+
+		[Fact]
+		public void J43_MissionSetsLivesAndPaysItsRewardWithoutStars()
+		{
+			var level = Start(20, 0);
+			var mission = SceneList.missions[0];
+			mission.Properties.Parameters.UseMissionResources = true;
+			mission.Properties.Parameters.MissionResources = 42;
+			Find<MissionManager>().StartMission(mission);
+			Find<Scenes>().Change("Gameplay");
+			Engine.Run(1);
+			g = Find<Gameplay>();
+			Assert.Equal(1, g.life);
+			Assert.Equal(42, g.resources);
+			Engine.Run(8);
+			Assert.Contains("Header \"Mission complete!\"", Run("show " + WIN + "Header"));
+			Assert.Contains("Value \"20x\"", Run("show " + WIN + "Reward"));
+			Assert.Equal(70, Find<Wallet>().hard);
+			Assert.Equal(0, level.difficulties[1].stars);
+		}
+
+		[Fact]
+		public void WonPackWithAllSlotsTakenIsOpenedAtOnce()
+		{
+			Start(20, 0);
+			var packs = Find<PackManager>();
+			packs.Give(SceneList.packs[1], SceneList.PACK_SLOTS);
+			Find<Scenes>().Change("Gameplay");
+			Engine.Run(10);
+			var shown = Run("show " + WIN + "Reward");
+			Assert.Contains("SlotsFull", shown);
+			Assert.Contains("OpenNow", shown);
+			Run("tap " + WIN + "OpenPack");
+			Assert.NotNull(Find<UI.PackPopup>());
+			Assert.Equal(SceneList.PACK_SLOTS, packs.state.items.Count);
+		}
+	}
+}
