@@ -54,8 +54,8 @@ namespace Player
 				go.AddComponent<RegionChecker>();
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
-				AddHubManagers(go);
 				AddPackManager(go);
+				AddHubManagers(go);
 				AddRewards(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
