@@ -48,6 +48,7 @@ namespace UI {
 
 		public void Init (Reward reward) {
 			this.reward = reward;
+			content.gameObject.SetActive(reward != null);
 			packImage.gameObject.SetActive(reward != null && reward.pack != null);
 			if (packImage.gameObject.activeSelf) {
 				packImage.sprite = reward.pack.icon;
