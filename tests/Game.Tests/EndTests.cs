@@ -20,12 +20,12 @@ namespace Game.Tests
 		{
 			SceneList.Register();
 			var level = SceneList.levels[0];
-			level.scene = SceneList.LEVEL1;
 			foreach (var d in level.difficulties)
 			{
+				var all = d.waves.waves;
 				d.life = life;
 				d.waves = Engine.LoadAsset(new WaveStream { waves = new Wave[waves] });
-				System.Array.Copy(SceneList.Waves(SceneList.LEVEL1, 0).waves, d.waves.waves, waves);
+				System.Array.Copy(all, d.waves.waves, waves);
 			}
 			SceneManager.LoadScene("Main");
 			Engine.Run(1);
