@@ -19,6 +19,7 @@ namespace Player
 			RegisterHub();
 			RegisterGameplay();
 			RegisterTowers();
+			RegisterEnd();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -147,6 +147,7 @@ namespace Player
 					foundation.transform.position = foundations[f];
 				}
 				BuildLevelWorld(level.transform, lanes);
+				AddScreenshot(level.transform);
 			});
 		}
 
@@ -160,6 +161,7 @@ namespace Player
 				camera.transform.position = new Vector3(0, 20, -16);
 				camera.transform.rotation = Quaternion.Euler(50, 0, 0);
 				g.hud = BuildHud(g.transform);
+				BuildEnd(g);
 			});
 		}
 

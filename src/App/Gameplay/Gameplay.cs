@@ -73,6 +73,7 @@ namespace App {
 
     private int currentResources;
     private float resumeScale = 1;
+    private int enemiesLeft;
 
     public GameData data {
       get {
@@ -113,6 +114,10 @@ namespace App {
       data.result.duration += Time.unscaledDeltaTime;
       if (Time.timeScale > 1)
         data.result.speedUpDuration += Time.unscaledDeltaTime;
+      if (life <= 0)
+        GetComponent<GameplayEnd>().Init(false);
+      else if (enemiesLeft <= 0)
+        GetComponent<GameplayEnd>().Init(true);
     }
 
     void OnLevelLoaded (SceneResult level) {
@@ -132,6 +137,7 @@ namespace App {
       if (missions.CurrentMission != null)
         new StartGameplayMission().Execute();
       data.result.wavesTotal = waveSpawner.Count();
+      enemiesLeft = CountEnemies();
       SpawnHeroes();
       waveSpawner.onWaveStart.AddListener(OnWaveStart);
       waveSpawner.onWaveSpawn.AddListener(OnWaveSpawn);
@@ -159,6 +165,14 @@ namespace App {
       }
     }
 
+    int CountEnemies () {
+      int count = 0;
+      foreach (Wave wave in waveSpawner.stream.waves)
+        foreach (WaveSpawn spawn in wave.spawns)
+          count += spawn.units.Length;
+      return count * waveSpawner.loop;
+    }
+
     void OnEarlyWave (int bonus, Transform from) {
       if (waveSpawner.waveIndex > 0)
         data.result.wavesCalledEarly++;
@@ -167,6 +181,7 @@ namespace App {
     }
 
     void OnEnemyDeath (Health health, Transform from) {
+      enemiesLeft--;
       data.result.killCount++;
       UnitType killer = from != null ? UnitHelper.GetUnitType(from) : null;
       if (killer != null) {
@@ -178,6 +193,7 @@ namespace App {
     }
 
     void OnEnemyReachEnd (LaneFollower enemy) {
+      enemiesLeft--;
       life = Mathf.Max(0, life - 1);
       data.result.livesLeft = life;
     }
@@ -203,6 +219,11 @@ namespace App {
       state = GameplayState.PAUSE;
       resumeScale = speed.scale;
       speed.Set(0, 0);
+    }
+
+    public void ShowPause () {
+      if (state == GameplayState.PLAY)
+        scenes.Push(UI.Pause.SCENE);
     }
 
     public void Resume () {
