@@ -14,6 +14,7 @@ namespace Player
 			RegisterStart();
 			RegisterShop();
 			RegisterGameplay();
+			RegisterAds();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -96,8 +96,8 @@ namespace App
 
                 double min_delay_time = MIN_DELAY_BETWEEN_AD - (DateTime.Now.Subtract(lastItemTimestamp)).TotalSeconds;
                 Debug.Log(min_delay_time);
-                if (min_delay_time > 0)
-                    time += TimeSpan.FromSeconds(min_delay_time);
+                if (min_delay_time > time.TotalSeconds)
+                    time = TimeSpan.FromSeconds(min_delay_time);
             }
 
             return time;

@@ -3,7 +3,6 @@ using UnityEngine.Analytics;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using LorvaTor;
-using LorvaTor.Analytics;
 using LorvaTor.Achievements;
 using UI;
 using LorvaTor.Injection;

@@ -1,0 +1,11 @@
+namespace App
+{
+    public enum TapjoyPlacementType
+    {
+        ShopFreeVideo,
+        LevelWinFreePack,
+        LevelCompletedInterstitial,
+        LevelLoseExtendPlay,
+        DailyDoubleReward
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace App
+{
+    public class TapjoyTrackPurchase : MonoBehaviour
+    {
+    }
+}
