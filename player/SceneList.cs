@@ -13,6 +13,8 @@ namespace Player
 			Add("Main", BuildMain);
 			RegisterStart();
 			RegisterShop();
+			RegisterUnits();
+			RegisterWorkshop();
 			RegisterGameplay();
 			RegisterAds();
 		}
