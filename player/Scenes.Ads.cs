@@ -9,16 +9,22 @@ namespace Player
 	public static partial class SceneList
 	{
 		public static Achievement watchAdsAchievement;
+		public static AchievementGroup achievements;
 
 		static void RegisterAds()
 		{
 			watchAdsAchievement = Engine.LoadAsset(new Achievement { name = "WatchAds", id = "watch_ads", title = "achievement_watch_ads", total = 10 });
+			achievements = Engine.LoadAsset(new AchievementGroup { name = "Achievements", id = "achievements", achievements = { watchAdsAchievement } });
 			Add(TapjoyFakeContent.SCENE, BuildTapjoyFakeContent);
 			Add(NoFreeAdsPopup.SCENE, BuildNoFreeAds);
 		}
 
 		static void AddAdsManagers(GameObject main)
 		{
+			var rewards = new GameObject("Achievements");
+			rewards.transform.SetParent(main.transform);
+			rewards.AddComponent<AchievementManager>().achievements = achievements;
+			rewards.AddComponent<GameRewards>();
 			var tapjoy = new GameObject("Tapjoy");
 			tapjoy.transform.SetParent(main.transform);
 			var integration = tapjoy.AddComponent<TapjoyIntegration>();
