@@ -15,6 +15,7 @@ namespace Player
 			RegisterShop();
 			RegisterUnits();
 			RegisterWorkshop();
+			RegisterHub();
 			RegisterGameplay();
 			RegisterAds();
 		}
