@@ -56,12 +56,12 @@ namespace Player
 				AddShopManagers(go);
 				AddPackManager(go);
 				AddHubManagers(go);
-				AddAdsManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");
 				events.AddComponent<EventSystem>();
 				events.AddComponent<DragThresholdScaler>();
+				AddAdsManagers(go);
 			});
 		}
 
