@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using App;
+using LorvaTor;
 using Player;
 using UI;
 using UnityEngine;
@@ -15,6 +16,18 @@ namespace Game.Tests
 	{
 		static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 		static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
+		static void Tap(string path) { Assert.StartsWith("tapped", Commands.Run("tap " + path)); }
+
+		static void Start(string scene = Hub.SCENE)
+		{
+			Player.Game.Start(scene);
+			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
+			{
+				System.Threading.Thread.Sleep(5);
+				Engine.Step();
+			}
+			Engine.Run(1);
+		}
 
 		static string Log(Action action)
 		{
@@ -42,31 +55,48 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J50_J51_FakeVideoRewardsAndReportsThenTheNextIsRefused()
+		public void J50_DailyRewardDoubledByTheFakeVideoThenASixthVideoIsRefused()
 		{
-			Player.Game.Start();
-			Engine.Run(1);
-			Show();
+			Start();
+			Tap("Hub/DailyReward");
+			Tap("DailyRewardPopup/window/Watch");
 			Assert.True(Loaded(TapjoyFakeContent.SCENE));
-			var log = Log(() => Engine.Run(3));
+			Engine.Run(3);
 			Assert.False(Loaded(TapjoyFakeContent.SCENE));
-			Assert.Equal(1, done);
-			Assert.Single(Stamps());
+			Assert.Equal(400, Get<Wallet>().soft);
 			Assert.Equal(1, SceneList.watchAdsAchievement.Progress);
-			foreach (var line in new[] { "Analytics: AdsComplete", "AppsFlyer: AdsComplete {placementType=LevelLoseExtendPlay}", "Flurry: event AdsComplete" })
-				Assert.Contains(line, log);
 
+			Stamps(23 * 60, 20 * 60, 600, 300, 30);
 			Show();
 			Assert.True(Loaded(NoFreeAdsPopup.SCENE) && !Loaded(TapjoyFakeContent.SCENE));
 			Assert.Equal(1, failed);
-			Assert.Contains("14 min", Get<NoFreeAdsPopup>().description.GetComponent<UnityEngine.UI.Text>().text);
+			var text = Get<NoFreeAdsPopup>().description.GetComponent<UnityEngine.UI.Text>().text;
+			Assert.Contains("the next one in 59 min, ", text);
+			Assert.EndsWith("15 minutes apart, 5 every 24 hours.", text);
+			Tap("TapjoyNoFreeAdsPopup/window/Ok");
+			Assert.False(Loaded(NoFreeAdsPopup.SCENE));
 		}
 
 		[Fact]
-		public void Limiter_FiveInADayFifteenMinutesApart_WaitIsTheLongerOne()
+		public void J51_AnalyticsEventsReachFlurryAppsFlyerAndUnityAnalytics()
 		{
-			Player.Game.Start();
-			Engine.Run(1);
+			Start();
+			var log = Log(() =>
+			{
+				Tap("Hub/Menu/Buttons/shop");
+				Tap("Hub/DailyReward");
+				Tap("DailyRewardPopup/window/Watch");
+				Engine.Run(3);
+			});
+			foreach (var line in new[] { "Flurry: end timed event HubSection_levels", "Flurry: event HubSection_shop (timed)", "Analytics: DailyRewardOpen",
+				"AppsFlyer: DailyRewardOpen", "Flurry: event DailyRewardOpen", "AppsFlyer: AdsComplete {placementType=DailyDoubleReward}" })
+				Assert.Contains(line, log);
+		}
+
+		[Fact]
+		public void Limiter_FifteenMinutesApartFiveADay_WaitIsTheLongerOne()
+		{
+			Start(Title.SCENE);
 			var limiter = Get<TapjoyAdsLimiter>();
 			Stamps(23 * 60, 20 * 60, 600, 300, 10);
 			Assert.False(limiter.CanPlayAds());
@@ -82,10 +112,9 @@ namespace Game.Tests
 		[Fact]
 		public void ClosedFakeVideo_NoRewardNorCount()
 		{
-			Player.Game.Start();
-			Engine.Run(1);
+			Start(Title.SCENE);
 			Show();
-			Assert.StartsWith("tapped", Commands.Run("tap TapjoyFakeContent/Close"));
+			Tap("TapjoyFakeContent/Close");
 			Assert.False(Loaded(TapjoyFakeContent.SCENE));
 			Assert.Equal(0, done);
 			Assert.Equal(1, failed);
@@ -97,8 +126,7 @@ namespace Game.Tests
 		{
 			var log = Log(() =>
 			{
-				Player.Game.Start();
-				Engine.Run(1);
+				Start(Title.SCENE);
 				var currency = Get<TapjoyCurrency>();
 				currency.GetCurrencyBalance();
 				currency.SpendCurrency(5);

@@ -125,6 +125,7 @@ namespace Game.Tests
 			Assert.Equal("250", Text("Hub/DailyReward/Amount"));
 			Tap("Hub/DailyReward");
 			Tap("DailyRewardPopup/window/Watch");
+			Engine.Run(3);
 			Assert.Equal(800, Get<Wallet>().soft);
 		}
 
