@@ -18,6 +18,7 @@ namespace Player
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterTowers();
 			RegisterAds();
 		}
 

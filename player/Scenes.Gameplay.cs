@@ -146,6 +146,7 @@ namespace Player
 					var foundation = Child<TowerFoundation>("TowerFoundation" + (f + 1), level.transform);
 					foundation.transform.position = foundations[f];
 				}
+				BuildLevelWorld(level.transform, lanes);
 			});
 		}
 
@@ -174,9 +175,11 @@ namespace Player
 			hud.waveIndicators = Child<WaveIndicators>("WaveIndicators", hud.transform);
 			hud.waveIndicators.template = WaveIndicatorPrefab();
 			hud.callout = Child<CanvasGroup>("Callout", hud.transform).gameObject.AddComponent<TextCallout>();
+			hud.callout.gameObject.AddComponent<RectTransform>();
 			hud.callout.gameObject.AddComponent<Outline>();
 			hud.callout.text = Child<Text>("Text", hud.callout.transform).gameObject.AddComponent<Localize>();
 			hud.vignette = Child<Image>("Vignette", hud.transform);
+			BuildTowerHud(hud);
 			Engine.Fill(hud.resources);
 			return Engine.Fill(hud);
 		}

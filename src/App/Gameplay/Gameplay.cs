@@ -54,6 +54,8 @@ namespace App {
     [HideInInspector] public Level currentLevel;
     [HideInInspector] public DifficultyParameters difficultyParameters;
     [HideInInspector] public TowerFoundation[] foundations = new TowerFoundation[0];
+    [HideInInspector] public Hero[] heroes = new Hero[0];
+    [HideInInspector] public GameCamera gameCamera;
 
     [Header ("Events")]
     public GameplayEvent onEnd = new GameplayEvent();
@@ -116,6 +118,7 @@ namespace App {
     void OnLevelLoaded (SceneResult level) {
       foundations = FindObjectsOfType<TowerFoundation>();
       Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
+      gameCamera = FindObjectOfType<GameCamera>();
       data.result = new GameResult();
       data.result.mission = missions.CurrentMission;
       if (missions.CurrentMission != null)
@@ -129,6 +132,7 @@ namespace App {
       if (missions.CurrentMission != null)
         new StartGameplayMission().Execute();
       data.result.wavesTotal = waveSpawner.Count();
+      SpawnHeroes();
       waveSpawner.onWaveStart.AddListener(OnWaveStart);
       waveSpawner.onWaveSpawn.AddListener(OnWaveSpawn);
       waveSpawner.onEarlyWave.AddListener(OnEarlyWave);
@@ -226,6 +230,25 @@ namespace App {
       for (int i = 0; i < towers.Count && i < foundations.Length; i++)
         if (towers[i] != null && foundations[i].tower == null)
           SetTowerBonuses(foundations[i].SpawnTower(towers[i]));
+    }
+
+    // each hero guards the end of a lane
+    void SpawnHeroes () {
+      List<HeroType> types = loadout.heroes.GetList();
+      Lane[] lanes = FindObjectsOfType<Lane>();
+      heroes = new Hero[lanes.Length > 0 ? types.Count : 0];
+      for (int i = 0; i < heroes.Length; i++) {
+        LaneNode end = lanes[i % lanes.Length].input;
+        while (end.next != null)
+          end = end.next;
+        heroes[i] = Instantiate(types[i].prefab).GetComponent<Hero>();
+        heroes[i].transform.SetParent(end.transform.root, true);
+        heroes[i].Teleport(end.transform.position);
+        UpgradableBonus bonus = heroes[i].GetComponent<UpgradableBonus>();
+        if (bonus != null)
+          for (int b = bonus.level; b < workshop.GetBonus(types[i]); b++)
+            bonus.UpgradeBonus();
+      }
     }
 
     public bool SpawnTower (TowerFoundation foundation, TowerType type) {
