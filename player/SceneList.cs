@@ -20,6 +20,7 @@ namespace Player
 			RegisterGameplay();
 			RegisterTowers();
 			RegisterEnd();
+			RegisterAds();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -62,6 +62,7 @@ namespace Player
 				var events = Child(main, "EventSystem");
 				events.AddComponent<EventSystem>();
 				events.AddComponent<DragThresholdScaler>();
+				AddAdsManagers(go);
 			});
 		}
 
