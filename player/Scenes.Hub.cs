@@ -17,7 +17,7 @@ namespace Player
 		public static List<DailyRewardManager.Reward> dailyRewards;
 
 		// Hub pages in Section order; a scene name when its section scene holds a HubSection, else a placeholder section
-		static readonly string[] hubSections = { null, PACKS, LEVEL_SELECT, null, null };
+		static readonly string[] hubSections = { SHOP, PACKS, LEVEL_SELECT, WorkshopScene.SCENE, null };
 		static readonly string[] hubSectionIds = { "shop", "packs", "levels", "workshop", "achievements" };
 
 		static void RegisterHub()

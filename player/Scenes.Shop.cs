@@ -28,6 +28,7 @@ namespace Player
 			};
 			storeItems[5].packRef = Engine.LoadAsset(new Pack { name = "wood", id = "wood" });
 			Add(SHOP, BuildShop);
+			Add(GoToShopPopup.SCENE, BuildGoToShopPopup);
 		}
 
 		static StoreItem Item(string id, Store.Currency input, float price, Store.Resource output, int value)
@@ -57,10 +58,24 @@ namespace Player
 					effect.icons = resourceIcons;
 					effect.itemPrefab = Child(effect, "item").AddComponent<Image>();
 				});
-				var section = Child(shop, "Section");
-				ShopList(section.transform, "Packs", Store.Resource.pack);
-				ShopList(section.transform, "Hard", Store.Resource.hard);
-				ShopList(section.transform, "Soft", Store.Resource.soft);
+				var section = Child(shop, "Section").AddComponent<Shop>();
+				section.container = section.gameObject.AddComponent<RectTransform>();
+				section.verticalScroll = section.gameObject.AddComponent<ScrollRect>();
+				section.packs = ShopList(section.transform, "Packs", Store.Resource.pack);
+				section.hard = ShopList(section.transform, "Hard", Store.Resource.hard);
+				section.soft = ShopList(section.transform, "Soft", Store.Resource.soft);
+				Engine.Fill(section);
+			});
+		}
+
+		static void BuildGoToShopPopup()
+		{
+			Popup<GoToShopPopup>(GoToShopPopup.SCENE, (popup, window) =>
+			{
+				popup.title = Label(Child(window, "Title"), null);
+				popup.description = Label(Child(window, "Description"), null);
+				Button(window, "Go", "shop_goto", popup.GoToShop);
+				Button(window, "Later", "popup_close", popup.Close);
 			});
 		}
 
@@ -77,7 +92,7 @@ namespace Player
 			return counter;
 		}
 
-		static void ShopList(Transform parent, string name, Store.Resource output)
+		static ShopList ShopList(Transform parent, string name, Store.Resource output)
 		{
 			var go = Child(parent, name);
 			var list = go.AddComponent<ShopList>();
@@ -103,6 +118,7 @@ namespace Player
 				ready = Button(item.footer, "ready", null, null).GetComponent<RectTransform>(),
 			};
 			list.itemPrefab = item;
+			return list;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using App;
 using I2.Loc;
+using LorvaTor;
 using LorvaTor.UI;
 using UI;
 using UnityEngine;
@@ -35,8 +36,9 @@ namespace Player
 
 		static void BuildWorkshop()
 		{
-			Engine.AddRoot<WorkshopScene>(WorkshopScene.SCENE, scene =>
+			Engine.AddRoot<SceneController>(WorkshopScene.SCENE, root =>
 			{
+				var scene = Child(root, "Section").AddComponent<WorkshopScene>();
 				scene.gameObject.AddComponent<RectTransform>();
 				var scroll = Child(scene, "Scroll");
 				scroll.AddComponent<RectTransform>();
@@ -47,6 +49,7 @@ namespace Player
 				scene.verticalScroll.content = scene.container;
 				scene.heroes = UnitList(scene.container, "Heroes", WorkshopList.ListType.heroes);
 				scene.towers = UnitList(scene.container, "Towers", WorkshopList.ListType.towers);
+				Engine.Fill(scene);
 			});
 		}
 

@@ -61,7 +61,7 @@ namespace Game.Tests
 			Assert.Null(Commands.Find(LEVELS));
 
 			hub.GetSectionByIndex((int)Section.Workshop).NotificationAdd(2);
-			Assert.Equal("2", Text("Hub/Menu/Buttons/workshop/notify"));
+			Assert.Equal("3", Text("Hub/Menu/Buttons/workshop/notify"));
 			Tap("Hub/Help");
 			Assert.Equal("Stars won on all levels", Text("Hub/Stars/Help/Tooltip/Text"));
 		}

@@ -53,7 +53,7 @@ namespace Game.Tests
 
 			Start("Hub");
 			SceneList.trainingTutorial.isComplete = true;
-			Tap("Title/Play", "ConfirmPopup/window/Yes");
+			Tap("Title/Play");
 			Assert.False(Loaded(StoryPlayer.SCENE));
 			Assert.True(Loaded("Hub") && Get<GameData>().introWatched);
 		}

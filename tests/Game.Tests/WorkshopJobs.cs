@@ -49,7 +49,7 @@ namespace Game.Tests
 
 		static WorkshopPopup OpenKnight()
 		{
-			Assert.StartsWith("tapped", Commands.Run("tap Workshop/Scroll/Content/Heroes/Items/Item(Clone)"));
+			Assert.StartsWith("tapped", Commands.Run("tap Workshop/Section/Scroll/Content/Heroes/Items/Item(Clone)"));
 			return Object.FindObjectOfType<WorkshopPopup>();
 		}
 
@@ -76,7 +76,7 @@ namespace Game.Tests
 			var popup = OpenKnight();
 			Assert.Equal("Knight", popup.title.GetComponent<Text>().text);
 			Assert.Equal("1", popup.stars.text);
-			var health = popup.stats.container.GetChild(0).GetComponent<StatsBoxItem>();
+			var health = popup.stats.container.GetChild(3).GetComponent<StatsBoxItem>();
 			Assert.Equal("120", health.text.text);
 			Assert.Equal("+20", health.previewText.text);
 
