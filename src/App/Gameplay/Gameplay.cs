@@ -11,23 +11,7 @@ namespace App {
 
   public class GameplayEvent : UnityEvent<Gameplay> { }
 
-  // (value, before, change, from): four arguments, more than the stand-in's UnityEvent takes
-  public class ResourcesEvent {
-    private Action<float, float, float, Transform> listeners;
-
-    public void AddListener (Action<float, float, float, Transform> listener) {
-      listeners += listener;
-    }
-
-    public void RemoveListener (Action<float, float, float, Transform> listener) {
-      listeners -= listener;
-    }
-
-    public void Invoke (float value, float before, float change, Transform from) {
-      if (listeners != null)
-        listeners(value, before, change, from);
-    }
-  }
+  public class ResourcesEvent : UnityEvent<float, float, float, Transform> { }
 
   public class TowerTypeEvent : UnityEvent<TowerType> { }
 

@@ -1,4 +1,4 @@
-using System;
+using UnityEngine.Events;
 using UnityEngine;
 using DG.Tweening;
 
@@ -7,26 +7,7 @@ namespace UI
 	// One dot of the dotted path between two levels of the map
 	public class LevelPathItem : MonoBehaviour
 	{
-		public class PathEvent
-		{
-			private Action<int, float, LevelPathItem, bool> listeners;
-
-			public void AddListener (Action<int, float, LevelPathItem, bool> listener)
-			{
-				listeners += listener;
-			}
-
-			public void RemoveAllListeners ()
-			{
-				listeners = null;
-			}
-
-			public void Invoke (int index, float progress, LevelPathItem item, bool animated)
-			{
-				if (listeners != null)
-					listeners (index, progress, item, animated);
-			}
-		}
+		public class PathEvent : UnityEvent<int, float, LevelPathItem, bool> { }
 
 		public float popTime = 0.08f;
 
