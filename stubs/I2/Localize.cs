@@ -9,6 +9,8 @@ namespace I2.Loc
 		[SerializeField]
 		string mTerm = string.Empty;
 
+		string localizedTerm, localizedLanguage;
+
 		public string Term
 		{
 			get { return mTerm; }
@@ -23,19 +25,24 @@ namespace I2.Loc
 		{
 			if (primary != null)
 				mTerm = primary;
-			OnLocalize();
+			OnLocalize(true);
 		}
 
 		void OnEnable()
 		{
-			OnLocalize();
+			OnLocalize(false);
 		}
 
-		void OnLocalize()
+		void OnLocalize(bool force)
 		{
 			var text = GetComponent<Text>();
-			if (!string.IsNullOrEmpty(mTerm) && text != null)
-				text.text = LocalizationManager.GetTermTranslation(mTerm);
+			if (string.IsNullOrEmpty(mTerm) || text == null)
+				return;
+			if (!force && localizedTerm == mTerm && localizedLanguage == LocalizationManager.CurrentLanguage)
+				return;
+			localizedTerm = mTerm;
+			localizedLanguage = LocalizationManager.CurrentLanguage;
+			text.text = LocalizationManager.GetTermTranslation(mTerm);
 		}
 	}
 }
