@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace App
+{
+    public class Pack : ScriptableObject
+    {
+        public string id;
+        public Sprite icon;
+    }
+}
