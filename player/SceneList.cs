@@ -16,6 +16,7 @@ namespace Player
 			RegisterUnits();
 			RegisterWorkshop();
 			RegisterHub();
+			RegisterGameplay();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace App
 {
     /// <summary>
-    /// What happened in the last level played
+    /// What happened in the level being played, read by the end screens and analytics
     /// </summary>
     [Serializable]
     public class GameResult
@@ -13,6 +13,9 @@ namespace App
         public int stars;
         public bool openNow;
         public bool lastChanceUsed;
+        public Pack pack;
+        public MissionAsset mission;
+        public GameReward missionReward;
 
         public int livesLeft;
         public int livesTotal;
