@@ -18,6 +18,7 @@ namespace Player
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterAchievements();
 		}
 
 		private static void Add(string name, System.Action build)

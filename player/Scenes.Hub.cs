@@ -16,7 +16,7 @@ namespace Player
 		public static List<DailyRewardManager.Reward> dailyRewards;
 
 		// Hub pages in Section order; a scene name when its section scene holds a HubSection, else a placeholder section
-		static readonly string[] hubSections = { null, null, LEVEL_SELECT, null, null };
+		static readonly string[] hubSections = { null, null, LEVEL_SELECT, null, ACHIEVEMENTS };
 		static readonly string[] hubSectionIds = { "shop", "packs", "levels", "workshop", "achievements" };
 
 		static void RegisterHub()

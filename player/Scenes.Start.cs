@@ -55,6 +55,7 @@ namespace Player
 				go.AddComponent<TimeManager>().allowOfflineTime = true;
 				AddShopManagers(go);
 				AddHubManagers(go);
+				AddAchievementManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");

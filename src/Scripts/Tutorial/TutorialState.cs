@@ -4,7 +4,6 @@ using System.Reflection;
 using DG.Tweening;
 using I2.Loc;
 using LorvaTor;
-using LorvaTor.Assets;
 using LorvaTor.Injection;
 using UI;
 using UnityEngine;

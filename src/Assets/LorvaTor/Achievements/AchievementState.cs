@@ -6,11 +6,13 @@ namespace LorvaTor.Achievements
         public string id;
         public float progress;
         public bool active = true;
+        public bool collected;
 
         public void Copy(AchievementState from)
         {
             progress = from.progress;
             active = from.active;
+            collected = from.collected;
         }
     }
 }

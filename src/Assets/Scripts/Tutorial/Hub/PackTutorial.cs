@@ -151,7 +151,7 @@ namespace App {
 
 		void Step_package_workshop() {
 			packManager.bypassValidTest = false;
-			if (currentStep.type == TutorialStepType.STEPS) {
+			if (currentStep.type == TutorialStep.StepType.auto) {
 				var button = hub.menu.GetByIndex((int)Section.Workshop);
 				scene.SetTrigger(scene.trigger_box, OnWorkshop, button.icon.transform);
 				scene.Spotlight2D(button.icon.transform, 0.7f, 0.8f);

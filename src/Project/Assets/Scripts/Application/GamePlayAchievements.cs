@@ -145,7 +145,7 @@ namespace App
                     }
                     if (progress > 0)
                     {
-                        passAllDifficulty.SetProgress(progress, surpass: false);
+                        passAllDifficulty.SetProgress(progress, allowLower: false);
                     }
                 }
 
@@ -209,7 +209,7 @@ namespace App
             int newProgress = towerUpgraded[type];
             if(achievement != null && newProgress > achievement.Progress)
             {
-                achievement.SetProgress(newProgress, surpass: false);
+                achievement.SetProgress(newProgress, allowLower: false);
             }
         }
 

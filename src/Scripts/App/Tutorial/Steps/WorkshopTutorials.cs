@@ -150,7 +150,7 @@ namespace App{
 			});
 		}
 
-		private void Step_upgrade_end(){
+		protected void Step_upgrade_end(){
 			scene.Spotlight2D(popup.stats.container.transform);
 			scene.spot.DarkenCenter(false);
 		}

@@ -1,0 +1,62 @@
+using LorvaTor.Injection;
+using UnityEngine;
+
+namespace App {
+	// The level's tutorials, once its first wave is ready: training in the training level, else hero, aura, then level up
+	public class GameplayTutorials : TutorialLauncher {
+
+		public Level trainingLevel;
+
+		[Inject(false)]
+		Gameplay gameplay;
+		[Inject(false)]
+		Workshop workshop;
+
+		void Awake () {
+			Injector.Bind<GameplayTutorials>(this);
+		}
+
+		protected override void Start () {
+			base.Start();
+			gameplay.waveSpawner.onWaveReady.AddListener(OnWaveReady);
+		}
+
+		void OnDestroy () {
+			Injector.Unbind<GameplayTutorials>();
+		}
+
+		void OnWaveReady (Wave wave) {
+			gameplay.waveSpawner.onWaveReady.RemoveListener(OnWaveReady);
+			if (gameplay.currentLevel == trainingLevel && IsPending<TrainingTutorial>()) {
+				TrainingTutorial.InitGameplay(gameplay);
+			}
+			check = true;
+		}
+
+		protected override void Next () {
+			if (gameplay.state != Gameplay.GameplayState.PLAY) {
+				return;
+			}
+			if (gameplay.currentLevel == trainingLevel) {
+				Begin<TrainingTutorial>();
+				return;
+			}
+			if (gameplay.heroes.Length > 0 && Begin<HeroTutorial>()) {
+				return;
+			}
+			if (HasAuraHero() && Begin<AuraTutorial>()) {
+				return;
+			}
+			Begin<LevelUpTutorial>();
+		}
+
+		bool HasAuraHero () {
+			foreach (Hero hero in gameplay.heroes) {
+				if (workshop.GetBonus(hero.type) + 1 >= AuraTutorial.TRIGGERLEVEL) {
+					return true;
+				}
+			}
+			return false;
+		}
+	}
+}
