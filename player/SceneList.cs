@@ -13,11 +13,13 @@ namespace Player
 			Add("Main", BuildMain);
 			RegisterStart();
 			RegisterShop();
+			RegisterPacks();
 			RegisterUnits();
 			RegisterTowers();
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterEnd();
 			RegisterAchievements();
 		}
 

@@ -13,7 +13,7 @@ namespace Player
 	{
 		public const string ACHIEVEMENTS = "Achievements";
 		public static AchievementGroup achievementGroup;
-		public static Achievement winGames, callAllEarlyWaves, collectResources, winDailyMissions, openPacks, dailyRewardsTaken;
+		public static AchievementSteps winGames, callAllEarlyWaves, collectResources, winDailyMissions, openPacks, dailyRewardsTaken;
 		public static List<TutorialType> tutorials;
 
 		// Tutorial steps: id, then a for a step that waits for an action or d for one that waits for a click, then its message count (0: no dialog)
@@ -36,10 +36,9 @@ namespace Player
 
 		static void RegisterAchievements()
 		{
-			var enemies = Enemies();
 			var list = new List<Achievement>();
-			list.Add(enemies[0].achievements.killTotal = Steps("kill_candies", null, 5, 25, 100));
-			list.Add(enemies[1].achievements.killTotal = Steps("kill_gummies", null, 5, 25, 100));
+			list.Add(candy.achievements.killTotal = Steps("kill_candies", null, 5, 25, 100));
+			list.Add(gummy.achievements.killTotal = Steps("kill_gummies", null, 5, 25, 100));
 			foreach (var tower in towers.list)
 			{
 				list.Add(tower.achievements.kills = Steps("kills_" + tower.id, null, 10, 50, 200));
@@ -52,12 +51,9 @@ namespace Player
 			list.Add(collectResources = Steps("collect_resources", null, 500, 2000, 10000));
 			list.Add(winDailyMissions = Steps("win_missions", "CgkIwin_missions", 1, 5, 10));
 			list.Add(openPacks = Steps("open_packs", "CgkIopen_packs", 1, 5, 20));
-			list.Add(dailyRewardsTaken = Steps("daily_rewards", null, 1, 3, 7));
+			list.Add(dailyRewardsTaken = Steps("daily_rewards", "CgkIdaily_rewards", 1, 3, 7));
 			achievementGroup = Engine.LoadAsset(new AchievementGroup { name = ACHIEVEMENTS, id = "achievements", online = new Achievement.OnlineData(), achievements = list });
 
-			trainingLevel.scene = LEVEL1;
-			for (int i = 0; i < trainingLevel.difficulties.Count; i++)
-				trainingLevel.difficulties[i].waves = Waves(LEVEL1, 0);
 			trainingTutorial.steps = TutorialSteps(tutorialSteps[0][1]);
 			tutorials = new List<TutorialType> { trainingTutorial };
 			for (int i = 1; i < tutorialSteps.Length; i++)
@@ -125,10 +121,13 @@ namespace Player
 			return steps;
 		}
 
+		// The AchievementManager goes beside GameRewards, which saves through it
 		static void AddAchievementManagers(GameObject main)
 		{
-			var achievements = new GameObject(ACHIEVEMENTS);
-			achievements.transform.SetParent(main.transform);
+			GameObject achievements = null;
+			foreach (Transform child in main.transform)
+				if (child.GetComponent<GameRewards>() != null)
+					achievements = child.gameObject;
 			achievements.AddComponent<AchievementManager>().achievements = achievementGroup;
 			achievements.AddComponent<AchievementsSocial>();
 			var hub = achievements.AddComponent<HubAchievements>();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using LorvaTor;
@@ -10,7 +11,23 @@ namespace App {
 
   public class GameplayEvent : UnityEvent<Gameplay> { }
 
-  public class ResourcesEvent : UnityEvent<float, float, float, Transform> { }
+  // (value, before, change, from): four arguments, more than the stand-in's UnityEvent takes
+  public class ResourcesEvent {
+    private Action<float, float, float, Transform> listeners;
+
+    public void AddListener (Action<float, float, float, Transform> listener) {
+      listeners += listener;
+    }
+
+    public void RemoveListener (Action<float, float, float, Transform> listener) {
+      listeners -= listener;
+    }
+
+    public void Invoke (float value, float before, float change, Transform from) {
+      if (listeners != null)
+        listeners(value, before, change, from);
+    }
+  }
 
   public class TowerTypeEvent : UnityEvent<TowerType> { }
 
@@ -56,6 +73,7 @@ namespace App {
 
     private int currentResources;
     private float resumeScale = 1;
+    private int enemiesLeft;
 
     public GameData data {
       get {
@@ -96,11 +114,15 @@ namespace App {
       data.result.duration += Time.unscaledDeltaTime;
       if (Time.timeScale > 1)
         data.result.speedUpDuration += Time.unscaledDeltaTime;
+      if (life <= 0)
+        GetComponent<GameplayEnd>().Init(false);
+      else if (enemiesLeft <= 0)
+        GetComponent<GameplayEnd>().Init(true);
     }
 
     void OnLevelLoaded (SceneResult level) {
       foundations = FindObjectsOfType<TowerFoundation>();
-      System.Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
+      Array.Sort(foundations, (a, b) => string.CompareOrdinal(a.name, b.name));
       gameCamera = FindObjectOfType<GameCamera>();
       data.result = new GameResult();
       data.result.mission = missions.CurrentMission;
@@ -115,6 +137,7 @@ namespace App {
       if (missions.CurrentMission != null)
         new StartGameplayMission().Execute();
       data.result.wavesTotal = waveSpawner.Count();
+      enemiesLeft = CountEnemies();
       SpawnHeroes();
       waveSpawner.onWaveStart.AddListener(OnWaveStart);
       waveSpawner.onWaveSpawn.AddListener(OnWaveSpawn);
@@ -142,6 +165,14 @@ namespace App {
       }
     }
 
+    int CountEnemies () {
+      int count = 0;
+      foreach (Wave wave in waveSpawner.stream.waves)
+        foreach (WaveSpawn spawn in wave.spawns)
+          count += spawn.units.Length;
+      return count * waveSpawner.loop;
+    }
+
     void OnEarlyWave (int bonus, Transform from) {
       if (waveSpawner.waveIndex > 0)
         data.result.wavesCalledEarly++;
@@ -150,6 +181,7 @@ namespace App {
     }
 
     void OnEnemyDeath (Health health, Transform from) {
+      enemiesLeft--;
       data.result.killCount++;
       UnitType killer = from != null ? UnitHelper.GetUnitType(from) : null;
       if (killer != null) {
@@ -161,6 +193,7 @@ namespace App {
     }
 
     void OnEnemyReachEnd (LaneFollower enemy) {
+      enemiesLeft--;
       life = Mathf.Max(0, life - 1);
       data.result.livesLeft = life;
     }
@@ -186,6 +219,11 @@ namespace App {
       state = GameplayState.PAUSE;
       resumeScale = speed.scale;
       speed.Set(0, 0);
+    }
+
+    public void ShowPause () {
+      if (state == GameplayState.PLAY)
+        scenes.Push(UI.Pause.SCENE);
     }
 
     public void Resume () {

@@ -13,7 +13,7 @@ namespace App {
 		[Inject(false)]
 		protected Scenes scenes;
 
-		// Next() is called on the next frame nothing runs
+		// Next() is called on the next frame nothing runs, once the completed tutorials are loaded
 		protected bool check;
 		bool starting;
 
@@ -22,7 +22,7 @@ namespace App {
 		}
 
 		void Update () {
-			if (!check || starting || IsRunning()) {
+			if (!check || starting || !tutorials.isLoaded || IsRunning()) {
 				return;
 			}
 			check = false;

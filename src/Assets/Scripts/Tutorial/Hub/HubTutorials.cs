@@ -1,10 +1,11 @@
+using LorvaTor;
 using LorvaTor.Achievements;
 using LorvaTor.Injection;
 using UI;
 using UnityEngine;
 
 namespace App {
-	// The Hub's tutorials: pack, workshop and level select one after another on the first visit, then each once when the Hub offers what it shows
+	// The Hub's tutorials, each once: pack, workshop and level select one after another, then daily reward, mission and achievements when the Hub offers them, upgrades in the workshop
 	[RequireComponent(typeof(Hub))]
 	public class HubTutorials : TutorialLauncher {
 
@@ -16,6 +17,8 @@ namespace App {
 		MissionManager missions;
 		[Inject(false)]
 		AchievementManager achievements;
+		[Inject(false)]
+		TimeManager timeManager;
 
 		Hub hub;
 
@@ -23,10 +26,17 @@ namespace App {
 			base.Start();
 			hub = GetComponent<Hub>();
 			hub.onSectionChange.AddListener(OnSectionChange);
-			hub.WhenAllSectionLoaded(OnAllSectionsLoaded);
+			hub.WhenAllSectionLoaded(Check);
+			scenes.onSceneRemoved.AddListener(OnSceneRemoved);
+			timeManager.onUpdate.AddListener(Check);
 		}
 
-		void OnAllSectionsLoaded () {
+		void OnDestroy () {
+			scenes.onSceneRemoved.RemoveListener(OnSceneRemoved);
+			timeManager.onUpdate.RemoveListener(Check);
+		}
+
+		void OnSceneRemoved (string scene) {
 			check = true;
 		}
 
@@ -34,21 +44,24 @@ namespace App {
 			check = true;
 		}
 
+		// Also when the trusted time comes, which the daily reward and mission need
+		void Check () {
+			check = true;
+		}
+
 		protected override void Next () {
-			if (Begin<PackTutorial>()) {
+			if (hub.GetSectionByIndex((int)Section.Packs) is Packs && Begin<PackTutorial>()) {
 				return;
 			}
 			if (hub.currentSection is WorkshopScene) {
 				NextInWorkshop();
 				return;
 			}
-			if (IsPending<WorkshopTutorial>()) {
+			var top = scenes.GetLastLoaded();
+			if (top == null || top.sceneName != Hub.SCENE) {
 				return;
 			}
 			if (hub.currentSection.index == (int)Section.LevelSelect && Begin<LevelSelectTutorial>()) {
-				return;
-			}
-			if (IsPending<LevelSelectTutorial>()) {
 				return;
 			}
 			if (dailyRewards.IsAvailable() && Begin<DailyRewardTutorial>()) {
