@@ -101,6 +101,8 @@ namespace Player
 				waiting = Button(item.footer, "speedup", "packs_speedup", null).GetComponent<RectTransform>(),
 				ready = Button(item.footer, "open", "packs_open", null).GetComponent<RectTransform>(),
 			};
+			foreach (Transform footer in item.footer)
+				footer.gameObject.AddComponent<ButtonEffects>();
 			return item;
 		}
 
@@ -204,6 +206,7 @@ namespace Player
 				popup.unaffordableColor = Color.red;
 				popup.amountColor = Color.yellow;
 				popup.buyButton = Button(window, "Buy", "shop_buy", null);
+				popup.buyButton.gameObject.AddComponent<ButtonEffects>();
 				Button(window, "Close", "popup_close", popup.Close);
 				var currency = Child(window, "Currency");
 				popup.currencyLayout = currency.AddComponent<CanvasGroup>();

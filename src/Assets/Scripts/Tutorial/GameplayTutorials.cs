@@ -35,6 +35,7 @@ namespace App {
 
 		protected override void Next () {
 			if (gameplay.state != Gameplay.GameplayState.PLAY) {
+				check = gameplay.state == Gameplay.GameplayState.PAUSE;
 				return;
 			}
 			if (gameplay.currentLevel == trainingLevel) {

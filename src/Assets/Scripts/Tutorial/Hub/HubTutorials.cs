@@ -50,6 +50,9 @@ namespace App {
 		}
 
 		protected override void Next () {
+			if (hub.currentSection == null) {
+				return;
+			}
 			if (hub.GetSectionByIndex((int)Section.Packs) is Packs && Begin<PackTutorial>()) {
 				return;
 			}

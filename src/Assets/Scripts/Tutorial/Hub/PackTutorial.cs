@@ -72,7 +72,7 @@ namespace App {
 			if (packItem.currentFooter != null) {
 				packItem.currentFooter.GetComponent<UI.ButtonEffects>().Ok();
 			}
-			if (packItem.status == UI.BaseListItem.Status.READY) {
+			if (packItem.status == UI.BaseListItem.Status.NORMAL) {
 				packItem.onAction.Invoke(packItem);
 			}
 			Next();
