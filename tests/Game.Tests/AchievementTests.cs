@@ -67,6 +67,8 @@ namespace Game.Tests
 			Assert.Equal(soft + 50, Get<Wallet>().Get(Store.Resource.soft));
 			Assert.True(SceneList.dailyRewardsTaken.steps[0].state.collected);
 			Assert.Same(item.progressFooters.inProgress, item.currentFooter);
+			Run("back");
+			Assert.True(SceneList.dailyRewardsTaken.Increment());
 		}
 
 		[Fact]

@@ -140,6 +140,14 @@ namespace UI
 
 		}
 
+		void OnDestroy()
+		{
+			if (achievement != null)
+			{
+				achievement.onChange.RemoveListener(RefreshContent);
+			}
+		}
+
 		public void RefreshContent(Achievement theAchievement)
 		{
 
