@@ -1,5 +1,4 @@
 using LorvaTor.Injection;
-using UnityEngine;
 
 namespace App {
 	// The level's tutorials, once its first wave is ready: training in the training level, else hero, aura, then level up

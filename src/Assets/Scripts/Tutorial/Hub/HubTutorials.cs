@@ -50,7 +50,12 @@ namespace App {
 		}
 
 		protected override void Next () {
-			if (hub.currentSection == null) {
+			if (scenes.GetComponentInChildren<ScenePromise>() != null) {
+				check = true;
+				return;
+			}
+			var top = scenes.GetLastLoaded();
+			if (hub.currentSection == null || top == null || top.sceneName != Hub.SCENE) {
 				return;
 			}
 			if (hub.GetSectionByIndex((int)Section.Packs) is Packs && Begin<PackTutorial>()) {
@@ -58,10 +63,6 @@ namespace App {
 			}
 			if (hub.currentSection is WorkshopScene) {
 				NextInWorkshop();
-				return;
-			}
-			var top = scenes.GetLastLoaded();
-			if (top == null || top.sceneName != Hub.SCENE) {
 				return;
 			}
 			if (hub.currentSection.index == (int)Section.LevelSelect && Begin<LevelSelectTutorial>()) {
