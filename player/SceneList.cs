@@ -15,10 +15,10 @@ namespace Player
 			RegisterShop();
 			RegisterPacks();
 			RegisterUnits();
-			RegisterTowers();
 			RegisterWorkshop();
 			RegisterHub();
 			RegisterGameplay();
+			RegisterTowers();
 			RegisterEnd();
 			RegisterAchievements();
 		}
