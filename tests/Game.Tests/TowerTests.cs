@@ -24,6 +24,8 @@ namespace Game.Tests
 			level.difficulties[0].resources = resources;
 			SceneManager.LoadScene("Main");
 			Engine.Run(1);
+			foreach (var tutorial in SceneList.tutorials)
+				Find<TutorialManager>().SetComplete(tutorial);
 			var loadout = Find<Loadout>();
 			for (int i = 0; i < 3; i++)
 				loadout.towers.Set(i, SceneList.towers.list[i]);
