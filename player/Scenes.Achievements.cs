@@ -45,7 +45,7 @@ namespace Player
 				list.Add(tower.achievements.buildTotal = Steps("build_" + tower.id, null, 5, 20, 50));
 			}
 			list.Add(heroes.list[0].achievements.kills = Steps("kills_" + heroes.list[0].id, null, 10, 50, 200));
-			list.Add(levels[0].achievements.winLevel = Single("win_" + levels[0].id, Reward(GameReward.Categories.hard, 10)));
+			list.Add(levels[0].achievements.winLevel = Single("win_" + levels[0].id, Reward(GameReward.Categories.pack, 1, packs[0])));
 			list.Add(winGames = Steps("win_games", "CgkIwin_games", 1, 5, 20));
 			list.Add(callAllEarlyWaves = Steps("call_early_waves", null, 5, 20, 50));
 			list.Add(collectResources = Steps("collect_resources", null, 500, 2000, 10000));
@@ -70,7 +70,12 @@ namespace Player
 				achievements.winDailyMissions = winDailyMissions;
 				gameplay.gameObject.AddComponent<GameplayTutorials>().trainingLevel = trainingLevel;
 			}));
-			Add(Hub.SCENE, () => AddTutorials(BuildHub, (Hub hub) => hub.gameObject.AddComponent<HubTutorials>()));
+			var packCallout = PackCalloutPrefab();
+			Add(Hub.SCENE, () => AddTutorials(BuildHub, (Hub hub) =>
+			{
+				hub.gameObject.AddComponent<HubTutorials>();
+				hub.packCalloutPrefab = packCallout;
+			}));
 		}
 
 		// Adds to a scene's root its tutorials and the sun light their spotlights dim
@@ -83,6 +88,24 @@ namespace Player
 					add(root);
 					Child(root, "SunLight").AddComponent<Light>().intensity = 1;
 				}
+		}
+
+		// The pack an achievement list reward flies to the packs' menu button
+		static PackCallout PackCalloutPrefab()
+		{
+			return Engine.AddPrefab<PackCallout>("PackCallout", callout =>
+			{
+				callout.gameObject.AddComponent<RectTransform>();
+				callout.p1 = Label(Child(callout, "p1"), null);
+				callout.p1.gameObject.AddComponent<CanvasGroup>();
+				callout.p2 = Label(Child(callout, "p2"), null);
+				callout.p2.gameObject.AddComponent<CanvasGroup>();
+				callout.gradient = Child(callout, "gradient").AddComponent<Image>();
+				callout.packImage = Child(callout, "packImage").AddComponent<Image>();
+				callout.exitLeft = Child(callout, "exitLeft").AddComponent<RectTransform>();
+				callout.exitRight = Child(callout, "exitRight").AddComponent<RectTransform>();
+				callout.blackFade = Child(callout, "blackFade").AddComponent<Image>();
+			});
 		}
 
 		static AchievementSteps Steps(string id, string platformId, params float[] at)
@@ -98,9 +121,9 @@ namespace Player
 			return Engine.LoadAsset(new Achievement { name = id, id = id, title = id, online = new Achievement.OnlineData(), reward = reward, descriptionFillingType = Achievement.DescriptionFilling.None });
 		}
 
-		static GameReward Reward(GameReward.Categories category, float value)
+		static GameReward Reward(GameReward.Categories category, float value, Pack pack = null)
 		{
-			return Engine.LoadAsset(new GameReward { name = category + "_" + value, category = category, value = value });
+			return Engine.LoadAsset(new GameReward { name = category + "_" + value, category = category, value = value, pack = pack });
 		}
 
 		static List<TutorialStep> TutorialSteps(string spec)
