@@ -21,6 +21,7 @@ namespace Player
 			RegisterTowers();
 			RegisterEnd();
 			RegisterAds();
+			RegisterAchievements();
 		}
 
 		private static void Add(string name, System.Action build)

@@ -57,6 +57,7 @@ namespace Player
 				AddPackManager(go);
 				AddHubManagers(go);
 				AddRewards(go);
+				AddAchievementManagers(go);
 				Child(main, "SaveProviderFile").AddComponent<SaveProviderFile>().description = "This device";
 				Child(main, "SaveProviderEditorCloud").AddComponent<SaveProviderEditorCloud>().description = "Cloud";
 				var events = Child(main, "EventSystem");

@@ -20,6 +20,9 @@ namespace Game.Tests
 
 		static void Start(string scene = Hub.SCENE)
 		{
+			Player.Game.Start();
+			Engine.Run(1);
+			HubTests.SkipTutorials();
 			Player.Game.Start(scene);
 			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
 			{

@@ -18,6 +18,9 @@ namespace Game.Tests
 
 		static void Start(int easyStars = 0)
 		{
+			Player.Game.Start();
+			Engine.Run(1);
+			SkipTutorials();
 			Player.Game.Start(Hub.SCENE);
 			Engine.Run(1);
 			WaitForTime();
@@ -26,6 +29,12 @@ namespace Game.Tests
 			SceneList.levels[0].difficulties[0].stars = easyStars;
 			Get<LevelManager>().Save();
 			Start();
+		}
+
+		internal static void SkipTutorials()
+		{
+			foreach (var type in SceneList.tutorials)
+				Get<TutorialManager>().SetComplete(type);
 		}
 
 		// the trusted time falls back to the device clock once the NTP query fails (real time)
@@ -44,7 +53,7 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			Engine.Run(1);
-			SceneList.trainingTutorial.isComplete = true;
+			SkipTutorials();
 			Tap("Title/Play");
 			Tap("ConfirmPopup/window/Yes");
 			Tap("Story/intro/overlayButton");

@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using App;
+using LorvaTor;
+using LorvaTor.Achievements;
+using Player;
+using UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public class AchievementTests : EngineTest
+	{
+		internal static string LevelScene { get { return SceneList.levels[0].scene; } }
+
+		internal static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+		internal static void Run(params string[] lines)
+		{
+			foreach (var line in lines)
+				Assert.Matches("^(tapped|waited|back)", Commands.Run(line));
+		}
+
+		// A started game with a trusted time (the device clock once NTP fails) and its tutorials done, but those named
+		internal static void Boot(params string[] pending)
+		{
+			Player.Game.Start();
+			UnityEngine.Engine.Run(1);
+			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
+			{
+				System.Threading.Thread.Sleep(5);
+				UnityEngine.Engine.Step();
+			}
+			foreach (var type in SceneList.tutorials)
+				if (Array.IndexOf(pending, type.name) < 0)
+					Get<TutorialManager>().SetComplete(type);
+		}
+
+		[Fact]
+		public void J44_KillsAdvanceAchievementsKeptAfterRestart()
+		{
+			Boot();
+			Get<GameData>().level = SceneList.trainingLevel;
+			Get<Loadout>().towers.Fill(null);
+			Get<Scenes>().Change("Gameplay");
+			UnityEngine.Engine.Run(2);
+			Run("tap " + LevelScene + "/TowerFoundation1", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer",
+				"tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1", "wait 30");
+			var kills = SceneList.towers.list[0].achievements.kills.Progress;
+			Assert.True(kills > 0);
+			Boot();
+			Assert.Equal(kills, SceneList.towers.list[0].achievements.kills.Progress);
+		}
+
+		[Fact]
+		public void J45_ListShowsTheStepReachedAndCollectsItsReward()
+		{
+			Boot();
+			Run("tap Title/Play", "tap ConfirmPopup/window/Yes", "tap Story/intro/overlayButton", "wait 2", "tap Hub/DailyReward",
+				"tap DailyRewardPopup/window/Close", "tap Hub/Menu/Buttons/achievements");
+			var item = Array.Find(Object.FindObjectsOfType<AchievementListItem>(), i => i.achievement == SceneList.dailyRewardsTaken);
+			var soft = Get<Wallet>().Get(Store.Resource.soft);
+			Assert.Equal(1, item.level.level);
+			Assert.Same(item.progressFooters.collect, item.currentFooter);
+			Run("tap Hub/Pages/Sections/achievements/Section/List/Item(Clone)/Collect/Button", "wait 2");
+			Assert.Equal(soft + 50, Get<Wallet>().Get(Store.Resource.soft));
+			Assert.True(SceneList.dailyRewardsTaken.steps[0].state.collected);
+			Assert.Same(item.progressFooters.inProgress, item.currentFooter);
+			Run("back");
+			Assert.True(SceneList.dailyRewardsTaken.Increment());
+		}
+
+		[Fact]
+		public void J46_PlatformProgressIsReportedOnlyWhenSignedIn()
+		{
+			Boot();
+			var log = new StringWriter();
+			Console.SetOut(log);
+			SceneList.winGames.Complete();
+			Assert.DoesNotContain("AchievementsSocial", log.ToString());
+			Get<GameSocial>().onSignInResult.Invoke(true);
+			SceneList.winDailyMissions.Complete();
+			Assert.Contains("AchievementsSocial :: onAchievementComplete", log.ToString());
+		}
+
+		[Fact]
+		public void PendingStepRewardBlocksProgressAndCollectedRewardsStayAfterRestart()
+		{
+			Boot();
+			Assert.True(SceneList.dailyRewardsTaken.Increment());
+			Assert.False(SceneList.dailyRewardsTaken.Increment());
+			var win = SceneList.levels[0].achievements.winLevel;
+			win.Complete();
+			win.state.collected = true;
+			Get<AchievementManager>().Save();
+			Run("wait 2");
+			Boot();
+			Assert.True(SceneList.levels[0].achievements.winLevel.state.collected);
+			Assert.Equal(1, SceneList.dailyRewardsTaken.Progress);
+			Assert.False(SceneList.dailyRewardsTaken.Increment());
+		}
+	}
+}
