@@ -70,14 +70,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J19_MoneyVideoAndOffersAreRefusedAndCreditNothing()
+		public void J19_MoneyIsUnpaidUnlessATestPaysVideoPaysAfterWatchingOffersRefused()
 		{
 			OpenShop();
 			Buy("Hard", "hard_small");
-			Buy("Hard", "hard_video");
 			Buy("Hard", "hard_offers");
 			AssertWallet(200, 50);
 			Assert.True(Item("Hard", "hard_small").footers.buy.GetComponent<Button>().interactable);
+
+			UnityEngine.Purchasing.StoreController.paysInTests = true;
+			try
+			{
+				Buy("Hard", "hard_small");
+			}
+			finally
+			{
+				UnityEngine.Purchasing.StoreController.paysInTests = false;
+			}
+			Buy("Hard", "hard_video");
+			Engine.Run(4);
+			Assert.Equal(150 + Item("Hard", "hard_video").item.GetValue(), wallet.hard);
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using LorvaTor.Injection;
+using UnityEngine.Purchasing;
 
 namespace App
 {
@@ -34,6 +35,9 @@ namespace App
 
         [Inject(false)]
         private PackManager packs;
+
+        [Inject(false)]
+        private TapjoyPlacements placements;
 
         void Start()
         {
@@ -69,14 +73,41 @@ namespace App
                     transaction.error = "not_enough_" + item.input;
                 }
             }
+            else if (item.input == Currency.money)
+            {
+                StoreController.InitiatePurchase(item.id, id => Paid(transaction, reason, callback), (id, failure) => Refused(transaction, failure.ToString(), callback));
+                return;
+            }
+            else if (item.input == Currency.video)
+            {
+                placements.Show(TapjoyPlacementType.ShopFreeVideo, () => Paid(transaction, reason, callback), () => Refused(transaction, "video_cancelled", callback));
+                return;
+            }
             else
             {
                 transaction.error = item.input + "_unavailable";
             }
 
+            Finish(transaction, callback);
+        }
+
+        private void Paid(StoreTransaction transaction, Wallet.UpdateReason reason, UnityAction<StoreTransaction> callback)
+        {
+            Credit(transaction, reason);
+            Finish(transaction, callback);
+        }
+
+        private void Refused(StoreTransaction transaction, string error, UnityAction<StoreTransaction> callback)
+        {
+            transaction.error = error;
+            Finish(transaction, callback);
+        }
+
+        private void Finish(StoreTransaction transaction, UnityAction<StoreTransaction> callback)
+        {
             if (!transaction.success)
             {
-                Debug.LogWarning("Store: " + item.id + " not bought, " + transaction.error);
+                Debug.LogWarning("Store: " + transaction.item.id + " not bought, " + transaction.error);
             }
 
             callback(transaction);
