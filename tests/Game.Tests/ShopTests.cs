@@ -62,8 +62,13 @@ namespace Game.Tests
 		{
 			OpenShop();
 			Buy("Soft", "soft_small");
-			Buy("Soft", "soft_big");
+			AssertWallet(200, 50);
+			Commands.Run("tap ShopPopup/window/Buy");
 			AssertWallet(700, 40);
+			Buy("Soft", "soft_big");
+			Commands.Run("tap ShopPopup/window/Buy");
+			AssertWallet(700, 40);
+			Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("GoToShopPopup").isLoaded);
 
 			OpenShop();
 			AssertWallet(700, 40);

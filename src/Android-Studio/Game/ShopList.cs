@@ -52,6 +52,14 @@ namespace UI {
 			if (buyingItem != null)
 				return;
 
+			Store.Currency input = (listItem as ShopListItem).item.input;
+			if (input == Store.Currency.hard || input == Store.Currency.soft)
+				scenes.Push(ShopPopup.SCENE, (result) => (result.controller as ShopPopup).SetItem(listItem, Buy));
+			else
+				Buy(listItem);
+		}
+
+		protected void Buy(BaseListItem listItem) {
 			buyingItem = listItem as ShopListItem;
 			buyingItem.Lock();
 			store.Buy(buyingItem.item, OnTransaction);
