@@ -61,7 +61,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get { return Environment.GetEnvironmentVariable("SOUR_EDITOR") == "1"; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
