@@ -31,10 +31,6 @@ namespace App
 		public void Enable(bool value)
 		{
 			isEnabled = value;
-			if (!value)
-			{
-				HideMenus();
-			}
 		}
 
 		public void Touch(Transform touched)

@@ -56,7 +56,12 @@ namespace Game.Tests
 			Assert.IsType<HeroTutorial>(Current);
 			Run("tap Tutorial/overlayButton", "tap Tutorial/overlayButton", "tap " + LevelScene + "/knight(Clone)/Model", "tap " + LevelScene + "/Ground/Spot2", "wait 3");
 			Assert.IsType<LevelUpTutorial>(Current);
-			Assert.Equal(StatePhase.Update, Current.Phase);
+			const string MENU = "tap Gameplay/Hud/TowerMenu/CircleMenu/";
+			Run("tap " + LevelScene + "/TowerFoundation1", MENU + "archer", MENU + "archer", "tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1",
+				"wait 10", "tap Pickup(Clone)", "tap Tutorial/overlayButton", "tap " + LevelScene + "/TowerFoundation1", MENU + "upgrade", "tap Tutorial/overlayButton",
+				"tap Tutorial/overlayButton", "tap Tutorial/trigger_box", "wait 3");
+			Assert.Equal(1, Get<Gameplay>().foundations[0].tower.level);
+			Assert.Null(Current);
 		}
 	}
 }
