@@ -1,4 +1,4 @@
-// Stand-in for the "Unbiased Time" asset's clock singleton (asset not available here).
+// Stand-in for the "Unbiased Time" asset's clock singleton (asset not available here): the device clock, advancing with the player's frames.
 using System;
 using UnityEngine;
 
@@ -24,6 +24,6 @@ public class UnbiasedTime : MonoBehaviour
 
 	public DateTime Now()
 	{
-		return DateTime.Now.AddSeconds(-1.0 * timeOffset);
+		return Engine.started.AddSeconds(Engine.unscaledTime - timeOffset);
 	}
 }

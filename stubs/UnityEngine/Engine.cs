@@ -29,6 +29,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		internal static double time, unscaledTime;
+		internal static DateTime started = DateTime.Now;
 		static bool endOfFrame;
 
 		public static void Reset()
@@ -45,6 +46,7 @@ namespace UnityEngine
 			pressed.Clear();
 			frame = 0;
 			time = unscaledTime = 0;
+			started = DateTime.Now;
 			Time.timeScale = 1;
 			Time.dt = Time.udt = frameTime;
 			PlayerPrefs.loadedFrom = null;
