@@ -99,6 +99,7 @@ namespace Player
 			list.output = output;
 			list.container = Child(go.transform, "container").AddComponent<RectTransform>();
 			var item = Child(list.container, "item").AddComponent<ShopListItem>();
+			item.data = new BaseListItem.Data(null, null, null, null);
 			item.unaffordableColor = Color.red;
 			item.valueColor = Color.yellow;
 			item.title = Label(Child(item, "Title"), null);

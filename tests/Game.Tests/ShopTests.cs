@@ -16,8 +16,10 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			Engine.Run(1);
+			var errors = Engine.errors;
 			Object.FindObjectOfType<Scenes>().Push(SceneList.SHOP);
 			Engine.Run(1);
+			Assert.Equal(errors, Engine.errors);
 			wallet = Object.FindObjectOfType<Wallet>();
 		}
 
