@@ -20,8 +20,9 @@ namespace Game.Tests
 			Assert.IsType<TrainingTutorial>(Current);
 			Run("tap Tutorial/overlayButton", "tap Tutorial/overlayButton", "tap Tutorial/overlayButton", "tap " + LevelScene + "/TowerFoundation1",
 				"tap Gameplay/Hud/TowerMenu/CircleMenu/archer", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer", "tap Tutorial/overlayButton",
-				"tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1");
+				"tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1", "wait 80");
 			Assert.True(SceneList.trainingTutorial.isComplete);
+			Assert.Null(Current);
 			Player.Game.Start();
 			UnityEngine.Engine.Run(1);
 			Run("tap Title/Play", "wait 2");

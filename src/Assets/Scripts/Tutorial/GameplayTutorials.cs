@@ -1,7 +1,7 @@
 using LorvaTor.Injection;
 
 namespace App {
-	// The level's tutorials, once its first wave is ready: training in the training level, else hero, aura, then level up
+	// The level's tutorials, once its first wave is ready: training in the training level, else hero, aura, then level up; cancelled when the level ends
 	public class GameplayTutorials : TutorialLauncher {
 
 		public Level trainingLevel;
@@ -18,6 +18,7 @@ namespace App {
 		protected override void Start () {
 			base.Start();
 			gameplay.waveSpawner.onWaveReady.AddListener(OnWaveReady);
+			gameplay.onEnd.AddListener(OnEnd);
 		}
 
 		void OnDestroy () {
@@ -30,6 +31,13 @@ namespace App {
 				TrainingTutorial.InitGameplay(gameplay);
 			}
 			check = true;
+		}
+
+		void OnEnd (Gameplay gameplay) {
+			if (IsRunning()) {
+				tutorials.Current.Cancel();
+			}
+			scenes.Remove(SCENE);
 		}
 
 		protected override void Next () {

@@ -14,10 +14,19 @@ namespace App{
 
 		public BaseGameTutorial(){}
 
+		public override void Next(){
+			if(!cancelled){
+				base.Next();
+			}
+		}
+
 		/// <summary>
 		/// Dims the level and lights a world target (null restores the level)
 		/// </summary>
 		protected Tweener SetWorldFocus(Transform target, Light light = null, float scale = 1f){
+			if(cancelled){
+				return null;
+			}
 			if(target == null){
 				return scene.HideSpotlight();
 			}
