@@ -52,7 +52,7 @@ namespace Player
 			list.Add(winDailyMissions = Steps("win_missions", "CgkIwin_missions", 1, 5, 10));
 			list.Add(openPacks = Steps("open_packs", "CgkIopen_packs", 1, 5, 20));
 			list.Add(dailyRewardsTaken = Steps("daily_rewards", "CgkIdaily_rewards", 1, 3, 7));
-			list.Add(watchAdsAchievement);
+			list.Add(watchAdsAchievement = Steps("watch_ads", null, 1, 5, 10));
 			achievementGroup = Engine.LoadAsset(new AchievementGroup { name = ACHIEVEMENTS, id = "achievements", online = new Achievement.OnlineData(), achievements = list });
 
 			trainingTutorial.steps = TutorialSteps(tutorialSteps[0][1]);

@@ -12,7 +12,6 @@ namespace Player
 
 		static void RegisterAds()
 		{
-			watchAdsAchievement = Engine.LoadAsset(new Achievement { name = "WatchAds", id = "watch_ads", title = "achievement_watch_ads", total = 10 });
 			Add(TapjoyFakeContent.SCENE, BuildTapjoyFakeContent);
 			Add(NoFreeAdsPopup.SCENE, BuildNoFreeAds);
 		}

@@ -53,7 +53,7 @@ namespace DG.Tweening
 				}
 				catch (Exception e)
 				{
-					errors.Add(e);
+					Debug.LogWarning("DOTween: tween killed, its target is gone (" + e.Message + ")");
 					t.Stop();
 				}
 			}
