@@ -92,7 +92,8 @@ namespace Game.Tests
 				Engine.Run(3);
 			});
 			foreach (var line in new[] { "Flurry: end timed event HubSection_levels", "Flurry: event HubSection_shop (timed)", "Analytics: DailyRewardOpen",
-				"AppsFlyer: DailyRewardOpen", "Flurry: event DailyRewardOpen", "AppsFlyer: AdsComplete {placementType=DailyDoubleReward}" })
+				"AppsFlyer: DailyRewardOpen", "Flurry: event DailyRewardOpen", "AppsFlyer: AdsComplete {placementType=DailyDoubleReward}",
+				"Flurry: event WalletUpdate {currency=soft, amount=100, type=dailyReward, data=video}" })
 				Assert.Contains(line, log);
 		}
 

@@ -54,6 +54,7 @@ namespace App {
     [Inject (false)] [HideInInspector] public Loadout loadout;
     [Inject (false)] [HideInInspector] public Workshop workshop;
     [Inject (false)] private MissionManager missions;
+    [Inject (false)] private GameAnalytics analytics;
 
     private int currentResources;
     private float resumeScale = 1;
@@ -128,6 +129,7 @@ namespace App {
       waveSpawner.onEarlyWave.AddListener(OnEarlyWave);
       hud.gameObject.SetActive(true);
       state = GameplayState.PLAY;
+      analytics.LevelBegin(data, loadout);
       CompleteOperations();
       StartCoroutine(StartWaves());
     }
@@ -266,6 +268,7 @@ namespace App {
       UpdateResources(-type.price, foundation.transform);
       SetTowerBonuses(foundation.SpawnTower(type));
       onBuildTower.Invoke(type);
+      analytics.UnitBuild(type);
       return true;
     }
 
@@ -287,6 +290,7 @@ namespace App {
       UpdateResources(-price, foundation.transform);
       foundation.UpgradeTowerLevel();
       onUpgradeTowerLevel.Invoke(tower.type);
+      analytics.UnitUpgradeLevel(tower.type, tower.level);
       return true;
     }
 
@@ -296,6 +300,7 @@ namespace App {
         return false;
       UpdateResources(GetSellPrice(tower), foundation.transform);
       onSellTower.Invoke(tower.type);
+      analytics.UnitSell(tower.type);
       return true;
     }
 

@@ -39,6 +39,8 @@ namespace App
         Workshop workshop;
         [Inject(false)]
         TimeManager timeManager;
+        [Inject(false)]
+        GameAnalytics analytics;
 
         [NonSerialized]
         public SaveState state = new SaveState();
@@ -140,6 +142,7 @@ namespace App
                 state.bestTier = tier;
             }
             Save();
+            analytics.PackAdd(pack);
 
             onAmountChange.Invoke(item);
             return item;
@@ -174,6 +177,7 @@ namespace App
             item.timer.Start(now);
             item.timer.Update(now);
             Save();
+            analytics.PackUnlock(item.packRef);
 
             item.onStartUnlock.Invoke(item);
             return true;
@@ -194,6 +198,7 @@ namespace App
                 item.timer.End();
                 transaction.success = true;
                 Save();
+                analytics.PackAccelerate(item.packRef);
             }
             else
             {
@@ -221,6 +226,7 @@ namespace App
             Credit(item.contents, new Wallet.UpdateReason("pack_open", item.id));
             item.isOpening = true;
             Save();
+            analytics.PackOpen(item.packRef);
 
             onOpenPackItem.Invoke(item);
             return item.contents;

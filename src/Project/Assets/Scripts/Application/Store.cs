@@ -39,6 +39,9 @@ namespace App
         [Inject(false)]
         private TapjoyPlacements placements;
 
+        [Inject(false)]
+        private GameAnalytics analytics;
+
         void Start()
         {
             Injector.Inject(this);
@@ -125,6 +128,7 @@ namespace App
                 wallet.Add(item.output, item.GetValue(), reason);
             }
             transaction.success = true;
+            analytics.ProductBuy(item);
         }
     }
 }

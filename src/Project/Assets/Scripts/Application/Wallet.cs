@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using LorvaTor;
+using LorvaTor.Injection;
 
 namespace App
 {
@@ -41,6 +42,9 @@ namespace App
 
         [NonSerialized]
         public UnityEvent onChange = new UnityEvent();
+
+        [Inject(false)]
+        GameAnalytics analytics;
 
         public int soft
         {
@@ -110,6 +114,7 @@ namespace App
 
             Debug.Log("Wallet " + resource + " " + amount + " (" + reason.type + " " + reason.data + ")");
             Save();
+            analytics.WalletUpdate(resource == Store.Resource.hard ? Store.Currency.hard : Store.Currency.soft, amount, reason);
 
             if (notify)
             {

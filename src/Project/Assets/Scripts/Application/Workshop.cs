@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using LorvaTor;
+using LorvaTor.Injection;
 
 namespace App
 {
@@ -32,6 +33,9 @@ namespace App
         public UnitEvent onBonusUpgraded = new UnitEvent();
         [NonSerialized]
         public UnitEvent onItemUpdated = new UnitEvent();
+
+        [Inject(false)]
+        GameAnalytics analytics;
 
         WorkshopState state;
 
@@ -142,6 +146,7 @@ namespace App
             Save();
 
             UpdateState(unit);
+            analytics.UnitUpgradeBonus(unit, GetBonus(unit));
             onBonusUpgraded.Invoke(unit);
             return true;
         }
