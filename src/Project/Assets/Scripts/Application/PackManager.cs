@@ -241,6 +241,7 @@ namespace App
             item.contents = Roll(pack, item.tier, amount);
             Credit(item.contents, new Wallet.UpdateReason(reward != null ? "pack_reward" : "pack_open", pack.id));
             item.isOpening = true;
+            analytics.PackOpen(pack);
 
             onOpenPackItem.Invoke(item);
             return item;
