@@ -25,7 +25,7 @@ namespace UnityEngine.Events
 
 		internal void Remove(Delegate call) { calls.RemoveAll(d => d.Equals(call)); }
 
-		internal Delegate[] Calls() { return calls.ToArray(); }
+		internal Delegate[] Calls() { return calls.FindAll(d => !(d.Target is Object) || (Object)d.Target != null).ToArray(); }
 	}
 
 	[Serializable]
