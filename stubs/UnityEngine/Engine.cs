@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -14,7 +13,6 @@ namespace UnityEngine
 		public static float frameTime = 1f / 30f;
 		public static bool quitRequested;
 		public static int errors;
-		public static bool rethrow;
 		public static event Action onUpdate;
 
 		public static int frame { get; private set; }
@@ -108,6 +106,7 @@ namespace UnityEngine
 					}
 				}
 			}
+			Triggers.Step();
 			Each(Update);
 			Resume(false);
 			foreach (Action tick in onUpdate == null ? new Delegate[0] : onUpdate.GetInvocationList())
@@ -122,7 +121,6 @@ namespace UnityEngine
 				}
 			}
 			Each(LateUpdate);
-			Triggers.Step();
 			Resume(true);
 			Sweep();
 			keys.Clear();
@@ -208,14 +206,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Fail(Exception e)
+		public static void Fail(Exception e)
 		{
 			errors++;
 			Console.Out.WriteLine("Exception: " + e);
-			if (rethrow)
-			{
-				ExceptionDispatchInfo.Capture(e).Throw();
-			}
 		}
 
 		internal static void Register(Component c)
