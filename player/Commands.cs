@@ -36,7 +36,7 @@ namespace Player
 					Engine.Run(SETTLE);
 					return "back";
 				case "swipe":
-					LeanTouch.SimulateSwipe(new Vector2(words[1] == "left" ? -400f : 400f, 0f));
+					Send(() => LeanTouch.SimulateSwipe(new Vector2(words[1] == "left" ? -400f : 400f, 0f)));
 					Engine.Run(SETTLE);
 					return "swiped " + words[1];
 				case "drag":
@@ -44,12 +44,35 @@ namespace Player
 					Engine.Run(SETTLE);
 					return "dragged " + words[1] + " " + words[2];
 				case "pinch":
-					LeanTouch.SimulatePinch(Number(words[1]));
+					Send(() => LeanTouch.SimulatePinch(Number(words[1])));
 					Engine.Run(SETTLE);
 					return "pinched " + words[1];
 				default:
 					return "unknown command: " + words[0] + " (tap PATH, wait SECONDS, show [PATH], back, swipe left|right, drag DX DY, pinch F, quit)";
 			}
+		}
+
+		private static void Send(Action action)
+		{
+			try
+			{
+				action();
+			}
+			catch (Exception e)
+			{
+				Engine.Fail(e);
+			}
+		}
+
+		private static bool Blocked(GameObject go, bool selectable)
+		{
+			for (var t = go.transform; t != null; t = t.parent)
+			{
+				var group = t.GetComponent<CanvasGroup>();
+				if (group != null && group.enabled && (!group.blocksRaycasts || selectable && !group.interactable))
+					return true;
+			}
+			return false;
 		}
 
 		private static float Number(string word)
@@ -104,12 +127,10 @@ namespace Player
 				return "not found: " + path;
 			var data = new PointerEventData(null);
 			var button = go.GetComponent<Button>();
+			if (button != null && !button.interactable || Blocked(go, go.GetComponent<Selectable>() != null))
+				return "not interactable: " + path;
 			if (button != null)
-			{
-				if (!button.interactable)
-					return "not interactable: " + path;
-				button.OnPointerClick(data);
-			}
+				Send(() => button.OnPointerClick(data));
 			else
 			{
 				var handlers = go.transform.GetComponents<IPointerClickHandler>();
@@ -117,9 +138,9 @@ namespace Player
 				if (handlers.Length == 0 && downs.Length == 0)
 					return "nothing to tap: " + path;
 				foreach (var down in downs)
-					down.OnPointerDown(data);
+					Send(() => down.OnPointerDown(data));
 				foreach (var handler in handlers)
-					handler.OnPointerClick(data);
+					Send(() => handler.OnPointerClick(data));
 			}
 			Engine.Run(SETTLE);
 			return "tapped " + path;
@@ -152,7 +173,12 @@ namespace Player
 			sb.Append(new string(' ', depth * 2)).Append(t.name);
 			var text = t.GetComponent<Text>();
 			if (text != null && !string.IsNullOrEmpty(text.text))
+			{
 				sb.Append(" \"").Append(text.text.Replace("\r", "").Replace("\n", " ")).Append('"');
+				var color = ColorUtility.ToHtmlStringRGB(text.color);
+				if (color != "FFFFFF")
+					sb.Append(" {#").Append(color).Append('}');
+			}
 			var image = t.GetComponent<Image>();
 			if (image != null && image.sprite != null)
 				sb.Append(" [").Append(image.sprite.name).Append(']');
