@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Threading.Tasks;
+using LorvaTor.Web;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -8,14 +11,28 @@ namespace Player
 	{
 		public const string FIRST_SCENE = "Title";
 
+		private static readonly FieldInfo queryTask = typeof(SocketQuery).GetField("task", BindingFlags.Instance | BindingFlags.NonPublic);
+
 		public static void Start(string firstScene = FIRST_SCENE)
 		{
 			Engine.Reset();
+			Engine.onUpdate -= AwaitQueries;
+			Engine.onUpdate += AwaitQueries;
 			SceneList.Register();
 			SceneManager.LoadScene(firstScene);
 			Engine.RunInitializeHooks(RuntimeInitializeLoadType.BeforeSceneLoad, typeof(App.Bootstrap).Assembly);
 			Engine.Step();
 			Engine.RunInitializeHooks(RuntimeInitializeLoadType.AfterSceneLoad, typeof(App.Bootstrap).Assembly);
+		}
+
+		private static void AwaitQueries()
+		{
+			foreach (var query in UnityEngine.Object.FindObjectsOfType<SocketQuery>())
+			{
+				var task = queryTask.GetValue(query) as Task;
+				if (task != null)
+					Task.WaitAny(task);
+			}
 		}
 	}
 }
