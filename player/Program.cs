@@ -17,6 +17,7 @@ namespace Player
 					break;
 				Console.WriteLine(Commands.Run(line));
 			}
+			Engine.Reset();
 			Console.WriteLine("bye");
 		}
 	}
