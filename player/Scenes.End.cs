@@ -155,6 +155,11 @@ namespace Player
 			var resources = go.AddComponent<MainResources>();
 			resources.soft = Counter(go.transform, "Soft", Store.Resource.soft);
 			resources.hard = Counter(go.transform, "Hard", Store.Resource.hard);
+			resources.effectPrefab = Engine.AddPrefab<ResourceEffect>("ResourceEffect", effect =>
+			{
+				effect.icons = resourceIcons;
+				effect.itemPrefab = Child(effect, "item").AddComponent<Image>();
+			});
 			return resources;
 		}
 	}
