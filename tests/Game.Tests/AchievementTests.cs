@@ -6,6 +6,7 @@ using LorvaTor.Achievements;
 using Player;
 using UI;
 using Xunit;
+using static Game.Tests.Ui;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -13,8 +14,6 @@ namespace Game.Tests
 	public class AchievementTests : EngineTest
 	{
 		internal static string LevelScene { get { return SceneList.levels[0].scene; } }
-
-		internal static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
 		internal static void Run(params string[] lines)
 		{
@@ -27,11 +26,7 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			UnityEngine.Engine.Run(1);
-			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
-				UnityEngine.Engine.Step();
-			}
+			WaitForTime();
 			foreach (var type in SceneList.tutorials)
 				if (Array.IndexOf(pending, type.name) < 0)
 					Get<TutorialManager>().SetComplete(type);

@@ -9,26 +9,19 @@ using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
 	public class AdsTests : EngineTest
 	{
-		static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-		static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
-		static void Tap(string path) { Assert.StartsWith("tapped", Commands.Run("tap " + path)); }
-
 		static void Start(string scene = Hub.SCENE)
 		{
 			Player.Game.Start();
 			Engine.Run(1);
-			HubTests.SkipTutorials();
+			SkipTutorials();
 			Player.Game.Start(scene);
-			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
-				Engine.Step();
-			}
+			WaitForTime();
 			Engine.Run(1);
 		}
 

@@ -4,6 +4,7 @@ using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -14,31 +15,21 @@ namespace Game.Tests
 
 		static string Run(string command) { return Commands.Run(command); }
 
-		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
 		static Level Start(int life, int waves)
 		{
-			SceneList.Register();
-			var level = SceneList.levels[0];
-			foreach (var d in level.difficulties)
+			return ChooseLevel(d =>
 			{
 				var all = d.waves.waves;
 				d.life = life;
 				d.waves = Engine.LoadAsset(new WaveStream { waves = new Wave[waves] });
 				System.Array.Copy(all, d.waves.waves, waves);
-			}
-			SceneManager.LoadScene("Main");
-			Engine.Run(1);
-			Find<GameData>().level = level;
-			return level;
+			});
 		}
 
 		void Play(int life = 20, int waves = 0)
 		{
 			Start(life, waves);
-			Find<Scenes>().Change("Gameplay");
-			Engine.Run(2);
-			g = Find<Gameplay>();
+			g = Ui.Play();
 		}
 
 		void Lose()
@@ -59,12 +50,12 @@ namespace Game.Tests
 			Assert.Contains("Header \"Victory!\"", shown);
 			Assert.Contains("Star3", shown);
 			Assert.Contains("Pack [pack_wood]", shown);
-			Assert.Equal("wood", Find<PackManager>().GetPackItemBySlot(0).id);
+			Assert.Equal("wood", Get<PackManager>().GetPackItemBySlot(0).id);
 			Assert.StartsWith("tapped", Run("tap " + WIN + "Continue"));
 			Run("tap WinDoublePackPopup/window/Close");
 			Run("tap RatingPopup/window/Later");
 			Engine.Run(3);
-			Assert.NotNull(Find<UI.Hub>());
+			Assert.NotNull(Get<UI.Hub>());
 			Engine.Reset();
 			Assert.Equal(3, Start(20, 0).difficulties[0].stars);
 		}
@@ -73,16 +64,16 @@ namespace Game.Tests
 		public void J42_LastChanceForHardGivesFiveLivesOnce()
 		{
 			Play(1, 2);
-			Find<Wallet>().Add(Store.Resource.hard, 150, new Wallet.UpdateReason("test"));
+			Get<Wallet>().Add(Store.Resource.hard, 150, new Wallet.UpdateReason("test"));
 			Lose();
 			Run("tap " + CHANCE + "Buy");
 			Engine.Run(1);
 			Assert.Equal(5, g.life);
-			Assert.Equal(50, Find<Wallet>().hard);
+			Assert.Equal(50, Get<Wallet>().hard);
 			Assert.True(g.data.result.lastChanceUsed);
 			g.life = 0;
 			Engine.Run(6);
-			Assert.Null(Find<UI.WinChancePopup>());
+			Assert.Null(Get<UI.WinChancePopup>());
 			Assert.Contains("Header \"Defeat\"", Run("show " + WIN + "Header"));
 		}
 
@@ -122,15 +113,15 @@ namespace Game.Tests
 			Run("tap Pause/window/Restart");
 			Run("tap ConfirmPopup/window/Yes");
 			Engine.Run(3);
-			Assert.NotSame(g, Find<Gameplay>());
-			g = Find<Gameplay>();
-			Find<MissionManager>().StartMission(SceneList.missions[0]);
+			Assert.NotSame(g, Get<Gameplay>());
+			g = Get<Gameplay>();
+			Get<MissionManager>().StartMission(SceneList.missions[0]);
 			Run("tap Gameplay/Hud/Pause");
 			Run("tap Pause/window/Surrender");
 			Run("tap ConfirmPopup/window/Yes");
 			Engine.Run(3);
-			Assert.NotNull(Find<UI.Hub>());
-			Assert.Null(Find<MissionManager>().CurrentMission);
+			Assert.NotNull(Get<UI.Hub>());
+			Assert.Null(Get<MissionManager>().CurrentMission);
 			Assert.Equal(1, Time.timeScale);
 		}
 
@@ -141,16 +132,16 @@ namespace Game.Tests
 			var mission = SceneList.missions[0];
 			mission.Properties.Parameters.UseMissionResources = true;
 			mission.Properties.Parameters.MissionResources = 42;
-			Find<MissionManager>().StartMission(mission);
-			Find<Scenes>().Change("Gameplay");
+			Get<MissionManager>().StartMission(mission);
+			Get<Scenes>().Change("Gameplay");
 			Engine.Run(1);
-			g = Find<Gameplay>();
+			g = Get<Gameplay>();
 			Assert.Equal(1, g.life);
 			Assert.Equal(42, g.resources);
 			Engine.Run(8);
 			Assert.Contains("Header \"Mission complete!\"", Run("show " + WIN + "Header"));
 			Assert.Contains("Value \"20x\"", Run("show " + WIN + "Reward"));
-			Assert.Equal(70, Find<Wallet>().hard);
+			Assert.Equal(70, Get<Wallet>().hard);
 			Assert.Equal(0, level.difficulties[1].stars);
 		}
 
@@ -158,15 +149,15 @@ namespace Game.Tests
 		public void WonPackWithAllSlotsTakenIsOpenedAtOnce()
 		{
 			Start(20, 0);
-			var packs = Find<PackManager>();
+			var packs = Get<PackManager>();
 			packs.Give(SceneList.packs[1], SceneList.PACK_SLOTS);
-			Find<Scenes>().Change("Gameplay");
+			Get<Scenes>().Change("Gameplay");
 			Engine.Run(10);
 			var shown = Run("show " + WIN + "Reward");
 			Assert.Contains("SlotsFull", shown);
 			Assert.Contains("OpenNow", shown);
 			Run("tap " + WIN + "OpenPack");
-			Assert.NotNull(Find<UI.PackPopup>());
+			Assert.NotNull(Get<UI.PackPopup>());
 			Assert.Equal(SceneList.PACK_SLOTS, packs.state.items.Count);
 		}
 	}

@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -12,23 +13,10 @@ namespace Game.Tests
 	{
 		const string WAVE = "Gameplay/Hud/WaveIndicators/Lane1";
 
-		static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-		static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
-
-		static void Tap(params string[] paths)
-		{
-			foreach (var path in paths)
-				Assert.StartsWith("tapped", Commands.Run("tap " + path));
-		}
-
 		static void Hub()
 		{
 			Player.Game.Start(UI.Hub.SCENE);
-			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
-				Engine.Step();
-			}
+			WaitForTime();
 			Engine.Run(1);
 		}
 

@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -12,9 +13,6 @@ namespace Game.Tests
 	{
 		const string LEVELS = "Hub/Pages/Sections/levels/Section/Levels/";
 
-		static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-		static string Tap(string path) { return Commands.Run("tap " + path); }
-		static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
 
 		static void Start(int easyStars = 0)
 		{
@@ -29,23 +27,6 @@ namespace Game.Tests
 			SceneList.levels[0].difficulties[0].stars = easyStars;
 			Get<LevelManager>().Save();
 			Start();
-		}
-
-		internal static void SkipTutorials()
-		{
-			foreach (var type in SceneList.tutorials)
-				Get<TutorialManager>().SetComplete(type);
-		}
-
-		// the trusted time falls back to the device clock once the NTP query fails (real time)
-		static void WaitForTime()
-		{
-			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
-				Engine.Step();
-			}
-			Engine.Run(0.1f);
 		}
 
 		[Fact]
@@ -123,10 +104,10 @@ namespace Game.Tests
 			Tap("Hub/DailyReward");
 			Tap("DailyRewardPopup/window/Close");
 			Assert.Equal(300, Get<Wallet>().soft);
-			Assert.StartsWith("not interactable", Tap("Hub/DailyReward"));
+			Assert.StartsWith("not interactable", Commands.Run("tap Hub/DailyReward"));
 
 			Start();
-			Assert.StartsWith("not interactable", Tap("Hub/DailyReward"));
+			Assert.StartsWith("not interactable", Commands.Run("tap Hub/DailyReward"));
 			UnbiasedTime.Instance.timeOffset = -86400;
 			Get<TimeManager>().Invalidate();
 			Get<TimeManager>().UpdateTime();

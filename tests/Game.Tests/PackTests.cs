@@ -1,4 +1,3 @@
-using System.Threading;
 using App;
 using LorvaTor;
 using Player;
@@ -6,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -20,18 +20,13 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			UnbiasedTime.Instance.timeOffset = -later;
-			var time = Object.FindObjectOfType<TimeManager>();
-			for (int i = 0; i < 500 && !time.isValid; i++)
-			{
-				Thread.Sleep(5);
-				Engine.Step();
-			}
-			time.autoUpdate = false;
-			packs = Object.FindObjectOfType<PackManager>();
-			wallet = Object.FindObjectOfType<Wallet>();
-			workshop = Object.FindObjectOfType<Workshop>();
+			WaitForTime();
+			Get<TimeManager>().autoUpdate = false;
+			packs = Get<PackManager>();
+			wallet = Get<Wallet>();
+			workshop = Get<Workshop>();
 			if (section)
-				Object.FindObjectOfType<Scenes>().Push(SceneList.PACKS);
+				Get<Scenes>().Push(SceneList.PACKS);
 			Engine.Run(1);
 		}
 
@@ -54,7 +49,7 @@ namespace Game.Tests
 		public void J21_BoughtPackTakesAFreeSlotAndAFullRowRefusesTheBuy()
 		{
 			Start(false);
-			var store = Object.FindObjectOfType<Store>();
+			var store = Get<Store>();
 			var wood = SceneList.storeItems.Find(item => item.id == "pack_wood");
 			var errors = "";
 			packs.Give(SceneList.packs[1], SceneList.PACK_SLOTS - 1);
@@ -72,7 +67,7 @@ namespace Game.Tests
 		{
 			Start(false);
 			var gone = false;
-			Object.FindObjectOfType<Scenes>().Push(GoToPackPopup.SCENE, r =>
+			Get<Scenes>().Push(GoToPackPopup.SCENE, r =>
 			{
 				var popup = (GoToPackPopup)r.controller;
 				popup.Set(popup.achievement, () => gone = true);
@@ -98,7 +93,7 @@ namespace Game.Tests
 			Assert.Equal("10", Commands.Find("ShopPopup/window/Price").GetComponent<Text>().text);
 			Commands.Run("tap ShopPopup/window/Buy");
 			Commands.Run("wait 3");
-			Assert.Equal(40 + Object.FindObjectOfType<PackPopup>().contents.hard, wallet.hard);
+			Assert.Equal(40 + Get<PackPopup>().contents.hard, wallet.hard);
 			Assert.Null(packs.GetPackItemBySlot(1));
 
 			var item = packs.GetPackItemBySlot(0);
@@ -120,7 +115,7 @@ namespace Game.Tests
 			Commands.Run("wait 21");
 			Commands.Run(SLOT + "1/footer/open");
 			Commands.Run("wait 3");
-			var contents = Object.FindObjectOfType<PackPopup>().contents;
+			var contents = Get<PackPopup>().contents;
 			var first = (UnitType)contents.uniqueItems[0];
 			Assert.Equal("X<color=#8cf239>" + contents.uniqueItemsCount[first] + "</color>", Commands.Find("PackPopup/window/Items/PackItem(Clone)/Count").GetComponent<Text>().text);
 			var total = 0;
@@ -133,7 +128,7 @@ namespace Game.Tests
 				Commands.Run("back");
 			Assert.Null(Commands.Find("PackPopup"));
 			Assert.Null(packs.GetPackItemBySlot(0));
-			Assert.Null(Object.FindObjectOfType<Packs>().GetBestPackItem());
+			Assert.Null(Get<Packs>().GetBestPackItem());
 		}
 
 		[Fact]

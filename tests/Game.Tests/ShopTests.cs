@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -17,10 +18,10 @@ namespace Game.Tests
 			Player.Game.Start();
 			Engine.Run(1);
 			var errors = Engine.errors;
-			Object.FindObjectOfType<Scenes>().Push(SceneList.SHOP);
+			Get<Scenes>().Push(SceneList.SHOP);
 			Engine.Run(1);
 			Assert.Equal(errors, Engine.errors);
-			wallet = Object.FindObjectOfType<Wallet>();
+			wallet = Get<Wallet>();
 		}
 
 		static ShopListItem Item(string list, string id)
@@ -121,7 +122,7 @@ namespace Game.Tests
 		public void LockedCounterWaitsAndAnimateLandsOnTheNewTotal()
 		{
 			OpenShop();
-			var resources = Object.FindObjectOfType<MainResources>();
+			var resources = Get<MainResources>();
 			var reason = new Wallet.UpdateReason("test");
 			resources.Lock(Store.Resource.hard);
 			wallet.Add(Store.Resource.hard, 100, reason);

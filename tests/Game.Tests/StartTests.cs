@@ -7,20 +7,13 @@ using UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
 	public class StartTests : EngineTest
 	{
-		static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-		static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
 		static string File(string name) { return Path.Combine(Application.persistentDataPath, name); }
-
-		static void Tap(params string[] paths)
-		{
-			foreach (var path in paths)
-				Assert.StartsWith("tapped", Commands.Run("tap " + path));
-		}
 
 		static void Start(string scene = null)
 		{

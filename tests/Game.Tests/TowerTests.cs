@@ -5,6 +5,7 @@ using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -15,25 +16,14 @@ namespace Game.Tests
 
 		static string Run(string command) { return Commands.Run(command); }
 
-		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
 		void Play(int resources = 300)
 		{
-			SceneList.Register();
-			var level = SceneList.levels[0];
-			level.difficulties[0].resources = resources;
-			SceneManager.LoadScene("Main");
-			Engine.Run(1);
-			foreach (var tutorial in SceneList.tutorials)
-				Find<TutorialManager>().SetComplete(tutorial);
-			var loadout = Find<Loadout>();
+			ChooseLevel(d => d.resources = resources);
+			var loadout = Get<Loadout>();
 			for (int i = 0; i < 3; i++)
 				loadout.towers.Set(i, SceneList.towers.list[i]);
 			loadout.heroes.Set(0, SceneList.heroes.list[0]);
-			Find<GameData>().level = level;
-			Find<Scenes>().Change("Gameplay");
-			Engine.Run(2);
-			g = Find<Gameplay>();
+			g = Ui.Play();
 		}
 
 		void CallWave()
@@ -47,7 +37,7 @@ namespace Game.Tests
 			Run("tap " + spot);
 			Run("tap " + MENU + "/archer");
 			Run("tap " + MENU + "/archer");
-			return Find<Tower>();
+			return Get<Tower>();
 		}
 
 		[Fact]
@@ -90,9 +80,9 @@ namespace Game.Tests
 			Play();
 			Build();
 			CallWave();
-			for (int i = 0; i < 300 && Find<HealthChangerOverTime>() == null; i++)
+			for (int i = 0; i < 300 && Get<HealthChangerOverTime>() == null; i++)
 				Engine.Step();
-			Assert.Equal(-6, Find<HealthChangerOverTime>().amount);
+			Assert.Equal(-6, Get<HealthChangerOverTime>().amount);
 			Engine.Run(8);
 			Assert.True(g.data.result.killCount > 0);
 			Assert.True(g.data.result.unitKills[SceneList.towers.list[0]] > 0);
@@ -138,7 +128,7 @@ namespace Game.Tests
 			for (int i = 0; i < 300 && !stunned; i++)
 			{
 				Engine.Step();
-				var stun = Find<StunEffect>();
+				var stun = Get<StunEffect>();
 				stunned = stun != null && !stun.GetComponent<LaneFollower>().enabled;
 			}
 			Assert.True(stunned);

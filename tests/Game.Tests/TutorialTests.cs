@@ -4,6 +4,7 @@ using Player;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.AchievementTests;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {

@@ -1,9 +1,12 @@
+using App;
 using LorvaTor;
 using LorvaTor.Injection;
+using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Xunit;
 
 namespace Game.Tests
 {
@@ -14,7 +17,7 @@ namespace Game.Tests
 			SceneManager.Register("Main", "Assets/Tests/Main.unity", () => Injector.Bind(Engine.AddRoot<Scenes>("Main")));
 			SceneManager.LoadScene("Main");
 			Engine.Step();
-			return Object.FindObjectOfType<Scenes>();
+			return Get<Scenes>();
 		}
 
 		public static GameObject Child(string name, Transform parent)
@@ -28,6 +31,53 @@ namespace Game.Tests
 		{
 			target.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData(null));
 			Engine.Step();
+		}
+
+		public static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+		public static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
+		public static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
+
+		public static void Tap(params string[] paths)
+		{
+			foreach (var path in paths)
+				Assert.StartsWith("tapped", Commands.Run("tap " + path));
+		}
+
+		public static void SkipTutorials()
+		{
+			foreach (var type in SceneList.tutorials)
+				Get<TutorialManager>().SetComplete(type);
+		}
+
+		// the trusted time falls back to the device clock once the NTP query fails (real time)
+		public static void WaitForTime()
+		{
+			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
+			{
+				System.Threading.Thread.Sleep(5);
+				Engine.Step();
+			}
+		}
+
+		// Main with the first level chosen, its tutorials done; each difficulty as the test sets it
+		public static Level ChooseLevel(System.Action<DifficultyParameters> set)
+		{
+			SceneList.Register();
+			var level = SceneList.levels[0];
+			foreach (var d in level.difficulties)
+				set(d);
+			SceneManager.LoadScene("Main");
+			Engine.Run(1);
+			SkipTutorials();
+			Get<GameData>().level = level;
+			return level;
+		}
+
+		public static Gameplay Play()
+		{
+			Get<Scenes>().Change("Gameplay");
+			Engine.Run(2);
+			return Get<Gameplay>();
 		}
 	}
 }

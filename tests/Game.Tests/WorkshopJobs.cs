@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -24,8 +25,8 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			Engine.Run(1);
-			workshop = Object.FindObjectOfType<Workshop>();
-			wallet = Object.FindObjectOfType<Wallet>();
+			workshop = Get<Workshop>();
+			wallet = Get<Wallet>();
 		}
 
 		void Give(string id, int items, int bonuses = 0)
@@ -37,9 +38,9 @@ namespace Game.Tests
 
 		void OpenWorkshop()
 		{
-			Object.FindObjectOfType<Scenes>().Push(WorkshopScene.SCENE);
+			Get<Scenes>().Push(WorkshopScene.SCENE);
 			Engine.Run(1);
-			scene = Object.FindObjectOfType<WorkshopScene>();
+			scene = Get<WorkshopScene>();
 		}
 
 		WorkshopListItem Item(string id)
@@ -50,7 +51,7 @@ namespace Game.Tests
 		static WorkshopPopup OpenKnight()
 		{
 			Assert.StartsWith("tapped", Commands.Run("tap Workshop/Section/Scroll/Content/Heroes/Items/Item(Clone)"));
-			return Object.FindObjectOfType<WorkshopPopup>();
+			return Get<WorkshopPopup>();
 		}
 
 		[Fact]
