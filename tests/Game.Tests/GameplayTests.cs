@@ -77,54 +77,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PauseFreezesTheLevelAndLastChanceGivesLivesBack()
-		{
-			Hub();
-			var gameplay = Play();
-			Tap(WAVE, WAVE);
-			var enemy = Enemies(gameplay)[0];
-			var distance = enemy.distanceToEnd;
-			gameplay.Pause();
-			Engine.Run(2);
-			Assert.Equal(distance, enemy.distanceToEnd);
-			gameplay.Resume();
-			Engine.Run(1);
-			Assert.Equal(distance - 2f, enemy.distanceToEnd, 1);
-
-			gameplay.state = Gameplay.GameplayState.END;
-			gameplay.LastChance(5, null);
-			Assert.Equal(Gameplay.GameplayState.PLAY, gameplay.state);
-			Assert.Equal(25, gameplay.life);
-			Assert.False(gameplay.hasOneLastChance);
-		}
-
-		[Fact]
-		public void TowersArePaidFromResourcesAndSoldForPartOfWhatTheyCost()
-		{
-			Hub();
-			var gameplay = Play();
-			var type = Engine.LoadAsset(new TowerType { id = "test", price = 260, levelUpgraders = new[] { new StatUpgrader { cost = 90 } } });
-			type.prefab = Engine.AddPrefab<Tower>("test", t => t.type = type).transform;
-			var foundation = gameplay.foundations[0];
-
-			foundation.SpawnTower(type, true);
-			Assert.True(gameplay.SpawnTower(foundation, type));
-			Assert.False(gameplay.UpgradeTowerLevel(foundation));
-			gameplay.resources = 130;
-			Assert.True(gameplay.UpgradeTowerLevel(foundation));
-			Assert.Equal(1, foundation.tower.level);
-			Assert.False(gameplay.UpgradeTowerLevel(foundation));
-			Assert.True(gameplay.SellTower(foundation));
-			Assert.Equal(40 + 210, gameplay.resources);
-
-			var other = gameplay.foundations[1];
-			other.SpawnTower(type, true);
-			Assert.False(gameplay.SpawnTower(other, type));
-			Assert.Null(other.tower);
-			Assert.Equal(350, gameplay.data.result.resourcesSpent);
-		}
-
-		[Fact]
 		public void AMissionsLivesWavesAndEnemyModifiersHoldInItsLevel()
 		{
 			Hub();

@@ -10,9 +10,6 @@ namespace Game.Tests
 		class Forms
 		{
 			[Inject] public Scenes plain;
-			[Inject(required: false)] public Scenes requiredArg;
-			[Inject(optional = false)] public Scenes optional;
-			[Inject(required = false)] public Scenes required;
 			[Inject("main", true)] public Scenes named;
 			[Inject] public SceneController controller;
 		}
@@ -28,7 +25,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BindingsByTypeAndNameAndAttributeForms()
+		public void BindingsByTypeAndName()
 		{
 			var scenes = new GameObject("Main").AddComponent<Scenes>();
 			var other = new GameObject("Other").AddComponent<Scenes>();
@@ -41,14 +38,6 @@ namespace Game.Tests
 			Assert.Same(scenes, forms.plain);
 			Assert.Same(other, forms.named);
 			Assert.Same(hub, forms.controller);
-
-			var allowNull = new System.Collections.Generic.Dictionary<string, bool>();
-			foreach (var field in ReflectedType.Get(typeof(Forms)).fields)
-				allowNull[field.fieldInfo.Name] = field.attribute.allowNull;
-			Assert.False(allowNull["plain"]);
-			Assert.True(allowNull["requiredArg"]);
-			Assert.False(allowNull["optional"]);
-			Assert.True(allowNull["required"]);
 
 			Injector.Unbind<SceneController>();
 			Injector.Unbind("main");

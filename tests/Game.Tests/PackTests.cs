@@ -63,20 +63,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J21_GoToPackPopupSaysTheSlotsAreFullAndGoesOnPositive()
+		public void J21_AchievementPackWithAllSlotsTakenSendsToThePacks()
 		{
-			Start(false);
-			var gone = false;
-			Get<Scenes>().Push(GoToPackPopup.SCENE, r =>
-			{
-				var popup = (GoToPackPopup)r.controller;
-				popup.Set(popup.achievement, () => gone = true);
-			});
+			AchievementTests.Boot();
+			Player.Game.Start(Hub.SCENE);
 			Engine.Run(1);
+			Get<PackManager>().Give(SceneList.packs[1], SceneList.PACK_SLOTS);
+			SceneList.levels[0].achievements.winLevel.Complete();
+			Tap("Hub/Menu/Buttons/achievements", "Hub/Pages/Sections/achievements/Section/List/Item(Clone)/Collect/Button");
 			Assert.Equal("packs_full_title", Commands.Find("GoToPackPopup/window/Title").GetComponent<I2.Loc.Localize>().Term);
-			Assert.StartsWith("tapped", Commands.Run("tap GoToPackPopup/window/Go"));
-			Engine.Run(1);
-			Assert.True(gone);
+			Tap("GoToPackPopup/window/Go");
+			Assert.Equal("packs", Hub.main.currentSection.id);
+			Assert.Equal(SceneList.PACK_SLOTS, Get<PackManager>().state.items.Count);
+			Assert.False(SceneList.levels[0].achievements.winLevel.state.collected);
 		}
 
 		[Fact]

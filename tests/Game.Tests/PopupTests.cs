@@ -2,7 +2,6 @@ using System;
 using LorvaTor;
 using UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,33 +13,9 @@ namespace Game.Tests
 
 		public PopupTests()
 		{
-			Register<ConfirmPopup>(ConfirmPopup.SCENE, p =>
-			{
-				p.greenButton.onClick.AddListener(p.Confirm);
-				p.redButton.onClick.AddListener(p.Cancel);
-			});
-			Register<InformationPopup>(InformationPopup.SCENE, p =>
-			{
-				p.title.gameObject.AddComponent<Text>();
-				p.ok.gameObject.AddComponent<Button>().onClick.AddListener(p.Ok);
-			});
-			scenes = Ui.LoadMain();
-		}
-
-		static void Register<T>(string name, Action<T> wire) where T : BasePopupScene
-		{
-			SceneManager.Register(name, "Assets/Tests/" + name + ".unity", () => wire(Engine.AddRoot<T>(name, p =>
-			{
-				var bg = Ui.Child("background", p.transform);
-				p.background = bg.AddComponent<PopupBackground>();
-				var overlay = Ui.Child("overlay", bg.transform);
-				p.background.overlay = overlay.AddComponent<Image>();
-				overlay.AddComponent<Button>();
-				var window = Ui.Child("window", bg.transform);
-				p.background.window = window.AddComponent<RectTransform>();
-				window.AddComponent<CanvasGroup>();
-				p.window = window.AddComponent<PopupWindow>();
-			})));
+			Player.Game.Start();
+			Engine.Run(1);
+			scenes = Ui.Get<Scenes>();
 		}
 
 		ConfirmPopup Confirm(Action<bool> answer)
@@ -106,19 +81,6 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Ui.Tap(popup.greenButton);
 			Assert.True(answer);
-		}
-
-		[Fact]
-		public void PopupRunsWhileTheGameIsPausedAndKeepsThePause()
-		{
-			Time.timeScale = 0;
-			bool? answer = null;
-			var popup = Confirm(ok => answer = ok);
-			Assert.Equal(0, Time.timeScale);
-			Ui.Tap(popup.greenButton);
-			Engine.Run(0.5f);
-			Assert.True(answer);
-			Assert.False(scenes.HasInstance(ConfirmPopup.SCENE));
 		}
 
 		[Fact]

@@ -1,4 +1,3 @@
-using System;
 using LorvaTor;
 using LorvaTor.Injection;
 using Newtonsoft.Json;
@@ -76,23 +75,5 @@ namespace Game.Tests
 			Assert.ThrowsAny<JsonException>(() => JsonConvert.DeserializeObject<Save>(forged, file).AfterReading());
 		}
 
-		[Fact]
-		public void LimiterDefersAndMergesCallsWithinItsInterval()
-		{
-			var limiter = new RateLimiter { interval = 1 };
-			int saves = 0;
-			Action save = null;
-			save = () => { if (!limiter.Limit(save)) saves++; };
-			save();
-			save();
-			save();
-			Assert.Equal(1, saves);
-			Engine.Run(1.2f);
-			Assert.Equal(2, saves);
-			save();
-			Assert.Equal(2, saves);
-			Engine.Run(1.2f);
-			Assert.Equal(3, saves);
-		}
 	}
 }

@@ -5,7 +5,6 @@ using LorvaTor;
 using Player;
 using UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.Ui;
 
@@ -15,11 +14,9 @@ namespace Game.Tests
 	{
 		static string File(string name) { return Path.Combine(Application.persistentDataPath, name); }
 
-		static void Start(string scene = null)
+		static void Start()
 		{
 			Player.Game.Start();
-			if (scene != null)
-				SceneManager.Register(scene, scene, () => Engine.AddRoot<SceneController>(scene, c => c.hasOperations = scene == "Hub"));
 			Engine.Run(1);
 		}
 
@@ -36,7 +33,7 @@ namespace Game.Tests
 		[Fact]
 		public void J10_J11_PlayShowsIntroOnceThenTrainingAndProgressStays()
 		{
-			Start("Gameplay");
+			Start();
 			Tap("Title/Play", "ConfirmPopup/window/Yes");
 			Assert.True(Loaded(StoryPlayer.SCENE));
 			Tap("Story/intro/overlayButton");
@@ -44,7 +41,7 @@ namespace Game.Tests
 			Assert.True(Loaded("Gameplay"));
 			Assert.Same(SceneList.trainingLevel, Get<GameData>().level);
 
-			Start("Hub");
+			Start();
 			SceneList.trainingTutorial.isComplete = true;
 			Tap("Title/Play");
 			Assert.False(Loaded(StoryPlayer.SCENE));
@@ -58,20 +55,14 @@ namespace Game.Tests
 			Tap("Title/Settings", "Settings/window/Vibration");
 			System.IO.File.Copy(File("save"), File("save_editor_cloud"));
 			Tap("Settings/window/Vibration");
-			var cloud = new GameObject("Cloud");
-			cloud.transform.SetParent(Get<SaveController>().transform);
-			cloud.AddComponent<Cloud>().description = "Cloud";
-			Get<SaveController>().VerifySave();
+			Environment.SetEnvironmentVariable("SOUR_EDITOR", "1");
+			Start();
+			Environment.SetEnvironmentVariable("SOUR_EDITOR", null);
 			Engine.Run(4);
 			Assert.Equal("Cloud", Get<CloudConflictPopup>().rightItem.descriptionText.text);
 			Tap("CloudConflictPopup/window/Right/Choose", "CloudConflictPopup/window/Right/Confirmation/Confirm");
 			Assert.False(Get<GameData>().vibrationEnabled);
 			Assert.Equal(System.IO.File.ReadAllText(File("save_editor_cloud")), System.IO.File.ReadAllText(File("save")));
-		}
-
-		class Cloud : SaveProviderEditorCloud
-		{
-			public override bool IsAvailable() { return true; }
 		}
 
 		[Fact]
@@ -104,14 +95,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J15_LoadingShowsUntilTheSceneCompletesItsOperations()
+		public void J15_LoadingShowsUntilTheHubHasLoadedItsSections()
 		{
-			Start("Hub");
-			Get<Scenes>().Change("Hub", null, UI.Loading.SCENE);
-			Engine.Run(1);
-			Assert.True(Loaded("Hub") && Get<UI.Loading>().counter.value == 1);
-			Get<SceneController>().CompleteOperations();
-			Engine.Run(1);
+			Start();
+			Get<Scenes>().Change(Hub.SCENE, null, UI.Loading.SCENE);
+			Engine.Step();
+			Engine.Step();
+			Assert.True(Hub.main.hasOperations && Get<UI.Loading>().counter.value == 1);
+			Engine.Step();
+			Assert.False(Hub.main.hasOperations);
 			Assert.Null(Get<UI.Loading>());
 		}
 

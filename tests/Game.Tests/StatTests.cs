@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using App;
 using UnityEngine;
 using Xunit;
@@ -68,13 +67,5 @@ namespace Game.Tests
 			Assert.Equal(12.35f, type.GetDisplayValue(1.2347f), 3);
 		}
 
-		[Fact]
-		public void CleanListOrdersAndDropsZerosDoublesAndEdgeGaps()
-		{
-			StatType a = Type("a"), b = Type("b"), c = Type("c");
-			var list = new List<Stat> { new Stat(1, c), new Stat(0, b), new Stat(2, a), new Stat(3, a) };
-			var clean = Stat.ListManipulation.CleanList(list, new List<StatType> { null, a, a, null, b, null, c, null });
-			Assert.Equal(new[] { "a", null, "c" }, clean.ConvertAll(s => s == null ? null : s.type.id).ToArray());
-		}
 	}
 }

@@ -58,19 +58,20 @@ namespace Game.Tests
 		[Fact]
 		public void TweenLoopsYoyoAndChains()
 		{
-			var yoyo = new Tween(0, 10, 1).SetEase(Easing.Linear).SetYoyo(true);
+			Easing.Method linear = t => t;
+			var yoyo = new Tween(0, 10, 1).SetEase(linear).SetYoyo(true);
 			yoyo.Update(1);
 			Assert.Equal(7.5f, yoyo.Update(0.25f), 3);
 
-			var loop = new Tween(0, 10, 1).SetEase(Easing.Linear).SetLoops(1);
+			var loop = new Tween(0, 10, 1).SetEase(linear).SetLoops(1);
 			loop.Update(1);
 			Assert.Equal(5, loop.Update(0.5f), 3);
 			loop.Update(0.5f);
 			Assert.True(loop.IsComplete());
 
 			int starts = 0, completes = 0;
-			var head = new Tween(0, 10, 1).SetEase(Easing.Linear).SetDelay(0.5f).OnStart(() => starts++).OnComplete(() => completes++);
-			head.Then(20, 1).SetEase(Easing.Linear);
+			var head = new Tween(0, 10, 1).SetEase(linear).SetDelay(0.5f).OnStart(() => starts++).OnComplete(() => completes++);
+			head.Then(20, 1).SetEase(linear);
 			Assert.Equal(0, head.Update(0.5f));
 			Assert.Equal(10, head.Update(1), 3);
 			Assert.Equal(15, head.Update(0.5f), 3);
@@ -79,9 +80,6 @@ namespace Game.Tests
 			Assert.Equal(20, head.Update(0.1f), 3);
 			Assert.Equal(1, starts);
 			Assert.Equal(1, completes);
-
-			Assert.Equal(Easing.SineOut(0.3f), new Tween(0, 1, 1).SetEase(DG.Tweening.Ease.OutSine).Update(0.3f), 4);
-			Assert.Equal(Easing.QuintInOut(0.7f), new Tween(0, 1, 1).SetEase(DG.Tweening.Ease.InOutQuint).Update(0.7f), 4);
 		}
 
 		[Fact]

@@ -1,6 +1,5 @@
 using App;
 using LorvaTor;
-using LorvaTor.Injection;
 using Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,14 +11,6 @@ namespace Game.Tests
 {
 	public static class Ui
 	{
-		public static Scenes LoadMain()
-		{
-			SceneManager.Register("Main", "Assets/Tests/Main.unity", () => Injector.Bind(Engine.AddRoot<Scenes>("Main")));
-			SceneManager.LoadScene("Main");
-			Engine.Step();
-			return Get<Scenes>();
-		}
-
 		public static GameObject Child(string name, Transform parent)
 		{
 			var go = new GameObject(name);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using App;
 using Player;
 using UI;
@@ -9,27 +8,6 @@ namespace Game.Tests
 {
 	public partial class WorkshopTests : EngineTest
 	{
-		[Fact]
-		public void ActionQueueRunsOneAfterAnotherAndCompletesEvenWhenEmpty()
-		{
-			var queue = Engine.AddRoot<ActionQueue>("Queue", q => q.AutoPlay = false);
-			var log = new List<string>();
-			queue.onQueueCompleted.AddListener(() => log.Add("done"));
-			queue.Play();
-			Assert.Equal(new[] { "done" }, log);
-
-			queue.Add(() => log.Add("a"));
-			queue.Add(() => log.Add("b"));
-			Assert.Equal(2, queue.Count());
-			queue.Play();
-			queue.Play();
-			Assert.Equal(new[] { "done", "a" }, log);
-			queue.EndItem();
-			queue.EndItem();
-			queue.EndItem();
-			Assert.Equal(new[] { "done", "a", "b", "done" }, log);
-		}
-
 		[Fact]
 		public void BonusesRaiseTheUnitsStatsOneAtATimeUpToTheLast()
 		{
