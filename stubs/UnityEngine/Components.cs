@@ -177,8 +177,6 @@ namespace UnityEngine
 
 		public void SetTrigger(int id) { triggers.Add(id); }
 
-		public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
-
 		public void SetBool(int id, bool value) { bools[id] = value; }
 	}
 }

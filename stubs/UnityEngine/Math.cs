@@ -385,8 +385,6 @@ namespace UnityEngine
 	{
 		internal float time, value, inTangent, outTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			this.time = time;

@@ -20,7 +20,6 @@ namespace UnityEngine
 	public sealed class SphereCollider : Collider
 	{
 		public float radius { get; set; } = 0.5f;
-		public Vector3 center { get { return offset; } set { offset = value; } }
 	}
 
 	public sealed class BoxCollider : Collider

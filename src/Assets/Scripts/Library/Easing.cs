@@ -9,10 +9,8 @@ namespace LorvaTor
 
 		public enum Ease
 		{
-			Linear,
 			SineOut,
 			SineInOut,
-			QuintOut,
 			QuintInOut
 		}
 
@@ -46,11 +44,6 @@ namespace LorvaTor
 			}
 
 			return Get( result );
-		}
-
-		public static float Linear( float t )
-		{
-			return t;
 		}
 
 		public static float SineOut( float t )
