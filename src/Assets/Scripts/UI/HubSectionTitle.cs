@@ -1,6 +1,6 @@
 using UnityEngine;
 
 namespace UI {
-// Title shown over a Hub section
-public class HubSectionTitle : MonoBehaviour {
-}}
+    public class HubSectionTitle : MonoBehaviour {
+    }
+}

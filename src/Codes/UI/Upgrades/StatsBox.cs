@@ -47,9 +47,6 @@ namespace UI
             UpdateStats();
         }
 
-        /// <summary>
-        /// Brings the unit to its current workshop bonus and shows its stats
-        /// </summary>
         public void UpdateStats()
         {
             ClearPreview();
@@ -83,10 +80,6 @@ namespace UI
             }
         }
 
-        /// <summary>
-        /// Shows the gain of the next bonus on each stat
-        /// </summary>
-        /// <returns>An instance of the unit with the next bonus, null if there is none</returns>
         public Transform PreviewUpgrade()
         {
             ClearPreview();

@@ -7,9 +7,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// A reward to collect once a day: the rewards come in turn
-    /// </summary>
     public class DailyRewardManager : BaseManager
     {
         public const string STORAGE_KEY = "dailyReward";

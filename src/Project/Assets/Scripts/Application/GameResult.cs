@@ -3,9 +3,6 @@ using System.Collections.Generic;
 
 namespace App
 {
-    /// <summary>
-    /// What happened in the level being played, read by the end screens and analytics
-    /// </summary>
     [Serializable]
     public class GameResult
     {

@@ -6,9 +6,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// Pays the rewards of won levels, missions and achievements
-    /// </summary>
     public class GameRewards : MonoBehaviour
     {
         public class AchievementEvent : UnityEvent<Achievement> { }
@@ -35,7 +32,6 @@ namespace App
             Injector.Inject(this);
         }
 
-        /// <returns>The pack won with the level (put in a free slot if any), null when lost</returns>
         public Pack Give(GameResult result, Gameplay gameplay)
         {
             if (!result.won || levelPacks.Length == 0)
@@ -48,9 +44,6 @@ namespace App
             return pack;
         }
 
-        /// <summary>
-        /// Pays a mission's reward, its own when none is given
-        /// </summary>
         public void Give(MissionAsset mission, GameReward reward)
         {
             if (reward == null)
@@ -60,9 +53,6 @@ namespace App
             Give(reward, new Wallet.UpdateReason("mission_reward", mission.name));
         }
 
-        /// <summary>
-        /// Pays an achievement's reward (or its step's) and marks it collected
-        /// </summary>
         public void Collect(GameReward reward, Achievement achievement, AchievementSteps.Step step, Image icon)
         {
             Give(reward, new Wallet.UpdateReason("achievement_reward", achievement.id));

@@ -4,9 +4,6 @@ using LorvaTor;
 
 namespace App
 {
-    /// <summary>
-    /// The levels of the map, in order, and the player's stars on each difficulty
-    /// </summary>
     public class LevelManager : BaseManager
     {
         public const string STORAGE_KEY = "levels";

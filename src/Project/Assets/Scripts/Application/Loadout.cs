@@ -5,9 +5,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// Towers and heroes the player takes into a level
-    /// </summary>
     public class Loadout : BaseManager
     {
         public const string STORAGE_KEY = "loadout";

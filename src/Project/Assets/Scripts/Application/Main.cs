@@ -5,9 +5,6 @@ using UnityEngine.SceneManagement;
 
 namespace App
 {
-    /// <summary>
-    /// Binds the managers of the Main scene and keeps them across scenes
-    /// </summary>
     public class Main : MonoBehaviour
     {
         public const string SCENE = "Main";

@@ -6,9 +6,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// The daily mission: the one offered today, the one being played and its completion
-    /// </summary>
     public class MissionManager : BaseManager
     {
         public const string STORAGE_KEY = "missions";

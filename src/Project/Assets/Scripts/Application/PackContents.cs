@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace App
 {
-    /// <summary>
-    /// What an opened pack gave: unit cards (each unit once, with its count) and currency
-    /// </summary>
     [Serializable]
     public class PackContents
     {

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace App
 {
-    /// <summary>
-    /// What one tier of a pack holds: unit cards and currency ranges
-    /// </summary>
     [Serializable]
     public class PackFiller
     {

@@ -4,9 +4,6 @@ using LorvaTor;
 
 namespace App
 {
-    /// <summary>
-    /// One pack the player owns: its slot, tier and unlock timer
-    /// </summary>
     [Serializable]
     public class PackItem
     {

@@ -7,9 +7,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// The packs the player owns in slots: unlock timers (one at a time), speed-up with hard currency, opening
-    /// </summary>
     public class PackManager : BaseManager
     {
         public const string STORAGE_KEY = "packs";
@@ -124,7 +121,6 @@ namespace App
             return -1;
         }
 
-        /// <returns>The pack put in the first free slot, null when all slots are taken</returns>
         public PackItem Add(Pack pack, PackTier tier)
         {
             int slot = GetFreeSlot();
@@ -148,7 +144,6 @@ namespace App
             return item;
         }
 
-        /// <returns>The last pack given, null when no slot was free</returns>
         public PackItem Give(Pack pack, int amount = 1)
         {
             PackItem item = null;
@@ -159,9 +154,6 @@ namespace App
             return item;
         }
 
-        /// <summary>
-        /// Starts the unlock timer; with onlyOne it waits while another pack is unlocking
-        /// </summary>
         public bool Unlock(PackItem item, bool onlyOne)
         {
             if (item.timer != null || !IsInValidState(true) || (onlyOne && IsUnlocking()))
@@ -183,9 +175,6 @@ namespace App
             return true;
         }
 
-        /// <summary>
-        /// Ends the unlock timer for its hard currency price
-        /// </summary>
         public void Accelerate(PackItem item, UnityAction<PackItem, bool, StoreTransaction> callback)
         {
             var transaction = new StoreTransaction(item.packRef.storeItem);
@@ -211,10 +200,6 @@ namespace App
             }
         }
 
-        /// <summary>
-        /// Opens a ready pack: its cards go to the Workshop, its currency to the Wallet
-        /// </summary>
-        /// <returns>The contents, null when the pack is not ready</returns>
         public PackContents Open(PackItem item)
         {
             if (item.isOpening || !item.IsReadyToOpen() || !state.items.Remove(item))
@@ -232,9 +217,6 @@ namespace App
             return item.contents;
         }
 
-        /// <summary>
-        /// Opens amount packs at once without a slot (level and mission rewards)
-        /// </summary>
         public PackItem GiveAndOpen(Pack pack, int amount, GameReward reward = null)
         {
             var item = new PackItem(pack, state.bestTier);

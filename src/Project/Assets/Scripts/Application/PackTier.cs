@@ -1,8 +1,5 @@
 namespace App
 {
-    /// <summary>
-    /// Content level of a pack: the index of its filler
-    /// </summary>
     public enum PackTier
     {
         Tier1,

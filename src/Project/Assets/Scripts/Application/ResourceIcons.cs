@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace App
 {
-    /// <summary>
-    /// The icon of each currency
-    /// </summary>
     public class ResourceIcons : ScriptableObject
     {
         public Sprite soft;

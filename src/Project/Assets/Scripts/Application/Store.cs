@@ -6,9 +6,6 @@ using UnityEngine.Purchasing;
 
 namespace App
 {
-    /// <summary>
-    /// The store items and their purchase
-    /// </summary>
     public class Store : MonoBehaviour
     {
         public enum Currency

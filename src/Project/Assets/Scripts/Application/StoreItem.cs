@@ -2,9 +2,6 @@ using UnityEngine;
 
 namespace App
 {
-    /// <summary>
-    /// One store offer: what it costs and what it gives
-    /// </summary>
     public class StoreItem : ScriptableObject
     {
         public string id;

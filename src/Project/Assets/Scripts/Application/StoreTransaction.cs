@@ -1,8 +1,5 @@
 namespace App
 {
-    /// <summary>
-    /// The outcome of one purchase
-    /// </summary>
     public class StoreTransaction
     {
         public StoreItem item;

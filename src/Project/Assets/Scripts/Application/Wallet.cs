@@ -6,9 +6,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// The player's soft and hard currency balances
-    /// </summary>
     public class Wallet : BaseManager
     {
         public const string STORAGE_KEY = "wallet";

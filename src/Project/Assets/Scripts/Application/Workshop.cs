@@ -7,9 +7,6 @@ using LorvaTor.Injection;
 
 namespace App
 {
-    /// <summary>
-    /// Keeps the units' cards (items) and workshop bonuses
-    /// </summary>
     public class Workshop : BaseManager
     {
         public const string STORAGE_KEY = "workshop";
@@ -79,14 +76,12 @@ namespace App
             return state.bonuses.TryGetValue(unit.id, out value) ? value : 0;
         }
 
-        /// <returns>Items needed for the next bonus, -1 when all bonuses are unlocked</returns>
         public int GetBonusItemCost(UnitType unit)
         {
             var cost = GetBonusCost(unit);
             return cost == null ? -1 : cost.items;
         }
 
-        /// <returns>Soft currency needed for the next bonus, -1 when all bonuses are unlocked</returns>
         public int GetBonusSoftCost(UnitType unit)
         {
             var cost = GetBonusCost(unit);
@@ -104,9 +99,6 @@ namespace App
             return bonusCosts[bonus];
         }
 
-        /// <summary>
-        /// Adds cards of a unit (opened from a pack); the first one unlocks it
-        /// </summary>
         public void AddItem(UnitType unit, int amount)
         {
             bool wasLocked = UpdateState(unit).IsLocked();
@@ -121,10 +113,6 @@ namespace App
             onItemUpdated.Invoke(unit);
         }
 
-        /// <summary>
-        /// Spends the items of the next bonus (or the given amount) and unlocks it
-        /// </summary>
-        /// <returns>false if maxed or not enough items</returns>
         public bool UnlockNextBonus(UnitType unit, int items = -1)
         {
             var cost = GetBonusItemCost(unit);
@@ -174,7 +162,6 @@ namespace App
             }
         }
 
-        /// <returns>The first unlocked unit whose next bonus can be unlocked, heroes first, or null</returns>
         public UnitType GetFirstUpgradeable()
         {
             foreach (var hero in heroes.list)
