@@ -20,8 +20,8 @@ namespace Player
 		{
 			unitBonuses = new Dictionary<UnitType, StatUpgrade[]>();
 			damage = Stat("damage", StatFormatType.value);
-			range = Stat("range", StatFormatType.value);
-			fireRate = Stat("fire_rate", StatFormatType.perSecond);
+			range = Stat("range", StatFormatType.value, false);
+			fireRate = Stat("fire_rate", StatFormatType.perSecond, false);
 			health = Stat("health", StatFormatType.value);
 			armor = Stat("armor", StatFormatType.value);
 
@@ -41,9 +41,9 @@ namespace Player
 			} });
 		}
 
-		static StatType Stat(string id, StatFormatType format)
+		static StatType Stat(string id, StatFormatType format, bool rounded = true)
 		{
-			return Engine.LoadAsset(new StatType { name = id, id = id, formatType = format, icon = new Sprite { name = "stat_" + id } });
+			return Engine.LoadAsset(new StatType { name = id, id = id, formatType = format, roundedValue = rounded, icon = new Sprite { name = "stat_" + id } });
 		}
 
 		static StatUpgrader Upgrade(int cost, params StatUpgrade[] upgrades)

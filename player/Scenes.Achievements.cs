@@ -153,7 +153,7 @@ namespace Player
 				if (child.GetComponent<GameRewards>() != null)
 					achievements = child.gameObject;
 			achievements.AddComponent<AchievementManager>().achievements = achievementGroup;
-			achievements.AddComponent<AchievementsSocial>();
+			main.AddComponent<AchievementsSocial>();
 			var hub = achievements.AddComponent<HubAchievements>();
 			hub.openXPacks = openPacks;
 			hub.getXDailyRewards = dailyRewardsTaken;

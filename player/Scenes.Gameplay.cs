@@ -49,6 +49,7 @@ namespace Player
 					FillWaves(parameters.waves, level.scene == levels[1].scene ? level2Lanes.Length : level1Lanes.Length, d);
 				}
 			}
+			FillWaves(missions[0].Properties.Parameters.WaveAdd_StreamToAdd, level1Lanes.Length, 2);
 		}
 
 		static void Enemies()

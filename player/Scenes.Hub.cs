@@ -60,6 +60,12 @@ namespace Player
 			p.Parameters = new MissionParameter();
 			p.Parameters.UseMissionLives = true;
 			p.Parameters.MissionLives = 1;
+			p.Parameters.UseMissionResources = true;
+			p.Parameters.MissionResources = 400;
+			p.Parameters.UseWaveAddStream = true;
+			p.Parameters.WaveAdd_StreamToAdd = Engine.LoadAsset(new WaveStream { name = id + "_waves", waves = new Wave[2] });
+			p.Parameters.UseHpModifier = true;
+			p.Parameters.Enemy_HpModifier = new StatModifier(0.5f, StatModifierMode.Percent);
 			p.Parameters.UseImposedTowers = true;
 			p.Parameters.ImposedTowers = new List<TowerType> { towers.list[1], towers.list[0] };
 			p.Reward = Engine.LoadAsset(new GameReward { name = id + "_reward", category = GameReward.Categories.hard, value = 20 });
@@ -353,6 +359,7 @@ namespace Player
 			selector.levelText = Child(go.transform, "Level").AddComponent<Text>();
 			selector.resourceIcon = Child(go.transform, "ResourceIcon").AddComponent<Image>();
 			selector.resourceValue = Child(go.transform, "Price").AddComponent<Text>();
+			selector.stats = StatsBox(selector);
 			return Engine.Fill(selector);
 		}
 

@@ -91,6 +91,7 @@ namespace Player
 			var timer = Child(item, "Timer");
 			item.timerView = timer.AddComponent<TimerView>();
 			item.timerView.text = timer.AddComponent<Text>();
+			item.timerView.slider = Child(item.timerView, "Slider").AddComponent<Slider>();
 			Engine.Fill(item.timerView);
 			item.vfxImage = Child(item, "Glow").AddComponent<RawImage>();
 			item.footer = Child(item, "footer").transform;
@@ -118,6 +119,8 @@ namespace Player
 				popup.splats = Child(window, "Splats").AddComponent<Image>();
 				popup.itemContainer = Child(window, "Items").AddComponent<RectTransform>();
 				popup.itemPrefab = PackPopupItemPrefab();
+				popup.currentItem = Object.Instantiate(popup.itemPrefab);
+				popup.currentItem.transform.SetParent(popup.itemContainer, false);
 				popup.vfxRenderer = Vfx(popup.transform);
 				popup.intro = PackIntro(window);
 			});

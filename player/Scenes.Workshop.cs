@@ -71,6 +71,7 @@ namespace Player
 			go.SetActive(false);
 			go.AddComponent<RectTransform>();
 			var item = go.AddComponent<WorkshopListItem>();
+			go.AddComponent<NamedItem>();
 			item.button = go.AddComponent<Button>();
 			item.image = Child(item, "Image").AddComponent<Image>();
 			item.colors = item.image.gameObject.AddComponent<ColorTweaks>();
@@ -163,6 +164,15 @@ namespace Player
 			item.previewText = Child(item, "Next").AddComponent<Text>();
 			box.itemPrefab = item;
 			return box;
+		}
+
+		// Gives a list item its unit's id, as the circle menu's items are named, so a typed path can reach it
+		class NamedItem : MonoBehaviour
+		{
+			void Start()
+			{
+				name = GetComponent<WorkshopListItem>().data.id;
+			}
 		}
 	}
 }

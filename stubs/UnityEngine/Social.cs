@@ -22,6 +22,7 @@ namespace UnityEngine
 
 			public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 			{
+				Debug.Log("Social: ReportProgress " + achievementID + " " + progress + " (not signed in)");
 				if (callback != null)
 				{
 					callback(false);
