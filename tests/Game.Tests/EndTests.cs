@@ -132,6 +132,7 @@ namespace Game.Tests
 			var mission = SceneList.missions[0];
 			mission.Properties.Parameters.UseMissionResources = true;
 			mission.Properties.Parameters.MissionResources = 42;
+			mission.Properties.Parameters.UseWaveAddStream = false;
 			Get<MissionManager>().StartMission(mission);
 			Get<Scenes>().Change("Gameplay");
 			Engine.Run(1);
@@ -143,6 +144,27 @@ namespace Game.Tests
 			Assert.Contains("Value \"20x\"", Run("show " + WIN + "Reward"));
 			Assert.Equal(70, Get<Wallet>().hard);
 			Assert.Equal(0, level.difficulties[1].stars);
+		}
+
+		// level_1 Normal from the map, then as mission_1 plays it: lives, resources, waves, the first enemy's health
+		string[] Hud(bool mission)
+		{
+			ChooseLevel(d => { });
+			Get<GameData>().difficulty = Level.Difficulty.normal;
+			if (mission)
+				Get<MissionManager>().StartMission(SceneList.missions[0]);
+			g = Ui.Play();
+			var hud = new[] { Text("Gameplay/Hud/Lives"), Text("Gameplay/Hud/Resources/Counter"), Text("Gameplay/Hud/Waves") };
+			Tap("Gameplay/Hud/WaveIndicators/Lane1", "Gameplay/Hud/WaveIndicators/Lane1");
+			return new[] { hud[0], hud[1], hud[2], g.waveSpawner.GetComponentInChildren<Health>().maximum.ToString() };
+		}
+
+		[Fact]
+		public void J43_MissionChangesResourcesWavesAndEnemiesOfTheLevel()
+		{
+			Assert.Equal(new[] { "15", "250", "Waves <color=#8cf239>1</color>/7", "20" }, Hud(false));
+			Engine.Reset();
+			Assert.Equal(new[] { "1", "400", "Waves <color=#8cf239>1</color>/9", "30" }, Hud(true));
 		}
 
 		[Fact]

@@ -50,7 +50,7 @@ namespace Game.Tests
 
 		static WorkshopPopup OpenKnight()
 		{
-			Assert.StartsWith("tapped", Commands.Run("tap Workshop/Section/Scroll/Content/Heroes/Items/Item(Clone)"));
+			Assert.StartsWith("tapped", Commands.Run("tap Workshop/Section/Scroll/Content/Heroes/Items/knight"));
 			return Get<WorkshopPopup>();
 		}
 
