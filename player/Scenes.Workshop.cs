@@ -166,7 +166,6 @@ namespace Player
 			return box;
 		}
 
-		// Gives a list item its unit's id, as the circle menu's items are named, so a typed path can reach it
 		class NamedItem : MonoBehaviour
 		{
 			void Start()
