@@ -71,6 +71,7 @@ namespace Player
 			go.SetActive(false);
 			go.AddComponent<RectTransform>();
 			var item = go.AddComponent<WorkshopListItem>();
+			go.AddComponent<NamedItem>();
 			item.button = go.AddComponent<Button>();
 			item.image = Child(item, "Image").AddComponent<Image>();
 			item.colors = item.image.gameObject.AddComponent<ColorTweaks>();
@@ -163,6 +164,14 @@ namespace Player
 			item.previewText = Child(item, "Next").AddComponent<Text>();
 			box.itemPrefab = item;
 			return box;
+		}
+
+		class NamedItem : MonoBehaviour
+		{
+			void Start()
+			{
+				name = GetComponent<WorkshopListItem>().data.id;
+			}
 		}
 	}
 }

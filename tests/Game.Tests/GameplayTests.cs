@@ -5,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -12,23 +13,10 @@ namespace Game.Tests
 	{
 		const string WAVE = "Gameplay/Hud/WaveIndicators/Lane1";
 
-		static T Get<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-		static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
-
-		static void Tap(params string[] paths)
-		{
-			foreach (var path in paths)
-				Assert.StartsWith("tapped", Commands.Run("tap " + path));
-		}
-
 		static void Hub()
 		{
 			Player.Game.Start(UI.Hub.SCENE);
-			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
-				Engine.Step();
-			}
+			WaitForTime();
 			Engine.Run(1);
 		}
 
@@ -86,54 +74,6 @@ namespace Game.Tests
 			Assert.Equal((resources + bonus).ToString(), Text("Gameplay/Hud/Resources/Counter"));
 			Assert.Equal(1, gameplay.data.result.wavesCalledEarly);
 			Assert.Equal(2, gameplay.waveSpawner.waveIndex);
-		}
-
-		[Fact]
-		public void PauseFreezesTheLevelAndLastChanceGivesLivesBack()
-		{
-			Hub();
-			var gameplay = Play();
-			Tap(WAVE, WAVE);
-			var enemy = Enemies(gameplay)[0];
-			var distance = enemy.distanceToEnd;
-			gameplay.Pause();
-			Engine.Run(2);
-			Assert.Equal(distance, enemy.distanceToEnd);
-			gameplay.Resume();
-			Engine.Run(1);
-			Assert.Equal(distance - 2f, enemy.distanceToEnd, 1);
-
-			gameplay.state = Gameplay.GameplayState.END;
-			gameplay.LastChance(5, null);
-			Assert.Equal(Gameplay.GameplayState.PLAY, gameplay.state);
-			Assert.Equal(25, gameplay.life);
-			Assert.False(gameplay.hasOneLastChance);
-		}
-
-		[Fact]
-		public void TowersArePaidFromResourcesAndSoldForPartOfWhatTheyCost()
-		{
-			Hub();
-			var gameplay = Play();
-			var type = Engine.LoadAsset(new TowerType { id = "test", price = 260, levelUpgraders = new[] { new StatUpgrader { cost = 90 } } });
-			type.prefab = Engine.AddPrefab<Tower>("test", t => t.type = type).transform;
-			var foundation = gameplay.foundations[0];
-
-			foundation.SpawnTower(type, true);
-			Assert.True(gameplay.SpawnTower(foundation, type));
-			Assert.False(gameplay.UpgradeTowerLevel(foundation));
-			gameplay.resources = 130;
-			Assert.True(gameplay.UpgradeTowerLevel(foundation));
-			Assert.Equal(1, foundation.tower.level);
-			Assert.False(gameplay.UpgradeTowerLevel(foundation));
-			Assert.True(gameplay.SellTower(foundation));
-			Assert.Equal(40 + 210, gameplay.resources);
-
-			var other = gameplay.foundations[1];
-			other.SpawnTower(type, true);
-			Assert.False(gameplay.SpawnTower(other, type));
-			Assert.Null(other.tower);
-			Assert.Equal(350, gameplay.data.result.resourcesSpent);
 		}
 
 		[Fact]

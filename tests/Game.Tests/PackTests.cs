@@ -1,4 +1,3 @@
-using System.Threading;
 using App;
 using LorvaTor;
 using Player;
@@ -6,6 +5,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.Ui;
 
 namespace Game.Tests
 {
@@ -20,18 +20,13 @@ namespace Game.Tests
 		{
 			Player.Game.Start();
 			UnbiasedTime.Instance.timeOffset = -later;
-			var time = Object.FindObjectOfType<TimeManager>();
-			for (int i = 0; i < 500 && !time.isValid; i++)
-			{
-				Thread.Sleep(5);
-				Engine.Step();
-			}
-			time.autoUpdate = false;
-			packs = Object.FindObjectOfType<PackManager>();
-			wallet = Object.FindObjectOfType<Wallet>();
-			workshop = Object.FindObjectOfType<Workshop>();
+			WaitForTime();
+			Get<TimeManager>().autoUpdate = false;
+			packs = Get<PackManager>();
+			wallet = Get<Wallet>();
+			workshop = Get<Workshop>();
 			if (section)
-				Object.FindObjectOfType<Scenes>().Push(SceneList.PACKS);
+				Get<Scenes>().Push(SceneList.PACKS);
 			Engine.Run(1);
 		}
 
@@ -54,7 +49,7 @@ namespace Game.Tests
 		public void J21_BoughtPackTakesAFreeSlotAndAFullRowRefusesTheBuy()
 		{
 			Start(false);
-			var store = Object.FindObjectOfType<Store>();
+			var store = Get<Store>();
 			var wood = SceneList.storeItems.Find(item => item.id == "pack_wood");
 			var errors = "";
 			packs.Give(SceneList.packs[1], SceneList.PACK_SLOTS - 1);
@@ -68,20 +63,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J21_GoToPackPopupSaysTheSlotsAreFullAndGoesOnPositive()
+		public void J21_AchievementPackWithAllSlotsTakenSendsToThePacks()
 		{
-			Start(false);
-			var gone = false;
-			Object.FindObjectOfType<Scenes>().Push(GoToPackPopup.SCENE, r =>
-			{
-				var popup = (GoToPackPopup)r.controller;
-				popup.Set(popup.achievement, () => gone = true);
-			});
+			AchievementTests.Boot();
+			Player.Game.Start(Hub.SCENE);
 			Engine.Run(1);
+			Get<PackManager>().Give(SceneList.packs[1], SceneList.PACK_SLOTS);
+			SceneList.levels[0].achievements.winLevel.Complete();
+			Tap("Hub/Menu/Buttons/achievements", "Hub/Pages/Sections/achievements/Section/List/Item(Clone)/Collect/Button");
 			Assert.Equal("packs_full_title", Commands.Find("GoToPackPopup/window/Title").GetComponent<I2.Loc.Localize>().Term);
-			Assert.StartsWith("tapped", Commands.Run("tap GoToPackPopup/window/Go"));
-			Engine.Run(1);
-			Assert.True(gone);
+			Tap("GoToPackPopup/window/Go");
+			Assert.Equal("packs", Hub.main.currentSection.id);
+			Assert.Equal(SceneList.PACK_SLOTS, Get<PackManager>().state.items.Count);
+			Assert.False(SceneList.levels[0].achievements.winLevel.state.collected);
 		}
 
 		[Fact]
@@ -98,7 +92,7 @@ namespace Game.Tests
 			Assert.Equal("10", Commands.Find("ShopPopup/window/Price").GetComponent<Text>().text);
 			Commands.Run("tap ShopPopup/window/Buy");
 			Commands.Run("wait 3");
-			Assert.Equal(40 + Object.FindObjectOfType<PackPopup>().contents.hard, wallet.hard);
+			Assert.Equal(40 + Get<PackPopup>().contents.hard, wallet.hard);
 			Assert.Null(packs.GetPackItemBySlot(1));
 
 			var item = packs.GetPackItemBySlot(0);
@@ -120,7 +114,7 @@ namespace Game.Tests
 			Commands.Run("wait 21");
 			Commands.Run(SLOT + "1/footer/open");
 			Commands.Run("wait 3");
-			var contents = Object.FindObjectOfType<PackPopup>().contents;
+			var contents = Get<PackPopup>().contents;
 			var first = (UnitType)contents.uniqueItems[0];
 			Assert.Equal("X<color=#8cf239>" + contents.uniqueItemsCount[first] + "</color>", Commands.Find("PackPopup/window/Items/PackItem(Clone)/Count").GetComponent<Text>().text);
 			var total = 0;
@@ -133,7 +127,7 @@ namespace Game.Tests
 				Commands.Run("back");
 			Assert.Null(Commands.Find("PackPopup"));
 			Assert.Null(packs.GetPackItemBySlot(0));
-			Assert.Null(Object.FindObjectOfType<Packs>().GetBestPackItem());
+			Assert.Null(Get<Packs>().GetBestPackItem());
 		}
 
 		[Fact]
