@@ -16,8 +16,6 @@ namespace Player
 		public static void Start(string firstScene = FIRST_SCENE)
 		{
 			Engine.Reset();
-			Engine.onUpdate -= AwaitQueries;
-			Engine.onUpdate += AwaitQueries;
 			SceneList.Register();
 			SceneManager.LoadScene(firstScene);
 			Engine.RunInitializeHooks(RuntimeInitializeLoadType.BeforeSceneLoad, typeof(App.Bootstrap).Assembly);
@@ -25,7 +23,7 @@ namespace Player
 			Engine.RunInitializeHooks(RuntimeInitializeLoadType.AfterSceneLoad, typeof(App.Bootstrap).Assembly);
 		}
 
-		private static void AwaitQueries()
+		internal static void AwaitQueries()
 		{
 			foreach (var query in UnityEngine.Object.FindObjectsOfType<SocketQuery>())
 			{

@@ -10,6 +10,8 @@ namespace Player
 
 		public static void Register()
 		{
+			Engine.onUpdate -= Game.AwaitQueries;
+			Engine.onUpdate += Game.AwaitQueries;
 			Add("Main", BuildMain);
 			RegisterStart();
 			RegisterShop();
