@@ -104,6 +104,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J22_TimerGoesOnFromWhereItWasAfterARestart()
+		{
+			Start();
+			packs.Give(SceneList.packs[0]);
+			Engine.Run(1);
+			Commands.Run(SLOT + "1/footer/unlock");
+			Commands.Run("wait 10");
+			Start();
+			Assert.InRange(packs.GetPackItemBySlot(0).timer.remaining, 7f, 9f);
+		}
+
+		[Fact]
 		public void J23_OpeningShowsTheCardsAndTheWorkshopGetsThem()
 		{
 			Start();

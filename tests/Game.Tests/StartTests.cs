@@ -108,19 +108,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void J16_TimeFallsBackToTheOfflineClock()
+		public void J16_TimeFallsBackToTheOfflineClockWithinTheSameFramesEachSync()
 		{
 			Start();
 			var time = Get<TimeManager>();
-			for (int i = 0; i < 200 && !time.isValid; i++)
-			{
-				System.Threading.Thread.Sleep(50);
-				Engine.Step();
-			}
+			Assert.True(time.isValid);
 			var then = time.GetDateTime();
 			Assert.InRange((DateTime.UtcNow - then).TotalSeconds, -5, 5);
 			Engine.Run(2);
 			Assert.InRange((time.GetDateTime() - then).TotalSeconds, 1.9, 2.1);
+			for (int i = 0; i < 1000 && time.isValid; i++)
+				Engine.Step();
+			Engine.Run(0.1f);
+			Assert.True(time.isValid);
 		}
 
 		[Fact]

@@ -138,6 +138,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HeroAtTheLaneEntryTargetsEnemiesSpawnedInItsRange()
+		{
+			Play();
+			Run("tap level_1/knight(Clone)/Model");
+			Run("tap level_1/Ground/Spot1");
+			var errors = Engine.errors;
+			CallWave();
+			Engine.Run(10);
+			Assert.Equal(errors, Engine.errors);
+			Assert.True(g.data.result.unitKills[SceneList.heroes.list[0]] > 0);
+		}
+
+		[Fact]
 		public void PinchZoomsAndDragPansWithinTheLevel()
 		{
 			Play();

@@ -40,14 +40,11 @@ namespace Game.Tests
 				Get<TutorialManager>().SetComplete(type);
 		}
 
-		// the trusted time falls back to the device clock once the NTP query fails (real time)
+		// the trusted time falls back to the device clock once the NTP query fails
 		public static void WaitForTime()
 		{
 			for (int i = 0; i < 1000 && !Get<TimeManager>().isValid; i++)
-			{
-				System.Threading.Thread.Sleep(5);
 				Engine.Step();
-			}
 		}
 
 		// Main with the first level chosen, its tutorials done; each difficulty as the test sets it

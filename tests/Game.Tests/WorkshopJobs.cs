@@ -92,6 +92,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J26_UpgradeInAReopenedWorkshopReachesOnlyTheLiveList()
+		{
+			Start();
+			OpenWorkshop();
+			Get<Scenes>().Remove(WorkshopScene.SCENE);
+			Engine.Run(1);
+			OpenWorkshop();
+			var errors = Engine.errors;
+			OpenKnight();
+			Commands.Run("tap WorkshopPopup/window/Upgrade/Button");
+			Engine.Run(2);
+			Assert.Equal(errors, Engine.errors);
+			Assert.Equal("2", Item("knight").level.text);
+		}
+
+		[Fact]
 		public void J26_UpgradeWithoutCoinsSendsToTheShop()
 		{
 			Start();
