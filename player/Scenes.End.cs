@@ -78,6 +78,7 @@ namespace Player
 		{
 			Popup<WinLevel>(WinLevel.SCENE, (popup, window) =>
 			{
+				popup.overlayClickHides = false;
 				popup.background.freezeFrame = Child(popup.background, "freezeFrame").AddComponent<RawImage>();
 				popup.header = Child(window, "Header").AddComponent<RectTransform>();
 				popup.title = Label(popup.header.gameObject, null);

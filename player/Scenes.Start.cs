@@ -200,6 +200,7 @@ namespace Player
 		{
 			Popup<RatingPopup>(RatingPopup.SCENE, (popup, window) =>
 			{
+				popup.overlayClickHides = false;
 				popup.title = Label(Child(window, "Title"), "rating_title");
 				popup.description = Label(Child(window, "Description"), "rating_description");
 				popup.now = Button(window, "Now", "rating_now", popup.Now).GetComponent<Localize>();

@@ -252,6 +252,12 @@ namespace UI {
 			Hide();
 		}
 
+		public override void Escape () {
+			if (continueButton.interactable) {
+				Continue();
+			}
+		}
+
 		private bool ShowOutro() {
 			if (!watchOutro) {
 				return false;

@@ -37,13 +37,13 @@ namespace UI
 		{
 			defaultStatus = Status.NORMAL;
 			base.Awake();
+			Injector.Inject(this);
 		}
 
 
 		protected override void Start ()
 		{
 			base.Start();
-			Injector.Inject(this);
 			
 			wallet.onChange.AddListener(UpdatePriceColor);
 

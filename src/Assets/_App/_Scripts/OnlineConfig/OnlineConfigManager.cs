@@ -118,6 +118,7 @@ namespace App
             {
                 popup.title.SetTerm("age_check_title");
                 popup.description.SetTerm("age_check_description");
+                popup.overlayClickHides = false;
             });
         }
 

@@ -74,7 +74,7 @@ namespace App
 		{
 			transform.position = position + direction * offset;
 			transform.rotation = direction;
-			distanceToEnd = Vector3.Distance(position, target.transform.position) + target.DistanceToEnd();
+			distanceToEnd = Vector3.Distance(position, target.transform.position) + target.DistanceToEnd() - offset.z;
 		}
 	}
 }

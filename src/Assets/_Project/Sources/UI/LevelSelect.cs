@@ -55,6 +55,11 @@ namespace UI
 
 		private void OnLevelSelect (Level level)
 		{
+			var button = System.Array.Find (map.levels, item => item.level == level).levelButton;
+			if (button.currentLock) {
+				Animations.feedback.Error (button.transform);
+				return;
+			}
 			gameData.level = level;
 			scenes.Push (LoadoutScene.SCENE);
 		}

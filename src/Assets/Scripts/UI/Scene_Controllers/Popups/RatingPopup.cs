@@ -68,6 +68,11 @@ namespace UI
             visibility.Hide();
         }
 
+        public override void Escape()
+        {
+            Later();
+        }
+
     }
 
 }

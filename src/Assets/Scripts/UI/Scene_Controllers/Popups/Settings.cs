@@ -28,6 +28,9 @@ namespace UI
         [LorvaTor.Injection.Inject(required = false)]
         GameSocial social = null;
 
+        [LorvaTor.Injection.Inject(required = false)]
+        SaveManager saveManager = null;
+
         // Core
 
         protected override void Start()
@@ -88,6 +91,8 @@ namespace UI
         protected void OnConfirmDelete(bool confirmed, ConfirmPopup popup)
         {
             if(!confirmed) return;
+            saveManager.Clear();
+            scenes.Change(Title.SCENE);
         }
 
         public void OnSocialSignIn(bool success)
