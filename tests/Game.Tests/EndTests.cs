@@ -61,6 +61,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OverlayTapsKeepWinAndRatingOpenAndBackAnswersThem()
+		{
+			Play();
+			Engine.Run(8);
+			Tap("WinLevel/background/overlay");
+			Run("back");
+			Tap("WinDoublePackPopup/window/Close", "RatingPopup/background/overlay");
+			Run("back");
+			Engine.Run(3);
+			Assert.NotNull(Get<UI.Hub>());
+		}
+
+		[Fact]
 		public void J42_LastChanceForHardGivesFiveLivesOnce()
 		{
 			Play(1, 2);

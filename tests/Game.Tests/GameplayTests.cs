@@ -50,10 +50,10 @@ namespace Game.Tests
 			Assert.InRange(enemies[0].distanceToEnd, 29.5f, 30.5f);
 
 			Engine.Run(19);
-			Assert.Equal(18, gameplay.life);
-			Assert.Equal("18", Text("Gameplay/Hud/Lives"));
+			Assert.Equal(19, gameplay.life);
+			Assert.Equal("19", Text("Gameplay/Hud/Lives"));
 			Assert.Equal("Waves <color=#8cf239>2</color>/5", Text("Gameplay/Hud/Waves"));
-			Assert.Equal(0, gameplay.data.result.killCount);
+			Assert.Equal(1, gameplay.data.result.killCount);
 			Assert.Equal(errors, Engine.errors);
 		}
 

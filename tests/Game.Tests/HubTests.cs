@@ -75,6 +75,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LockedLevelIsRefused()
+		{
+			Start();
+			Tap(LEVELS + "Level2");
+			Assert.False(Loaded(LoadoutScene.SCENE));
+		}
+
+		[Fact]
 		public void J30_ChosenLevelDifficultyAndLoadoutStartTheLevel()
 		{
 			Start(1);

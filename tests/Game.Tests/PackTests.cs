@@ -132,6 +132,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PageIsWholeWhenItLoadsWhileAPackUnlocks()
+		{
+			Start(false);
+			packs.Unlock(packs.Give(SceneList.packs[0]), true);
+			Engine.Run(1);
+			Start();
+			Assert.NotNull(Commands.Find("Packs/Section/List/Slots/Slot1/footer/speedup"));
+		}
+
+		[Fact]
 		public void SlotsAndTimersAreSavedAndOnlyReadyPacksOpen()
 		{
 			Start(false);

@@ -93,6 +93,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DeleteGameClearsTheSaveAndTheNextStartIsAFirstStart()
+		{
+			Start();
+			Get<GameData>().introWatched = true;
+			Tap("Title/Settings", "Settings/window/Vibration", "Settings/window/DeleteGame", "ConfirmPopup/window/Yes");
+			Assert.False(Loaded(Settings.SCENE));
+			Start();
+			Assert.True(Get<GameData>().vibrationEnabled && !Get<GameData>().introWatched);
+		}
+
+		[Fact]
 		public void J14_BackClosesPopupThenQuitsAtTitle()
 		{
 			Start();
@@ -136,7 +147,7 @@ namespace Game.Tests
 		{
 			Start();
 			Get<RegionChecker>().allowedRegions.Add("ZZ");
-			Tap("Title/Play", "ConfirmPopup/window/No");
+			Tap("Title/Play", "ConfirmPopup/background/overlay", "ConfirmPopup/window/No");
 			Assert.True(Get<Title>().playButton.interactable);
 			Tap("Title/Play", "ConfirmPopup/window/Yes");
 			Assert.True(Loaded(InformationPopup.SCENE) && Get<Title>().playButton.interactable);

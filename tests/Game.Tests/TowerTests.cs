@@ -138,6 +138,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BeamTowerBurnsEachCandyOfTheFirstLine()
+		{
+			ChooseLevel(d => d.resources = 300);
+			Get<Workshop>().AddItem(SceneList.towers.list[2], 1);
+			Get<Loadout>().towers.Set(0, SceneList.towers.list[2]);
+			Get<Loadout>().heroes.Set(0, null);
+			g = Ui.Play();
+			Run("tap " + SPOT1);
+			Run("tap " + MENU + "/beam");
+			Run("tap " + MENU + "/beam");
+			CallWave();
+			Engine.Run(8);
+			var candies = g.waveSpawner.gameObject.GetComponentsInChildren<Health>();
+			Assert.Equal(2, candies.Length);
+			Assert.All(candies, candy => Assert.True(candy.health.value < 15));
+		}
+
+		[Fact]
 		public void PinchZoomsAndDragPansWithinTheLevel()
 		{
 			Play();
