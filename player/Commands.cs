@@ -40,7 +40,7 @@ namespace Player
 					Engine.Run(SETTLE);
 					return "swiped " + words[1];
 				case "drag":
-					LeanTouch.SimulateDrag(new Vector2(Number(words[1]), Number(words[2])));
+					Send(() => LeanTouch.SimulateDrag(new Vector2(Number(words[1]), Number(words[2]))));
 					Engine.Run(SETTLE);
 					return "dragged " + words[1] + " " + words[2];
 				case "pinch":
@@ -54,6 +54,7 @@ namespace Player
 
 		private static void Send(Action action)
 		{
+			Engine.StartPending();
 			try
 			{
 				action();
@@ -122,6 +123,7 @@ namespace Player
 
 		private static string Tap(string path)
 		{
+			Engine.StartPending();
 			var go = path == null ? null : Find(path);
 			if (go == null)
 				return "not found: " + path;

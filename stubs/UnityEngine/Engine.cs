@@ -90,22 +90,7 @@ namespace UnityEngine
 			keys.UnionWith(pressed);
 			pressed.Clear();
 			SceneManager.Process();
-			for (int round = 0; round < 100; round++)
-			{
-				var fresh = behaviours.Where(b => !b.started && b.live && b is MonoBehaviour).ToArray();
-				if (fresh.Length == 0)
-				{
-					break;
-				}
-				foreach (var b in fresh)
-				{
-					if (!b.started && b.live)
-					{
-						b.started = true;
-						Send(b, Start);
-					}
-				}
-			}
+			StartPending();
 			Triggers.Step();
 			Each(Update);
 			Resume(false);
@@ -124,6 +109,26 @@ namespace UnityEngine
 			Resume(true);
 			Sweep();
 			keys.Clear();
+		}
+
+		public static void StartPending()
+		{
+			for (int round = 0; round < 100; round++)
+			{
+				var fresh = behaviours.Where(b => !b.started && b.live && b is MonoBehaviour).ToArray();
+				if (fresh.Length == 0)
+				{
+					break;
+				}
+				foreach (var b in fresh)
+				{
+					if (!b.started && b.live)
+					{
+						b.started = true;
+						Send(b, Start);
+					}
+				}
+			}
 		}
 
 		static void Sweep()

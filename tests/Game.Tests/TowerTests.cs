@@ -92,6 +92,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PickupTappedTheFrameItDropsIsCollected()
+		{
+			Play();
+			CallWave();
+			var errors = Engine.errors;
+			var before = g.resources;
+			Get<ResourceDropper>().GetComponent<Health>().Die();
+			Run("tap Pickup(Clone)");
+			Assert.True(g.resources > before);
+			Assert.Equal(errors, Engine.errors);
+		}
+
+		[Fact]
 		public void UpgradeThenSellRefundsPartOfWhatWasPaid()
 		{
 			Play();
