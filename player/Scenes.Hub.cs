@@ -61,11 +61,11 @@ namespace Player
 			p.Parameters.UseMissionLives = true;
 			p.Parameters.MissionLives = 1;
 			p.Parameters.UseMissionResources = true;
-			p.Parameters.MissionResources = 400;
+			p.Parameters.MissionResources = 600;
 			p.Parameters.UseWaveAddStream = true;
 			p.Parameters.WaveAdd_StreamToAdd = Engine.LoadAsset(new WaveStream { name = id + "_waves", waves = new Wave[2] });
 			p.Parameters.UseHpModifier = true;
-			p.Parameters.Enemy_HpModifier = new StatModifier(0.5f, StatModifierMode.Percent);
+			p.Parameters.Enemy_HpModifier = new StatModifier(0.2f, StatModifierMode.Percent);
 			p.Parameters.UseImposedTowers = true;
 			p.Parameters.ImposedTowers = new List<TowerType> { towers.list[1], towers.list[0] };
 			p.Reward = Engine.LoadAsset(new GameReward { name = id + "_reward", category = GameReward.Categories.hard, value = 20 });

@@ -177,7 +177,7 @@ namespace Game.Tests
 		{
 			Assert.Equal(new[] { "15", "250", "Waves <color=#8cf239>1</color>/7", "20" }, Hud(false));
 			Engine.Reset();
-			Assert.Equal(new[] { "1", "400", "Waves <color=#8cf239>1</color>/9", "30" }, Hud(true));
+			Assert.Equal(new[] { "1", "600", "Waves <color=#8cf239>1</color>/9", "24" }, Hud(true));
 		}
 
 		[Fact]
