@@ -79,6 +79,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J21_AClosedPacksPagesSlotsAreLetGo()
+		{
+			Start(false);
+			packs.Give(SceneList.packs[0]);
+			Assert.True(LetGo(() =>
+			{
+				Get<Scenes>().Push(SceneList.PACKS);
+				Engine.Run(1);
+				var slot = Commands.Find("Packs/Section/List/Slots/Slot1").GetComponent<PackListItem>();
+				Get<Scenes>().Remove(SceneList.PACKS);
+				Engine.Run(1);
+				return slot;
+			}));
+		}
+
+		[Fact]
 		public void J22_OneTimerAtATimeTheOtherIsSpedUpForHard()
 		{
 			Start();

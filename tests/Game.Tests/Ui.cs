@@ -28,6 +28,18 @@ namespace Game.Tests
 		public static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
 		public static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
 
+		// true once nothing holds what make hands back
+		public static bool LetGo(System.Func<object> make)
+		{
+			var weak = Weak(make);
+			System.GC.Collect();
+			System.GC.WaitForPendingFinalizers();
+			return !weak.IsAlive;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		static System.WeakReference Weak(System.Func<object> make) { return new System.WeakReference(make()); }
+
 		public static void Tap(params string[] paths)
 		{
 			foreach (var path in paths)

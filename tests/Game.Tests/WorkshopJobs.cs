@@ -70,6 +70,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J24_AClosedWorkshopsItemsAreLetGo()
+		{
+			Start();
+			// no item ready: a ready item's shine loops on
+			Give("knight", 0, 1);
+			Assert.True(LetGo(() =>
+			{
+				OpenWorkshop();
+				var item = Item("archer");
+				scene = null;
+				Get<Scenes>().Remove(WorkshopScene.SCENE);
+				Engine.Run(1);
+				return item;
+			}));
+		}
+
+		[Fact]
 		public void J25_J26_PopupShowsTheUnitAndAnUpgradeRaisesItsStatsForCoins()
 		{
 			Start();

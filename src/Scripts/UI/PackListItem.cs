@@ -107,6 +107,15 @@ namespace UI
 			Notify(false);
 		}
 
+
+		protected void OnDestroy()
+		{
+			wallet.onChange.RemoveListener(UpdatePriceColor);
+			if (packItem != null) {
+				packItem.onStartUnlock.RemoveListener(OnStartUnlock);
+			}
+		}
+
 		
 		protected void OnAmountChange(App.PackItem pack)
 		{

@@ -153,9 +153,16 @@ namespace UI {
 			workshop.onItemUpdated.AddListener(UpdateData);
 		}
 
+		void OnDestroy() {
+			if(workshop == null)
+				return;
+			workshop.onBonusUpgraded.RemoveListener(UpdateData);
+			workshop.onItemUpdated.RemoveListener(UpdateData);
+		}
+
 
 		// UnitType is an optional param so that this can be passed as event
-		// otherwise we will need to subscribe and unsubscribe from the event
+		// otherwise we will need a wrapper to subscribe and unsubscribe from the event
 		void UpdateData(UnitType unit) {
 			var type = data.data as UnitType;
 			// update the state with the latest data
