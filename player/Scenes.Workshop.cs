@@ -138,6 +138,7 @@ namespace Player
 				popup.lockHolder.AddComponent<CanvasGroup>();
 				popup.lockHolder.SetActive(false);
 				popup.maxedHolder = Label(Child(window, "Maxed"), "workshop_maxed").gameObject;
+				popup.maxedHolder.AddComponent<CanvasGroup>();
 				popup.maxedHolder.SetActive(false);
 				popup.bgShader = popup.background.overlay.gameObject.AddComponent<ColorTweaks>();
 

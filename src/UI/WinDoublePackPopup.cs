@@ -36,7 +36,7 @@ namespace UI {
 		}
 
 		public void WatchVideo () {
-			tapjoyPlacements.Show(TapjoyPlacementType.DailyDoubleReward, () => onVideoWatched.Invoke(), () => Close(), true);
+			tapjoyPlacements.Show(TapjoyPlacementType.LevelWinFreePack, () => onVideoWatched.Invoke(), () => Close(), true);
 		}
 	}
 }

@@ -60,6 +60,11 @@ namespace UI {
 			wallet.onChange.AddListener(UpdatePriceColor);
 		}
 
+		protected void OnDestroy() {
+			if (wallet != null)
+				wallet.onChange.RemoveListener(UpdatePriceColor);
+		}
+
 		protected override void OnButtonClick() {
 			onAction.Invoke(this);
 		}

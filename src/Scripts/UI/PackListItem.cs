@@ -76,6 +76,9 @@ namespace UI
 			vfxImage.rectTransform.localScale = Vector3.Lerp(Vector3.one, finalScale, 0.5f);
 			vfxImage.gameObject.SetActive(false);
 
+			if (packItem != null) {
+				packItem.onStartUnlock.RemoveListener(OnStartUnlock);
+			}
 			pack.onStartUnlock.AddListener(OnStartUnlock);
 
 			OnAmountChange(pack);

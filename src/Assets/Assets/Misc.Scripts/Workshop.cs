@@ -248,6 +248,7 @@ namespace UI {
 			arrow.gameObject.SetActive(false);
 			progress.gameObject.SetActive(false);
 			rays.SetActive(false);
+			KillTweens();
 			star.GetComponent<Image>().sprite = maxStarSprite;
 			lockIcon.SetActive(false);
 			CheckIcon.SetActive(true);
@@ -459,7 +460,7 @@ namespace UI {
 		}
 
 		void SetMaxed() {
-			var cg = progress.GetComponent<CanvasGroup>();
+			var cg = maxedHolder.GetComponent<CanvasGroup>();
 			cg.alpha = 0;
 
 			cg.DOFade(1, 0.5f);

@@ -253,7 +253,7 @@ namespace UI
 					}
 
 					// change bar progress odd colors
-					if(specialProgressBar != null  && !newUnit)
+					if(specialProgressBar != null && progressBarColorTweak != null && !newUnit)
 					{
 						this.progressBarColorTweak.GetComponent<Image>().sprite = specialProgressBar;
 					}
