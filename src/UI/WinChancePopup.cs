@@ -125,6 +125,7 @@ namespace UI {
 			if (complete) {
 				return;
 			}
+			complete = true;
 
 			// Give reward
 			gameplay.LastChance(bonusLives, popFrom);
@@ -132,7 +133,7 @@ namespace UI {
 			// Debit
 			Delay.DelayCallTo(() => {
 				positive = wallet.Debit(price, currency, new Wallet.UpdateReason("level_last_chance"));
-				Complete();
+				visibility.Hide();
 			}, 0.4f, transform);
 		}
 
@@ -141,6 +142,7 @@ namespace UI {
 			if (complete) {
 				return;
 			}
+			complete = true;
 			Debug.Log("WinChancePopup :: OnAdComplete");
 
 			// Give reward
@@ -150,7 +152,7 @@ namespace UI {
 
 			Delay.DelayCallTo(() => {
 				positive = watched;
-				Complete();
+				visibility.Hide();
 			}, 0.4f, transform);
 		}
 		

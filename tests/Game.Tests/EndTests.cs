@@ -79,6 +79,7 @@ namespace Game.Tests
 			Play(1, 2);
 			Get<Wallet>().Add(Store.Resource.hard, 150, new Wallet.UpdateReason("test"));
 			Lose();
+			Tap(Commands.Find(CHANCE + "Buy").transform);
 			Run("tap " + CHANCE + "Buy");
 			Engine.Run(1);
 			Assert.Equal(5, g.life);

@@ -97,7 +97,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ArmourOnlyLessensDamageAndUntargetableUnitsAreNotTargeted()
+		public void ArmourOnlyLessensDamageHealingStopsAtTheMaximumAndUntargetableUnitsAreNotTargeted()
 		{
 			var tower = new GameObject("tower").AddComponent<TargetManager>();
 			tower.gameObject.AddComponent<SphereCollider>();
@@ -111,6 +111,8 @@ namespace Game.Tests
 			Assert.False(unit.Damage(3, null));
 			Assert.True(unit.Damage(8, null));
 			Assert.Equal(17, unit.Value);
+			Assert.True(unit.Heal(10, null));
+			Assert.Equal(1, unit.Progress);
 			Assert.Null(tower.GetTarget());
 			target.targetable = true;
 			Assert.Same(target, tower.GetTarget());

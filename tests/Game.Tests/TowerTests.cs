@@ -92,6 +92,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TowerKeepsItsTargetWhenACandyOfTheOtherLaneIsAsNearTheEnd()
+		{
+			ChooseLevel(d => d.resources = 300);
+			Get<GameData>().level = SceneList.levels[1];
+			Get<Loadout>().towers.Set(0, SceneList.towers.list[0]);
+			Get<Loadout>().heroes.Set(0, null);
+			g = Ui.Play();
+			var manager = Build("level_2/TowerFoundation5").targetManager;
+			CallWave();
+			Target target = null;
+			for (int i = 0; i < 300 && target == null; i++)
+			{
+				Engine.Step();
+				target = manager.GetTarget();
+			}
+			for (int i = 0; i < 300 && target != null; i++)
+			{
+				Assert.Same(target, manager.GetTarget());
+				Engine.Step();
+			}
+			Assert.True(target == null);
+		}
+
+		[Fact]
 		public void PickupTappedTheFrameItDropsIsCollected()
 		{
 			Play();
@@ -112,6 +136,11 @@ namespace Game.Tests
 			Run("tap " + SPOT1);
 			Run("tap " + MENU + "/upgrade");
 			Assert.Contains("Preview \"+2\"", Run("show Gameplay/Hud/UnitInfo"));
+			var info = (RectTransform)g.hud.unitInfo.transform;
+			var raised = info.anchoredPosition.y;
+			Run("tap " + MENU + "/sell");
+			Assert.Equal(raised - 30, info.anchoredPosition.y, 3);
+			Run("tap " + MENU + "/upgrade");
 			Run("tap " + MENU + "/upgrade");
 			Assert.Equal(1, tower.level);
 			Assert.Equal(7, ((ArcherCannonAbility)tower.attack).damage.value);

@@ -30,6 +30,7 @@ namespace App {
 			cameraZoom.SetZoom( scale, true );
 
 			transform.position = new Vector3( levelPosition.x, 0, transform.position.z );
+			position = transform.position;
 		}
 
 		//---------------------------------------------------

@@ -32,7 +32,7 @@ namespace App {
         if (amount == 0)
           return false;        // no damage
       }
-      health.value = Mathf.Max(0, health.value + amount);
+      health.value = Mathf.Clamp(health.value + amount, 0, Mathf.Max(maximum, health.value));
       onChange.Invoke(this, from);
       if (health.value == 0)
         Die(from);

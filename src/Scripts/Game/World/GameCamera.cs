@@ -40,7 +40,7 @@ public class GameCamera : MonoBehaviour
 		GetComponent <CameraMovement>().MoveTo( target.position );
 
 		if ( zoom >= 0 ) {
-			ZoomTo ( 0.7f, 0.6f, Easing.Ease.SineOut ).OnUpdate( (value) => CenterOn( target ) );
+			ZoomTo ( zoom, 0.6f, Easing.Ease.SineOut ).OnUpdate( (value) => CenterOn( target ) );
 		}
 	}
 

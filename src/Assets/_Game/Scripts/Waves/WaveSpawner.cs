@@ -85,7 +85,7 @@ namespace App
         public float Progress()
         {
             if (!ready) return 0;
-            return (bonusStartTime - timer) / bonusStartTime;
+            return bonusStartTime > 0 ? (bonusStartTime - timer) / bonusStartTime : 1;
         }
 
         public bool TimerIsDone()

@@ -137,21 +137,21 @@ namespace App
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
 				return 1;
 			}			
 
-			return t1.laneFollower.distanceToEnd < t2.laneFollower.distanceToEnd ? -1 : 1;
+			return t1.laneFollower.distanceToEnd.CompareTo(t2.laneFollower.distanceToEnd);
 		}
 
 		public int SortTargetsByMinimumHealth(Target t1, Target t2)
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
@@ -175,7 +175,7 @@ namespace App
 			else
 			{
 				// Compare by distance to finish
-				return t1.laneFollower.distanceToEnd < t2.laneFollower.distanceToEnd ? -1 : 1;
+				return t1.laneFollower.distanceToEnd.CompareTo(t2.laneFollower.distanceToEnd);
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace App
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
@@ -208,7 +208,7 @@ namespace App
 			else
 			{
 				// Compare by distance to finish
-				return t1.laneFollower.distanceToEnd < t2.laneFollower.distanceToEnd ? -1 : 1;
+				return t1.laneFollower.distanceToEnd.CompareTo(t2.laneFollower.distanceToEnd);
 			}
 		}
 
@@ -217,7 +217,7 @@ namespace App
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
@@ -246,7 +246,7 @@ namespace App
 				}
 				else
 				{
-					return 1;
+					return t1 == t2 ? 0 : 1;
 				}
 			}
 		}
@@ -255,7 +255,7 @@ namespace App
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
@@ -279,7 +279,7 @@ namespace App
 			else
 			{
 				// Compare by distance to finish
-				return t1.laneFollower.distanceToEnd < t2.laneFollower.distanceToEnd ? -1 : 1;
+				return t1.laneFollower.distanceToEnd.CompareTo(t2.laneFollower.distanceToEnd);
 			}
 		}
 
@@ -287,7 +287,7 @@ namespace App
 		{
 			if (t1 == null) 
 			{
-				return -1;
+				return t2 == null ? 0 : -1;
 			}
 			if (t2 == null)
 			{
@@ -311,7 +311,7 @@ namespace App
 			else
 			{
 				// Compare by distance to finish
-				return t1.laneFollower.distanceToEnd < t2.laneFollower.distanceToEnd ? -1 : 1;
+				return t1.laneFollower.distanceToEnd.CompareTo(t2.laneFollower.distanceToEnd);
 			}
 		}
 	}
