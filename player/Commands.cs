@@ -26,6 +26,8 @@ namespace Player
 				case "tap":
 					return Tap(arg);
 				case "wait":
+					if (!Numbers(words, 1))
+						goto default;
 					var seconds = Number(words[1]);
 					Engine.Run(seconds);
 					return "waited " + seconds.ToString(CultureInfo.InvariantCulture) + " s";
@@ -36,19 +38,25 @@ namespace Player
 					Engine.Run(SETTLE);
 					return "back";
 				case "swipe":
+					if (words.Length < 2 || words[1] != "left" && words[1] != "right")
+						goto default;
 					Send(() => LeanTouch.SimulateSwipe(new Vector2(words[1] == "left" ? -400f : 400f, 0f)));
 					Engine.Run(SETTLE);
 					return "swiped " + words[1];
 				case "drag":
+					if (!Numbers(words, 2))
+						goto default;
 					Send(() => LeanTouch.SimulateDrag(new Vector2(Number(words[1]), Number(words[2]))));
 					Engine.Run(SETTLE);
 					return "dragged " + words[1] + " " + words[2];
 				case "pinch":
+					if (!Numbers(words, 1))
+						goto default;
 					Send(() => LeanTouch.SimulatePinch(Number(words[1])));
 					Engine.Run(SETTLE);
 					return "pinched " + words[1];
 				default:
-					return "unknown command: " + words[0] + " (tap PATH, wait SECONDS, show [PATH], back, swipe left|right, drag DX DY, pinch F, quit)";
+					return "unknown command: " + line.Trim() + " (tap PATH, wait SECONDS, show [PATH], back, swipe left|right, drag DX DY, pinch F, quit)";
 			}
 		}
 
@@ -79,6 +87,12 @@ namespace Player
 		private static float Number(string word)
 		{
 			return float.Parse(word, CultureInfo.InvariantCulture);
+		}
+
+		private static bool Numbers(string[] words, int count)
+		{
+			float number;
+			return words.Length > count && words.Skip(1).Take(count).All(word => float.TryParse(word, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number));
 		}
 
 		public static IEnumerable<GameObject> Roots()

@@ -67,6 +67,10 @@ namespace Player
 		{
 			for (int i = 0; i < stream.waves.Length; i++)
 			{
+				if (stream.waves[i] != null)
+				{
+					continue;
+				}
 				var spawns = new List<WaveSpawn>();
 				for (int lane = 0; lane < lanes; lane++)
 				{

@@ -106,6 +106,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CommandsMissingTheirNumberOrDirectionAnswerWithTheCommandsForms()
+		{
+			Start();
+			var errors = Engine.errors;
+			foreach (var line in new[] { "wait", "wait x", "swipe", "drag 5", "pinch", "pinch x" })
+				Assert.StartsWith("unknown command: " + line + " (", Commands.Run(line));
+			Assert.Equal(errors, Engine.errors);
+		}
+
+		[Fact]
 		public void J15_LoadingShowsUntilTheHubHasLoadedItsSections()
 		{
 			Start();
