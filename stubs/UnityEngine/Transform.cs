@@ -98,7 +98,7 @@ namespace UnityEngine
 			return parentT == null ? v : parentT.TransformPoint(v);
 		}
 
-		internal Vector3 InverseTransformPoint(Vector3 p)
+		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (parentT != null)
 			{

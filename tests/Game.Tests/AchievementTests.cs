@@ -62,6 +62,9 @@ namespace Game.Tests
 			Assert.Equal(soft + 50, Get<Wallet>().Get(Store.Resource.soft));
 			Assert.True(SceneList.dailyRewardsTaken.steps[0].state.collected);
 			Assert.Same(item.progressFooters.inProgress, item.currentFooter);
+			var vfx = Get<AchievementList>().vfxRenderer.transform;
+			var icon = item.progressFooters.collectIcon.transform;
+			Assert.True(vfx.parent == icon.parent && vfx.GetSiblingIndex() > icon.GetSiblingIndex());
 			Run("back");
 			Assert.True(SceneList.dailyRewardsTaken.Increment());
 		}

@@ -54,6 +54,12 @@ namespace Game.Tests
 			Engine.Run(8.1f);
 			Assert.Equal("0:00", timer.text.text);
 			Assert.Equal(1, done);
+
+			int again = 0;
+			timer.SetCountdown(1, 1, () => again++);
+			Engine.Run(1.1f);
+			Assert.Equal(1, done);
+			Assert.Equal(1, again);
 		}
 
 		[Fact]

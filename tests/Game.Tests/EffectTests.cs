@@ -1,6 +1,7 @@
 using App;
 using I2.Loc;
 using LorvaTor.Injection;
+using LorvaTor.UI;
 using Sound;
 using UI;
 using UnityEngine;
@@ -146,6 +147,36 @@ namespace Game.Tests
 			Assert.NotEqual(0f, effects.transform.localPosition.x);
 			Engine.Run(0.5f);
 			Assert.Equal(0f, effects.transform.localPosition.x, 3);
+		}
+
+		[Fact]
+		public void ButtonEffectsWithoutASoundServiceStillPop()
+		{
+			Injector.Unbind<GameSound>();
+			var effects = Engine.AddRoot<ButtonEffects>("Play", b => b.button = b.gameObject.AddComponent<Button>());
+			Engine.Step();
+			Ui.Tap(effects.button);
+			Assert.True(effects.transform.localScale.x < 1);
+			effects.Error();
+		}
+
+		[Fact]
+		public void VfxShownAgainAfterItsFadeOutIsOpaque()
+		{
+			var vfx = Engine.AddRoot<VfxRenderer>("Vfx", v =>
+			{
+				v.vfx = new Vfx { prefab = Engine.AddPrefab<Image>("coins").gameObject };
+				v.source = new GameObject("coinsScene").AddComponent<RenderScene>();
+				v.source.gameObject.AddComponent<VfxSpawner>();
+				v.duration = 0.5f;
+				v.fadeOut = 0.2f;
+			});
+			Engine.Step();
+			vfx.Show();
+			Engine.Run(1f);
+			Assert.False(vfx.gameObject.activeSelf);
+			vfx.Show();
+			Assert.Equal(1f, vfx.image.color.a);
 		}
 	}
 }

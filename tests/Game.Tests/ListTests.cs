@@ -58,6 +58,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ClonesOfTheSampleInTheContainerAreShown()
+		{
+			var sampled = Engine.AddRoot<ItemList>("Sampled", l =>
+			{
+				l.container = Ui.Child("container", l.transform).AddComponent<RectTransform>();
+				l.itemPrefab = Object.Instantiate(list.itemPrefab.gameObject).GetComponent<BaseListItem>();
+				l.itemPrefab.transform.SetParent(l.container);
+			});
+			Engine.Step();
+			sampled.AddItems(new List<BaseListItem.Data> { new BaseListItem.Data("c", "resource_pack", null, null) });
+			Engine.Step();
+			Assert.Equal(1, sampled.container.childCount);
+			var item = sampled.container.GetChild(0).GetComponent<BaseListItem>();
+			Assert.True(item.gameObject.activeSelf);
+			Assert.Equal("Packs", item.title.GetComponent<Text>().text);
+		}
+
+		[Fact]
 		public void StatusSwapsTheFooterAndItsAction()
 		{
 			var item = Item(1);

@@ -84,6 +84,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HiddenVisibilityShowsAfterItsDelayOrAtOnce()
+		{
+			var visibility = Engine.AddRoot<Visibility>("Panel");
+			Engine.Step();
+			visibility.Hide();
+			visibility.ShowIn(0.5f);
+			Engine.Run(0.3f);
+			Assert.False(visibility.gameObject.activeSelf);
+			Engine.Run(0.3f);
+			Assert.True(visibility.isVisible && visibility.gameObject.activeSelf);
+
+			visibility.Hide();
+			visibility.Instant(true);
+			Assert.True(visibility.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void InformationPopupShowsItsTermsAndIgnoresTheOverlay()
 		{
 			InformationPopup done = null;

@@ -5,6 +5,7 @@ using LorvaTor;
 using Player;
 using UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Ui;
 
@@ -81,6 +82,24 @@ namespace Game.Tests
 			Assert.False(Loaded(Credits.SCENE));
 			Tap("Settings/window/Intro");
 			Assert.True(Loaded(StoryPlayer.SCENE));
+		}
+
+		[Fact]
+		public void CreditsRowsKeepTheirSizeOnAScaledCanvas()
+		{
+			var row = Engine.AddPrefab<LayoutElement>("row", r => r.gameObject.AddComponent<Text>());
+			var credits = Engine.AddRoot<Credits>(Credits.SCENE, c =>
+			{
+				c.background = Child("background", c.transform).AddComponent<PopupBackground>();
+				c.background.overlay = Child("overlay", c.background.transform).AddComponent<Image>();
+				c.background.overlay.gameObject.AddComponent<Button>();
+				var list = Child("list", c.transform);
+				c.scrollContainer = list.AddComponent<RectTransform>();
+				list.AddComponent<VerticalLayoutGroup>();
+				c.entryPrefab = c.titlePrefab = c.lorvaTorPrefab = c.lorlelioPrefab = c.separatorPrefab = row;
+				c.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+			});
+			Assert.Equal(1f, credits.scrollContainer.GetChild(0).localScale.x);
 		}
 
 		[Fact]

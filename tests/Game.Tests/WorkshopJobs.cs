@@ -138,6 +138,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J27_ScrollCentresTheItemOnAScaledCanvas()
+		{
+			Start();
+			OpenWorkshop();
+			scene.transform.root.localScale = new Vector3(0.5f, 0.5f, 1);
+			scene.verticalScroll.content.sizeDelta = new Vector2(100, 1000);
+			Item("knight").transform.localPosition = new Vector3(0, -450, 0);
+			scene.ScrollTo(Item("knight"));
+			Engine.Run(1);
+			Assert.Equal(0.5f, scene.verticalScroll.verticalNormalizedPosition, 3);
+		}
+
+		[Fact]
 		public void NewGameCardsThenBonusesSpendThemUntilMaxedAndAllStaysAfterRestart()
 		{
 			Start();

@@ -59,7 +59,7 @@ namespace App{
 		/// Locale identifier
 		/// </param>
 		public static string Localize(string key){
-			return I2.Loc.LocalizationManager.GetTermTranslation(key).Replace("<br>","\r\n");
+			return (I2.Loc.LocalizationManager.GetTermTranslation(key) ?? String.Empty).Replace("<br>","\r\n");
 		}
 
 		/// <summary>

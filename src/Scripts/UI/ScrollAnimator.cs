@@ -60,7 +60,7 @@ namespace UI
             {
                 return 1;
             }
-            float offset = view.position.y - target.position.y;
+            float offset = -view.InverseTransformPoint(target.position).y;
             return Mathf.Clamp(scrollRect.verticalNormalizedPosition - offset / scrollable, 0, 1);
         }
     }

@@ -70,6 +70,7 @@ namespace UI
       // create the clone from the same prefab
       BaseListItem item = Instantiate(prefab.gameObject).GetComponent<BaseListItem>();
       item.transform.SetParent(container, false);
+      item.gameObject.SetActive(true);
 
       // set data
       item.data = data;

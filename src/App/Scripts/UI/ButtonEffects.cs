@@ -78,7 +78,7 @@ namespace UI
         Animations.feedback.Error(transform);
       }
 
-      if (playSounds)
+      if (playSounds && sound != null)
       {
         sound.PlayUI(errorSound, 1);
       }
@@ -92,7 +92,7 @@ namespace UI
         Animations.pop.PopDown(GetComponent<RectTransform>(), 10, .3f);
       }
 
-      if (playSounds)
+      if (playSounds && sound != null)
       {
         sound.PlayUI(clickSound, 1);
       }

@@ -29,6 +29,7 @@ namespace UI
 
     protected int displayedTime;
     protected TimerState state;
+    protected UnityEngine.Events.UnityAction completeCall;
     
     protected virtual void Start()
     {
@@ -81,6 +82,8 @@ namespace UI
       SetTime(seconds);
       countDown = true;
 
+      this.onComplete.RemoveListener(completeCall);
+      completeCall = onComplete;
       if (onComplete != null)
         this.onComplete.AddListener(onComplete);
     }

@@ -138,6 +138,8 @@ namespace LorvaTor
 
 			if( showIn <= 0 )
 				Show();
+			else if( !gameObject.activeInHierarchy )
+				Delay.DelayCallTo( () => { if( this != null && showIn > 0 ) Show(); }, seconds, null ).SetUpdate( false );
 		}
 
 		protected virtual void StartShow()
@@ -211,7 +213,10 @@ namespace LorvaTor
 			isVisible = visible;
 
 			if( visible )
+			{
+				gameObject.SetActive( true );
 				ShowComplete();
+			}
 			else
 				HideComplete();
 		}

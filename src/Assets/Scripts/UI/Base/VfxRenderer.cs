@@ -120,7 +120,7 @@ namespace UI
     public void ShowIn(Transform from, Vfx vfx = null, bool over = true, Vector3 offset = new Vector3())
     {
       transform.SetParent(from.transform.parent, false);
-      transform.SetSiblingIndex(from.GetSiblingIndex() + (over ? 0 : -1));
+      transform.SetSiblingIndex(from.GetSiblingIndex() + (over ? 1 : -1));
       transform.position = from.position + offset;
       Show(vfx);
     }
@@ -181,6 +181,11 @@ namespace UI
           image.DOFade(1, fadeIn)
             .SetEase(Ease.OutQuad)
             .OnComplete(FadeinComplete);
+        }
+        else
+        {
+          DOTween.Kill(image);
+          image.SetAlpha(1);
         }
       }
       else

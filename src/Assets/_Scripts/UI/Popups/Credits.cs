@@ -94,7 +94,7 @@ namespace UI
         {
             var le = Instantiate(prefab.gameObject).GetComponent<LayoutElement>();
 
-            le.transform.SetParent(scrollContainer, true);
+            le.transform.SetParent(scrollContainer, false);
             le.gameObject.SetActive(true);
 
             totalSize += le.minHeight + scrollContainer.GetComponent<VerticalLayoutGroup>().spacing;
