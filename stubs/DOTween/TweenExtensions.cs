@@ -26,6 +26,12 @@ namespace DG.Tweening
 			return t;
 		}
 
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			t.target = target;
+			return t;
+		}
+
 		public static T SetDelay<T>(this T t, float delay) where T : Tween
 		{
 			if (!t.started && !t.nested)

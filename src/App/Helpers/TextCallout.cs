@@ -37,6 +37,7 @@ namespace App {
       var outline = GetComponent<Outline>();
       rectTransform.DOKill();
       outline.DOKill();
+      GetComponent<CanvasGroup>().DOKill();
       GetComponent<CanvasGroup>().alpha = 0;
       outline.effectColor = outline.effectColor.ColorAlpha(0);
       // animate

@@ -74,6 +74,7 @@ namespace UI
         {
             if (hidePointerListener != null) hidePointerListener.onPointerDown.RemoveListener(Hide);
             if (hideDragListener != null) hideDragListener.onBeginDrag.RemoveListener(Hide);
+            if (pointerListener != null) pointerListener.onClick.RemoveListener(Toggle);
         }
 
         public void Toggle()

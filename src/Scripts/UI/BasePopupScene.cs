@@ -72,6 +72,7 @@ namespace UI
 			readyToHide = true;
 		}
 		protected virtual void HideTransition( Action onComplete ) {
+			readyToHide = false;
 			if( background != null ) {
 				background.AnimateOut( container, 0.17f ).OnComplete( HideTweenComplete );
 			}else if(container != null) {

@@ -17,6 +17,7 @@ namespace UI
 
     protected virtual void Awake()
     {
+      visibility = GetComponent<LorvaTor.Visibility>();
       if (visibility == null)
       {
         visibility = gameObject.AddComponent<LorvaTor.Visibility>();

@@ -46,6 +46,8 @@ public class FlexibleSlider : MonoBehaviour
 
   public Tweener SetAnimatedValue(float value, float time = 0.4f, Ease ease = Ease.OutQuad)
   {
+    if (invalid)
+      return null;
     animateTween.Kill();
     animateTween = DOTween.To(() => this.value, x => this.value = x, value, time)
                 .SetEase(ease)

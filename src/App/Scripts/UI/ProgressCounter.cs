@@ -68,10 +68,10 @@ namespace UI
     {
       var sliderTo = to / total;
       if (sliderTween != null)
-        DOTween.Kill(sliderTween);
+        sliderTween.Kill();
 
       sliderTween = DOTween.To(() => slider.value, x => slider.value = x, sliderTo, time)
-                   .SetEase(Ease.OutSine)
+                   .SetEase(ease)
                    .SetUpdate(true)
                    .OnComplete(OnSliderTweenComplete)
                    ;

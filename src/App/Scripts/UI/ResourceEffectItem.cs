@@ -40,7 +40,7 @@ namespace UI
       var start = fromWorld ? Camera.main.WorldToScreenPoint(from.position) : from.position;
 
       if (randomRadius > 0)
-        start += UnityEngine.Random.insideUnitSphere * 50;
+        start += UnityEngine.Random.insideUnitSphere * randomRadius;
 
       return start;
     }

@@ -27,7 +27,7 @@ namespace UI
     [Header("Events")]
     public UnityEngine.Events.UnityEvent onComplete;
 
-    protected int displayedTime;
+    protected int displayedTime = -1;
     protected TimerState state;
     protected UnityEngine.Events.UnityAction completeCall;
     

@@ -25,7 +25,8 @@ namespace UI
                 
             }, to, time)
             	.SetEase(Ease.OutQuint)
-            	.SetUpdate(true);
+            	.SetUpdate(true)
+            	.SetTarget(target);
         }
         public static Tweener DoFlash( this ColorTweaks target, float time=0.55f, TweenCallback onComplete=null, float to=1, float end=0 ){
         	DOTween.Kill(target);

@@ -17,7 +17,7 @@ namespace UI
 				tweens.Add( target.DOScale( scale*scaleFrom, scaleTime ).SetEase( scaleCurve ).SetLoops(-1, LoopType.Restart).SetUpdate(true).SetDelay(delay) );
 			}
 			if(position) {
-				tweens.Add( target.DOAnchorPos( target.anchoredPosition + positionOffset, time ).SetEase( positionCurve ).SetLoops(-1, LoopType.Restart).SetUpdate(true).SetDelay( Random.value * 0.5f ).SetDelay(delay) );
+				tweens.Add( target.DOAnchorPos( target.anchoredPosition + positionOffset, time ).SetEase( positionCurve ).SetLoops(-1, LoopType.Restart).SetUpdate(true).SetDelay( delay + Random.value * 0.5f ) );
 			}
 		}
 

@@ -58,7 +58,7 @@ namespace UI
 				tweens.Add( target.DOScale( scale*scaleFrom, scaleTime ).SetEase( Ease.InOutSine ).SetLoops(-1, LoopType.Yoyo).SetUpdate(true).SetDelay(delay) );
 			}
 			if(position) {
-				tweens.Add( target.DOAnchorPos( target.anchoredPosition + positionOffset, time ).SetEase( Ease.InOutSine ).SetLoops(-1, LoopType.Yoyo).SetUpdate(true).SetDelay( Random.value * 0.5f ).SetDelay(delay) );
+				tweens.Add( target.DOAnchorPos( target.anchoredPosition + positionOffset, time ).SetEase( Ease.InOutSine ).SetLoops(-1, LoopType.Yoyo).SetUpdate(true).SetDelay( delay + Random.value * 0.5f ) );
 			}
 		}
 	

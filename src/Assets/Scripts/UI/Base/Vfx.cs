@@ -39,12 +39,12 @@ namespace UI
 
     public GameObject Spawn(Vector3 position, Transform into, Quaternion rotation)
     {
-      if (prefab == null)
+      if (prefab == null && mobilePrefab == null)
       {
         return null;
       }
 
-      GameObject current = GameObject.Instantiate(prefab, position + offset, rotation);
+      GameObject current = GameObject.Instantiate(prefab != null ? prefab : mobilePrefab, position + offset, rotation);
 
       current.transform.SetParent(into);
       current.transform.localScale = new Vector3(scale, scale, scale);

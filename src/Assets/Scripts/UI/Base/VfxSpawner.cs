@@ -88,13 +88,13 @@ namespace UI
         vfx = this.vfx;
       }
 
-      this.onFxDisposed = onFxDisposed;
-
       // remove from start
       if (removeOnSpawn)
       {
         Remove();
       }
+
+      this.onFxDisposed = onFxDisposed;
 
       if (vfx.prefab == null && vfx.mobilePrefab == null)
       {
