@@ -27,8 +27,9 @@ namespace UI
     [Header("Events")]
     public UnityEngine.Events.UnityEvent onComplete;
 
-    protected int displayedTime;
+    protected int displayedTime = -1;
     protected TimerState state;
+    protected UnityEngine.Events.UnityAction completeCall;
     
     protected virtual void Start()
     {
@@ -81,6 +82,8 @@ namespace UI
       SetTime(seconds);
       countDown = true;
 
+      this.onComplete.RemoveListener(completeCall);
+      completeCall = onComplete;
       if (onComplete != null)
         this.onComplete.AddListener(onComplete);
     }
