@@ -32,20 +32,42 @@ namespace Game.Tests
 					Get<TutorialManager>().SetComplete(type);
 		}
 
-		[Fact]
-		public void J44_KillsAdvanceAchievementsKeptAfterRestart()
+		// The training level played with an archer built on its first foundation
+		static Gameplay PlayWithAnArcher()
 		{
-			Boot();
 			Get<GameData>().level = SceneList.trainingLevel;
 			Get<Loadout>().towers.Fill(null);
 			Get<Scenes>().Change("Gameplay");
 			UnityEngine.Engine.Run(2);
-			Run("tap " + LevelScene + "/TowerFoundation1", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer",
-				"tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1", "wait 30");
+			Run("tap " + LevelScene + "/TowerFoundation1", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer", "tap Gameplay/Hud/TowerMenu/CircleMenu/archer");
+			return Get<Gameplay>();
+		}
+
+		[Fact]
+		public void J44_KillsAdvanceAchievementsKeptAfterRestart()
+		{
+			Boot();
+			PlayWithAnArcher();
+			Run("tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1", "wait 30");
 			var kills = SceneList.towers.list[0].achievements.kills.Progress;
 			Assert.True(kills > 0);
 			Boot();
 			Assert.Equal(kills, SceneList.towers.list[0].achievements.kills.Progress);
+		}
+
+		[Fact]
+		public void J44_BuiltTowersCountAtTheEndOfALevelPlayedPastTwoThirdsOfItsWaves()
+		{
+			Boot();
+			var built = SceneList.towers.list[0].achievements.buildTotal;
+			PlayWithAnArcher().life = 0;
+			Run("wait 3", "tap WinChancePopup/window/Cancel", "wait 6");
+			Assert.Equal(0, built.Progress);
+			PlayWithAnArcher();
+			Run("tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1", "wait 30");
+			Assert.Equal(0, built.Progress);
+			Run("wait 45");
+			Assert.Equal(1, built.Progress);
 		}
 
 		[Fact]
@@ -64,6 +86,34 @@ namespace Game.Tests
 			Assert.Same(item.progressFooters.inProgress, item.currentFooter);
 			Run("back");
 			Assert.True(SceneList.dailyRewardsTaken.Increment());
+		}
+
+		[Fact]
+		public void J45_ListTakesTwoStepAchievementsAndCollectsPastARewardlessStep()
+		{
+			Boot();
+			var packs = SceneList.openPacks;
+			packs.steps.RemoveAt(2);
+			packs.InitSteps();
+			packs.SetProgress(5);
+			var daily = SceneList.dailyRewardsTaken;
+			daily.steps[0].reward = null;
+			daily.SetProgress(3);
+			var errors = UnityEngine.Engine.errors;
+			Run("tap Title/Play", "tap ConfirmPopup/window/Yes", "tap Story/intro/overlayButton", "wait 2", "tap Hub/Menu/Buttons/achievements");
+			var items = Object.FindObjectsOfType<AchievementListItem>();
+			var soft = Get<Wallet>().Get(Store.Resource.soft);
+			Tap(Array.Find(items, i => i.achievement == daily).collectButton);
+			Run("wait 2");
+			Assert.Equal(soft + 100, Get<Wallet>().Get(Store.Resource.soft));
+			Assert.True(daily.Increment());
+			var item = Array.Find(items, i => i.achievement == packs);
+			Tap(item.collectButton);
+			Run("wait 2");
+			Tap(item.collectButton);
+			Run("wait 2");
+			Assert.Same(item.progressFooters.completed, item.currentFooter);
+			Assert.Equal(errors, UnityEngine.Engine.errors);
 		}
 
 		[Fact]

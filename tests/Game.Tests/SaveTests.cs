@@ -65,9 +65,11 @@ namespace Game.Tests
 			var save = new Save();
 			save.Set("list", new System.Collections.Generic.List<TimerState> { new TimerState { id = "a" } });
 			save.Set("name", "x");
+			save.Set("count", 3);
 			var read = RoundTrip(save);
 			Assert.Equal("a", read.Get<System.Collections.Generic.List<TimerState>>("list")[0].id);
 			Assert.Equal("x", read.Get<string>("name"));
+			Assert.Equal(3, read.Get<int>("count"));
 			Assert.Null(read.Get<string>("missing"));
 
 			var json = JsonConvert.SerializeObject(save, file);

@@ -84,6 +84,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SettingsWithoutTheSocialServiceSetsVibrationAndVersion()
+		{
+			Start();
+			LorvaTor.Injection.Injector.Unbind<GameSocial>();
+			Tap("Title/Settings", "Settings/window/Vibration");
+			Assert.False(Get<GameData>().vibrationEnabled);
+			Assert.Equal("v" + Application.version, Get<Settings>().versionText.text);
+		}
+
+		[Fact]
 		public void DeleteGameClearsTheSaveAndTheNextStartIsAFirstStart()
 		{
 			Start();

@@ -29,6 +29,9 @@ namespace LorvaTor {
             if(!values.ContainsKey(key)) {
                 return default(T);
             }
+            if(values[key] is IConvertible && !(values[key] is T)) {
+                return (T)Convert.ChangeType(values[key], typeof(T));
+            }
             return (T)values[key];
         }
 

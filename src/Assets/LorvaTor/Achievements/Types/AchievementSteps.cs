@@ -224,7 +224,7 @@ namespace LorvaTor.Achievements
 
         protected void CheckForReward(Step step)
         {
-            if (state.progress >= step.at && !step.state.collected)
+            if (state.progress >= step.at && !step.state.collected && step.reward != null)
             {
                 pendingStepReward = true;
             }

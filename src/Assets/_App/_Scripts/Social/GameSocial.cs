@@ -76,7 +76,7 @@ namespace App
             {
                 SignOut();
             }
-            else if (isAuthenticated == false && activate == true)
+            else if (activate == true)
             {
                 SignIn();
             }

@@ -168,7 +168,7 @@ namespace App
 
             //Tower build total achievements
             float wavesTotal = gameplay.difficultyParameters.waves.waves.Length;
-            float wavesCompleted = result.wavesTotal;
+            float wavesCompleted = result.waves;
             if (wavesCompleted / wavesTotal > wavesCompletedRatio)
             {
                 for (int i = 0; i < 4; i++)
@@ -187,9 +187,9 @@ namespace App
 
         void OnBuildTower(TowerType type)
         {
-            if(type.achievements.buildTotal != null)
+            if(type.achievements.buildTotal != null && towerBuilt.ContainsKey(type))
             {
-                type.achievements.buildTotal.Increment(1);
+                towerBuilt[type]++;
             }
         }
 

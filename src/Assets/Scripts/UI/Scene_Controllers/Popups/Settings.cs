@@ -42,9 +42,12 @@ namespace UI
         private void Init()
         {
             if(achievementButton != null) achievementButton.onClick.AddListener(OnAchievementClick);
-            social.onSignInResult.AddListener(OnSocialSignIn);
-            social.onSignOut.AddListener(OnSocialSignOut);
-            OnSocialSignIn(social.isAuthenticated);
+            if(social != null)
+            {
+                social.onSignInResult.AddListener(OnSocialSignIn);
+                social.onSignOut.AddListener(OnSocialSignOut);
+            }
+            OnSocialSignIn(social != null && social.isAuthenticated);
 
             toggleVibration.slider.value = (gameData.vibrationEnabled?1:0);
             toggleVibration.onValueChanged.AddListener(OnVibrationChanged);

@@ -186,7 +186,7 @@ namespace UI
 					if (achievement is AchievementSteps)
 					{
 						AchievementSteps steppedAchievement = achievement as AchievementSteps;
-						int lvl = Mathf.Clamp(currentLevel, 0, 2);
+						int lvl = Mathf.Clamp(currentLevel, 0, Mathf.Min(2, steppedAchievement.steps.Count - 1));
 						if (lvl > 0)
 						{
 							nextProgress = steppedAchievement.steps[lvl].at - steppedAchievement.steps[lvl - 1].at;
@@ -233,7 +233,7 @@ namespace UI
 				{
 					Debug.LogError("An Achievement should not contain more than 3 steps.");
 				}
-				for (int i = 0; i < 3; i++)
+				for (int i = 0; i < 3 && i < steppedAchievement.steps.Count; i++)
 				{
 					if (progress >= steppedAchievement.steps[i].at)
 					{
@@ -283,7 +283,7 @@ namespace UI
 					}
 				}
 
-				if(level.level >= 3)
+				if(level.level >= 3 || level.level >= stepAchievement.steps.Count)
 				{
 					SetFooterTo(progressFooters.completed);
 					return;
@@ -440,7 +440,7 @@ namespace UI
 				AchievementSteps steppedAchievement = achievement as AchievementSteps;
 				for (int i = 0; i < level.level; i++)
 				{
-					if (!steppedAchievement.steps[i].state.collected)
+					if (!steppedAchievement.steps[i].state.collected && steppedAchievement.steps[i].reward != null)
 					{
 						rewardStep = steppedAchievement.steps[i];
 						reward = rewardStep.reward as App.GameReward;
