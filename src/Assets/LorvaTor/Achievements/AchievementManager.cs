@@ -89,6 +89,16 @@ namespace LorvaTor.Achievements
         protected void OnDestroy()
         {
             saveLimiter = null;
+            foreach (var achievement in map.Values)
+            {
+                achievement.onIncrement.RemoveListener(OnAchievementIncrement);
+                achievement.onComplete.RemoveListener(OnAchievementComplete);
+                achievement.onReset.RemoveListener(OnAchievementReset);
+                if (achievement is AchievementSteps)
+                {
+                    (achievement as AchievementSteps).onStepComplete.RemoveListener(OnAchievementStepComplete);
+                }
+            }
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace LorvaTor {
             if(onStart != null) {
                 onStart(this);
             }
-            isLoading = true;
+            isLoading = loading != null;
             return loading;
         }
 

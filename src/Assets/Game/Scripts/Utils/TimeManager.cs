@@ -125,10 +125,11 @@ namespace LorvaTor {
             nextUpdate = networkUpdateInterval;
             if(isValid == true) {
                 // Flush delegates.
-                foreach(var callback in updateCallbacks) {
+                var callbacks = updateCallbacks.ToArray();
+                updateCallbacks.Clear();
+                foreach(var callback in callbacks) {
                     callback(time);
                 }
-                updateCallbacks.Clear();
                 onUpdate.Invoke();
             } else {
                 onInvalid.Invoke();

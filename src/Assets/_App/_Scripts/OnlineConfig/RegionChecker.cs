@@ -59,6 +59,7 @@ namespace App
             }
             var client = new HttpClient { Timeout = TimeSpan.FromSeconds(timeout) };
             request = client.GetStringAsync(regionUrl);
+            request.ContinueWith(t => client.Dispose());
         }
 
         private void Complete(string region)

@@ -5,7 +5,7 @@ namespace App
 {
     public class TapjoyCurrency : MonoBehaviour
     {
-        private void Start()
+        private void OnEnable()
         {
             Tapjoy.OnAwardCurrencyResponse += HandleAwardCurrencyResponse;
             Tapjoy.OnAwardCurrencyResponseFailure += HandleAwardCurrencyResponseFailure;

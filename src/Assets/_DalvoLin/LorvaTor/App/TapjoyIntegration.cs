@@ -30,14 +30,17 @@ namespace App
         {
             Injector.Inject(this);
 
+            social.onSignInResult.AddListener(OnSocialSignIn);
+        }
+
+        void OnEnable()
+        {
             Tapjoy.OnConnectSuccess += HandleConnectSuccess;
             Tapjoy.OnConnectFailure += HandleConnectFailure;
             
             Tapjoy.OnVideoStart += HandleVideoStart;
             Tapjoy.OnVideoError += HandleVideoError;
             Tapjoy.OnVideoComplete += HandleVideoComplete;
-
-            social.onSignInResult.AddListener(OnSocialSignIn);
         }
 
         

@@ -29,7 +29,10 @@ namespace App
         void Start()
         {
             Injector.Inject(this);
+        }
 
+        void OnEnable()
+        {
             Tapjoy.OnVideoComplete += HandleVideoComplete;
             TJPlacement.OnContentDismiss += HandleContentDismiss;
         }

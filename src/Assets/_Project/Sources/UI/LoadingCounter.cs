@@ -36,7 +36,7 @@ namespace UI {
 		protected override void UpdateDisplay (float to)
 		{
 			displayed = to;
-			SetText (round ? Mathf.RoundToInt (to * 100).ToString () : to.ToString ());
+			SetText (round ? Mathf.RoundToInt (to * 100).ToString () : (to * 100).ToString ());
 			UpdateFill (to);
 		}
 

@@ -284,7 +284,7 @@ namespace UI
 				return false;
 			}
 
-			scrollTargetValue = 1 - (collectableIndex / (dataItems.Count - 1f));
+			scrollTargetValue = 1 - (collectableIndex / Mathf.Max(1f, dataItems.Count - 1f));
 
 			scrollTween = DOTween.To(()=> scroller.verticalNormalizedPosition, x=> scroller.verticalNormalizedPosition = x, scrollTargetValue, 1).SetEase(Ease.InOutCubic);
 
