@@ -99,6 +99,8 @@ public class LevelSelectButton : MonoBehaviour
             else
             {
                 button.interactable = true;
+                lockGroup.SetActive(false);
+                lockIconVisible = false;
                 SetDifficulty(currentDifficulty);
             }
             if(onComplete != null) onComplete();
@@ -188,6 +190,7 @@ public class LevelSelectButton : MonoBehaviour
                 if(onComplete != null)onComplete();
             });
         }
+        else if(onComplete != null) onComplete();
     }
 
     #endregion
@@ -243,6 +246,7 @@ public class LevelSelectButton : MonoBehaviour
         {
             SetCrown(true, animateTime, onComplete);
         }
+        else if(amount <= currentStars && onComplete != null) onComplete();
 
         currentStars = amount;
     }
@@ -413,7 +417,7 @@ public class LevelSelectButton : MonoBehaviour
                 Transform holder = starParent[i];
                 holder.DOScale(0.01f, delayedFor).SetEase(Ease.InQuint).SetDelay(i * starTweenStepTime + animTime);
                 
-                if(newDifficultyEatClip != null && sound != null)
+                if(newDifficultyEatClip != null && newDifficultyEatClip.Length > i && sound != null)
                     sound.PlayIn(newDifficultyEatClip[i], null, i * starTweenStepTime + animTime + 0.25f, 0.25f);
 
                 sequenceUnlock.InsertCallback(i * starTweenStepTime + starTweenStepTime + animTime, delegate
@@ -562,7 +566,7 @@ public class LevelSelectButton : MonoBehaviour
 
     public void HighlightOff()
     {
-        image.transform.localScale = Vector3.one;
+        image.transform.localScale = originalScale;
         image.transform.DOKill();
 
         if(sequenceHighlight != null)sequenceHighlight.Kill();

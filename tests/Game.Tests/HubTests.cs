@@ -75,6 +75,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void J29_NewStarsShowOnceAndTheFlagRises()
+		{
+			Start();
+			var d = SceneList.levels[0].difficulties;
+			d[0].stars = 3;
+			d[0].state.pastStars = 2;
+			d[1].stars = 1;
+			Get<LevelManager>().Save();
+			Start();
+			Engine.Run(5);
+			Assert.True(Get<LevelSelectMap>().setupDone);
+			foreach (var difficulty in SceneList.levels[0].difficulties)
+				Assert.Equal(difficulty.stars, difficulty.state.pastStars);
+
+			SceneList.levels[0].difficulties[1].stars = 3;
+			Get<LevelManager>().Save();
+			Start();
+			var button = Commands.Find(LEVELS + "Level1").GetComponent<LevelSelectButton>();
+			button.newDifficultyEatClip = new AudioClip[0];
+			Engine.Run(5);
+			Assert.Equal("iconHard", button.image.sprite.name);
+		}
+
+		[Fact]
 		public void LockedLevelIsRefused()
 		{
 			Start();

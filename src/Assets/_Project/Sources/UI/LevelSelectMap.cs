@@ -117,10 +117,8 @@ namespace UI
 				levelButton.ShowStars (starNumber, animated, onComplete, onAddStar);
 
 				if (!pastStarsOnly) {
-					int diff = GetDifficulty ();
-					level.difficulties [diff].state.pastStars = level.difficulties [diff].stars;
-					diff = GetDifficulty (true);
-					level.difficulties [diff].state.pastStars = level.difficulties [diff].stars;
+					foreach (var diffParam in level.difficulties)
+						diffParam.state.pastStars = diffParam.stars;
 				}
 			}
 
