@@ -42,6 +42,10 @@ namespace Game.Tests
 			var hub = Hub.main;
 			Assert.Equal("levels", hub.currentSection.id);
 			Assert.IsType<LevelSelect>(hub.GetSectionByIndex((int)Section.LevelSelect));
+			var scroll = hub.currentSection.verticalScroll;
+			float position = scroll.verticalNormalizedPosition;
+			Commands.Run("drag 0 30");
+			Assert.True(scroll.verticalNormalizedPosition < position);
 
 			Commands.Run("swipe left");
 			Assert.Equal(3, hub.scrollSnap.currentIndex);

@@ -62,6 +62,7 @@ public class HubCulling : MonoBehaviour {
         if ( section.doNotCull ) return;
 
         if ( ! containerMap.ContainsKey(section) ) containerMap[section] = section.transform.parent;
+        if ( containerMap[section] == hub.container ) return;
 
         Transform target = cull ? offCanvas : containerMap[section];
         if ( section.transform.parent != target ) section.transform.SetParent(target, false);

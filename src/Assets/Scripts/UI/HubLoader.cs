@@ -30,8 +30,6 @@ public class HubLoader : MonoBehaviour {
                 if ( container.section == null ) {
                     pendingSections.Add(container);
                     container.onSectionLoaded += OnSectionLoaded;
-                } else {
-                    OnSectionLoaded(container, container.section);
                 }
             }
             else {
@@ -40,14 +38,16 @@ public class HubLoader : MonoBehaviour {
             }
             index ++;
 		}
+        if ( pendingSections.Count == 0 ) OnSectionLoaded(null, null);
 	}
 
     void OnSectionLoaded(HubSectionContainer container, HubSection section) {
         if ( pendingSections.Contains(container) ) pendingSections.Remove(container);
+        if ( pendingSections.Count > 0 ) return;
 
         hub.Lock(false);
 
-        if ( pendingSections.Count == 0 ) hub.OnAllSectionsLoaded();
+        hub.OnAllSectionsLoaded();
 
         Destroy(this);
     }

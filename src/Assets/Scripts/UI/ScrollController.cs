@@ -16,7 +16,7 @@ public class ScrollController : MonoBehaviour {
         if ( ! isVertical ) return;
 
         float height = vertical.content.rect.height;
-        if ( height > 0 ) vertical.verticalNormalizedPosition = Mathf.Clamp(vertical.verticalNormalizedPosition + drag.y / height, 0, 1);
+        if ( height > 0 ) vertical.verticalNormalizedPosition = Mathf.Clamp(vertical.verticalNormalizedPosition - drag.y / height, 0, 1);
     }
 
     public void SetHorizontal() {
