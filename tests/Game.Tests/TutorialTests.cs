@@ -58,6 +58,8 @@ namespace Game.Tests
 			Assert.IsType<HeroTutorial>(Current);
 			Run("tap Tutorial/overlayButton", "tap Tutorial/overlayButton", "tap " + LevelScene + "/knight(Clone)/Model", "tap " + LevelScene + "/Ground/Spot2", "wait 3");
 			Assert.IsType<LevelUpTutorial>(Current);
+			Assert.Equal(1, Commands.Find("Gameplay/SunLight").GetComponent<UnityEngine.Light>().intensity);
+			Assert.Null(Commands.Find("Tutorial/lights/objectLightContainer"));
 			const string MENU = "tap Gameplay/Hud/TowerMenu/CircleMenu/";
 			Run("tap " + LevelScene + "/TowerFoundation1", MENU + "archer", MENU + "archer", "tap Gameplay/Hud/WaveIndicators/Lane1", "tap Gameplay/Hud/WaveIndicators/Lane1",
 				"wait 10", "tap Pickup(Clone)", "tap Tutorial/overlayButton", "tap " + LevelScene + "/TowerFoundation1", MENU + "upgrade", "tap Tutorial/overlayButton",

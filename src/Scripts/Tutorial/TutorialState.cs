@@ -212,6 +212,7 @@ namespace App
 			phase = StatePhase.Complete;
 			
 			onComplete = null;
+			dialog.OnChange.RemoveListener(OnDialogStepChange);
 			
 
 			if(scene != null)
@@ -274,6 +275,7 @@ namespace App
 		protected virtual void OnStep(TutorialStep step)
 		{
 			currentStep = step;
+			dialog.OnChange.RemoveListener(OnDialogStepChange);
 
 			var required = (step.type == TutorialStep.StepType.auto);
 			RunMethod("Step_"+step.id, required);
@@ -382,7 +384,7 @@ namespace App
 
 		protected virtual void OnEscapePressed()
 		{
-			if(steps.currentStep.type == TutorialStep.StepType.dialog)
+			if(steps != null && steps.currentStep.type == TutorialStep.StepType.dialog)
 			{
 				scene.overlayButton.onClick.Invoke();
 			}

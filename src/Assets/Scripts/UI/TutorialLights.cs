@@ -47,6 +47,7 @@ namespace UI{
 
 			Light currentLight = this.currentSpotlight;
 			this.currentSpotlight = null;
+			this.SceneSpotlight(null);
 			return this.HideSpotlight(currentLight);
 		}
 

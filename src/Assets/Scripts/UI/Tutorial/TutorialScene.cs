@@ -154,7 +154,7 @@ namespace UI
 
 		public Tweener SpotlightOn(Transform target, float scale = 1f, Light sceneLight = null, float moveTime = .8f)
 		{
-			lights.Show(target, null);
+			lights.Show(target, sceneLight);
 
 			return spot.Show(target, scale, moveTime, true);
 		}

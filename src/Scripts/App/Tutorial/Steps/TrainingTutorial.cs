@@ -109,6 +109,7 @@ namespace App{
 		}
 
 		private void OnTowerSelected(CircleItem item){
+			item.onSelect.RemoveListener(OnTowerSelected);
 			this.Next();
 		}
 
