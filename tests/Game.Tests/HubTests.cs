@@ -42,6 +42,10 @@ namespace Game.Tests
 			var hub = Hub.main;
 			Assert.Equal("levels", hub.currentSection.id);
 			Assert.IsType<LevelSelect>(hub.GetSectionByIndex((int)Section.LevelSelect));
+			var scroll = hub.currentSection.verticalScroll;
+			float position = scroll.verticalNormalizedPosition;
+			Commands.Run("drag 0 30");
+			Assert.True(scroll.verticalNormalizedPosition < position);
 
 			Commands.Run("swipe left");
 			Assert.Equal(3, hub.scrollSnap.currentIndex);
@@ -72,6 +76,30 @@ namespace Game.Tests
 			Assert.Equal("<color=#8CF239FF>3</color>/18", Text("Hub/Stars"));
 			Assert.True(SceneList.levels[0].isDifficultyUnlocked(Level.Difficulty.normal));
 			Assert.False(SceneList.levels[0].isDifficultyUnlocked(Level.Difficulty.hard));
+		}
+
+		[Fact]
+		public void J29_NewStarsShowOnceAndTheFlagRises()
+		{
+			Start();
+			var d = SceneList.levels[0].difficulties;
+			d[0].stars = 3;
+			d[0].state.pastStars = 2;
+			d[1].stars = 1;
+			Get<LevelManager>().Save();
+			Start();
+			Engine.Run(5);
+			Assert.True(Get<LevelSelectMap>().setupDone);
+			foreach (var difficulty in SceneList.levels[0].difficulties)
+				Assert.Equal(difficulty.stars, difficulty.state.pastStars);
+
+			SceneList.levels[0].difficulties[1].stars = 3;
+			Get<LevelManager>().Save();
+			Start();
+			var button = Commands.Find(LEVELS + "Level1").GetComponent<LevelSelectButton>();
+			button.newDifficultyEatClip = new AudioClip[0];
+			Engine.Run(5);
+			Assert.Equal("iconHard", button.image.sprite.name);
 		}
 
 		[Fact]
