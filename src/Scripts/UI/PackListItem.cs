@@ -69,6 +69,9 @@ namespace UI
 				return;
 			}
 
+			if (packItem != null) {
+				packItem.onStartUnlock.RemoveListener(OnStartUnlock);
+			}
 			packItem = pack;
 			image.sprite = pack.packRef.icon;
 			var finalScale = Vector3.one;
@@ -76,9 +79,6 @@ namespace UI
 			vfxImage.rectTransform.localScale = Vector3.Lerp(Vector3.one, finalScale, 0.5f);
 			vfxImage.gameObject.SetActive(false);
 
-			if (packItem != null) {
-				packItem.onStartUnlock.RemoveListener(OnStartUnlock);
-			}
 			pack.onStartUnlock.AddListener(OnStartUnlock);
 
 			OnAmountChange(pack);
