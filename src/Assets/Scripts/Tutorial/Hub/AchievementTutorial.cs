@@ -15,7 +15,7 @@ namespace App {
 		}
 
 		void Step_achievements_2() {
-			var button = hub.menu.GetByIndex(4);
+			var button = hub.menu.GetByIndex((int)Section.Achievements);
 			scene.spot.ClearCenter();
 			scene.Spotlight2D(button.icon.transform, 1f, 0.8f);
 		}

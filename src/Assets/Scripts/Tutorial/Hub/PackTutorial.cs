@@ -38,7 +38,7 @@ namespace App {
 		}
 
 		void Step_package_1() {
-			RequestSection(1, OnPackSection);
+			RequestSection((int)Section.Packs, OnPackSection);
 		}
 
 		void OnPackSection() {

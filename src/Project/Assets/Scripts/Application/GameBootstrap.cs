@@ -10,11 +10,11 @@ namespace App
         static void OnRuntimeInitializedBeforeSceneLoad()
         {
             var scene = SceneManager.GetActiveScene();
-            if (scene.path.Contains("FullSourJacket") && !scene.path.Contains("Libs"))
+            if (scene.path.Contains(AppInfo.FOLDER) && !scene.path.Contains("Libs"))
             {
-                if (scene.name != "Main")
+                if (scene.name != Main.SCENE)
                 {
-                    SceneManager.LoadScene("Main", LoadSceneMode.Additive);
+                    SceneManager.LoadScene(Main.SCENE, LoadSceneMode.Additive);
                 }
             }
         }
