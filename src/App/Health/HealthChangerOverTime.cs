@@ -23,7 +23,7 @@ namespace App {
       this.duration = duration;
       amountPerSecond = amount / duration;
       if (vfxPrefab != null && vfx == null) {
-        vfx = (Transform) Instantiate(vfxPrefab, GetComponent<Target>().position, Quaternion.identity);
+        vfx = Instantiate(vfxPrefab, GetComponent<Target>().position, Quaternion.identity);
         vfx.SetParent(transform, true);
       }
     }

@@ -8,7 +8,6 @@ using LorvaTor.Injection;
 using UI;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace App

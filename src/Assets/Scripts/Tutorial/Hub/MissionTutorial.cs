@@ -57,7 +57,7 @@ namespace App {
 
 		void Step_mission_3() {
 			scene.spot.ClearCenter();
-			scene.Spotlight2D((missionPopup.button).transform, 0.6f, 0.8f);
+			scene.Spotlight2D(missionPopup.button.transform, 0.6f, 0.8f);
 			Delay.DelayCallTo(() => {
 				scene.HideSpotlight();
 			}, 1f, scene.transform);

@@ -46,9 +46,8 @@ namespace App
 
         private void OnAchievementIncrement(Achievement achievement, int current, int total)
         {
-            string id = string.Empty; 
-            id = achievement.online.googlePlayId;
-            double progress = (float)current / (float) total;
+            string id = achievement.online.googlePlayId;
+            double progress = (float)current / total;
             progress *= 100;
             
             if(id.IsNullOrEmpty() == false)

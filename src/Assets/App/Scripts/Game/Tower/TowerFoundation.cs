@@ -68,7 +68,7 @@ namespace App
 			}
 
 			// Spawn
-			tower = GameObject.Instantiate( type.prefab.GetComponent<Tower>() ) as Tower;
+			tower = GameObject.Instantiate( type.prefab.GetComponent<Tower>() );
 			tower.transform.SetParent(transform);
 			tower.transform.position = transform.position ;
 
