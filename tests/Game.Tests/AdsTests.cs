@@ -97,13 +97,13 @@ namespace Game.Tests
 			var limiter = Get<TapjoyAdsLimiter>();
 			Stamps(23 * 60, 20 * 60, 600, 300, 10);
 			Assert.False(limiter.CanPlayAds());
-			Assert.Equal(60, Math.Round(limiter.GetShortestDelaiString().TotalMinutes));
+			Assert.Equal(60, Math.Round(limiter.GetShortestDelay().TotalMinutes));
 			Stamps(25 * 60, 20 * 60, 600, 300, 20);
 			Assert.True(limiter.CanPlayAds());
 			Assert.Equal(4, Stamps().Count);
 			Stamps(300, 10);
 			Assert.False(limiter.CanPlayAds());
-			Assert.Equal(5, Math.Round(limiter.GetShortestDelaiString().TotalMinutes));
+			Assert.Equal(5, Math.Round(limiter.GetShortestDelay().TotalMinutes));
 		}
 
 		[Fact]

@@ -76,7 +76,7 @@ namespace App
             }
         }
 
-        public TimeSpan GetShortestDelaiString()
+        public TimeSpan GetShortestDelay()
         {
             ManageList();
 

@@ -42,7 +42,7 @@ namespace UI
         {
             var txt = description.GetComponent<Text>();
 
-            var deltaTime = tapjoy.adsLimiter.GetShortestDelaiString();
+            var deltaTime = tapjoy.adsLimiter.GetShortestDelay();
 
             var timeString = string.Empty;
 
