@@ -220,27 +220,27 @@ namespace App
                 return;
             }
 
-            var toweAbility = towerSource.GetComponent<Tower>();
-            var enemyAbility = enemySource.GetComponent<Enemy>();
+            var tower = towerSource.GetComponent<Tower>();
+            var enemy = enemySource.GetComponent<Enemy>();
 
-            if (toweAbility == null || enemyAbility == null)
+            if (tower == null || enemy == null)
             {
                 return;
             }
 
-            var type = toweAbility.type;
+            var type = tower.type;
             if (type.achievements.enemyAffected == null) return;
 
             var list = enemyAffected[type];
 
             //Do nothing if enemy is in list
-            if(list.Contains(enemyAbility))
+            if(list.Contains(enemy))
             {
                 return;
             }
 
             type.achievements.enemyAffected.Increment(1);
-            list.Add(enemyAbility);
+            list.Add(enemy);
         }
 
         void OnAdvBaseballCreateCandy(int amount)
