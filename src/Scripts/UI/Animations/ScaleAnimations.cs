@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 namespace UI 
 {
-	public class ScaleAnimationss 
+	public class ScaleAnimations 
 	{
-		public ScaleAnimationss() { }
+		public ScaleAnimations() { }
 		
 		public Tweener ScaleTo( Image target, float to, float time=0.3f, Ease ease = Ease.OutQuint ){
 			return ScaleTo(target.GetComponent<RectTransform>(), to, time, ease);

@@ -2,7 +2,7 @@ namespace UI
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UnienrSelectable = UnityEngine.UI.Selectable;
+    using UnitySelectable = UnityEngine.UI.Selectable;
 
     using Loc = I2.Loc;
     using App;
