@@ -60,7 +60,7 @@ namespace UI
 			gameObject.SetActive(true);
 
 			if( background != null ) {
-				background.AnimateIn( container, 0.22f, 1.2f ).OnComplete( visibility.ShowComplete );
+				background.AnimateIn( container, PopupBackground.BASE_TIMING, PopupBackground.OVERLAY_FADE_IN ).OnComplete( visibility.ShowComplete );
 			}else if(container != null) {
 				Animations.pop.PopFadeIn(container, 0.15f, 0.9f, -1f, Ease.OutQuint, 1f).OnComplete( visibility.ShowComplete );
 			}
@@ -74,7 +74,7 @@ namespace UI
 		protected virtual void HideTransition( Action onComplete ) {
 			readyToHide = false;
 			if( background != null ) {
-				background.AnimateOut( container, 0.17f ).OnComplete( HideTweenComplete );
+				background.AnimateOut( container, PopupBackground.BASE_FAST_TIMING ).OnComplete( HideTweenComplete );
 			}else if(container != null) {
 				Animations.pop.PopFadeOut(container, 0.22f, 0.9f, Ease.InQuint, 0f).OnComplete( HideTweenComplete );
 			}

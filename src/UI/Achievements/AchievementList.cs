@@ -195,7 +195,7 @@ namespace UI
 					scenes.Push("GoToPackPopup", (r) =>
 					{
 						GoToPackPopup popup = r.controller as GoToPackPopup;
-						popup.Set(popup.achievement, () => { Hub.main.SetCurrentSection(1); });
+						popup.Set(popup.achievement, () => { Hub.main.SetCurrentSection(Packs.SECTION_INDEX); });
 					});
 					EndCollect();
 					return;

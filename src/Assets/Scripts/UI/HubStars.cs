@@ -27,7 +27,7 @@ public class HubStars : MonoBehaviour {
     }
 
     void Init() {
-        levelSelect = Hub.main.GetSectionByIndex(2) as LevelSelect;
+        levelSelect = Hub.main.GetSectionByIndex((int)App.Section.LevelSelect) as LevelSelect;
         
         OnSectionChange(Hub.main.currentSection);
 

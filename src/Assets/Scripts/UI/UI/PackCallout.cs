@@ -95,7 +95,7 @@ namespace UI {
 				Transform direction = this.direction < 0 ? this.exitLeft : this.exitRight;
 
 				if (Hub.main != null) {
-					this.hubButton = Hub.main.menu.GetByIndex(1);
+					this.hubButton = Hub.main.menu.GetByIndex(Packs.SECTION_INDEX);
 					direction = this.hubButton.icon.transform;
 				}
 

@@ -73,7 +73,7 @@ namespace UI
             base.OnHideComplete();
             if(goToShop && Hub.main != null)
             {
-                Shop shop = Hub.main.GetSectionByIndex(0) as Shop;
+                Shop shop = Hub.main.GetSectionByIndex(Shop.SECTION_INDEX) as Shop;
                 Hub.main.SetCurrentSection(shop);
                 switch(currency)
                 {
