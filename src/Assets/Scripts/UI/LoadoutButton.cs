@@ -199,8 +199,7 @@ namespace UI
 
     void ShowFrom(Transform origin)
     {
-      var distance = 0f;
-      distance = Vector3.Distance(transform.position, origin.position);
+      var distance = Vector3.Distance(transform.position, origin.position);
 
       var time = distance / 2000;
 
