@@ -2,7 +2,7 @@ namespace UI
 {
     using UnityEngine;
     using UnityEngine.UI;
-    using UnienrSelectable = UnityEngine.UI.Selectable;
+    using UnitySelectable = UnityEngine.UI.Selectable;
 
     using Loc = I2.Loc;
     using App;
@@ -73,7 +73,7 @@ namespace UI
             base.OnHideComplete();
             if(goToShop && Hub.main != null)
             {
-                Shop shop = Hub.main.GetSectionByIndex(0) as Shop;
+                Shop shop = Hub.main.GetSectionByIndex(Shop.SECTION_INDEX) as Shop;
                 Hub.main.SetCurrentSection(shop);
                 switch(currency)
                 {
