@@ -195,9 +195,7 @@ namespace LorvaTor.Achievements
 		/// <returns></returns>
 		public bool Increment(Achievement achievement, float of)
 		{
-			var result = false;
-			result = achievement.Increment(of);
-			return result;
+			return achievement.Increment(of);
 		}
 
         /// <summary>
