@@ -172,10 +172,10 @@ public class LevelSelectButton : MonoBehaviour
             lockImage.rectTransform.localScale = scaleStart;
             lockShadow.rectTransform.localScale = scaleStart;
             
-            float randomFallScreenOffset = Mathf.Sqrt(Screen.width*Screen.width + Screen.height*Screen.height);
-            lockImage.rectTransform.position += Vector3.up * randomFallScreenOffset*2;
-            float randomFallAngle = 2.3561945f;
-            lockShadow.rectTransform.position += new Vector3(Mathf.Cos(randomFallAngle) * randomFallScreenOffset, Mathf.Sin(randomFallAngle)* randomFallScreenOffset);
+            float fallOffset = Mathf.Sqrt(Screen.width*Screen.width + Screen.height*Screen.height);
+            lockImage.rectTransform.position += Vector3.up * fallOffset*2;
+            float fallAngle = 2.3561945f;
+            lockShadow.rectTransform.position += new Vector3(Mathf.Cos(fallAngle) * fallOffset, Mathf.Sin(fallAngle)* fallOffset);
 
             float animTime = 0.85f;
 
